@@ -21,7 +21,7 @@ namespace MILANOR
                 {
                     //ファイルの存在チェック
                     string filename = IPLabel.Text.Replace(".", "") + ".sflog";
-                    string path = data_tmp2[7] + "\\" + filename;
+                    string path = data_tmp2[7] + "/" + filename;
                     if (System.IO.File.Exists(path))
                     {
                         string[] readStr_tmp = System.IO.File.ReadAllLines(path, System.Text.Encoding.Default);
@@ -515,7 +515,7 @@ namespace MILANOR
                     else if (data_tmp2[0] == "スタンプ")
                     {
                         NameSt = data_tmp1[7];
-                        stamp_url = Application.StartupPath + "\\Img\\illust\\" + data_tmp2[7];
+                        stamp_url = Application.StartupPath + "/Img/illust/" + data_tmp2[7];
                         draw_Stamp(stamp_url, MessagepictureBox.Width - 55, m_zahyouY);
                         draw_Time(Get_Time(), MessagepictureBox.Width - 105, m_zahyouY + Max_Command_No);
                         m_zahyouY += 55;
@@ -574,7 +574,7 @@ namespace MILANOR
                     else if (data_tmp2[0] == "スタンプ")
                     {
                         NameSt = data_tmp1[7];
-                        stamp_url = Application.StartupPath + "\\Img\\illust\\" + data_tmp2[7];
+                        stamp_url = Application.StartupPath + "/Img/illust/" + data_tmp2[7];
                         draw_Stamp(stamp_url, 5, m_zahyouY);
                         draw_Time(data_tmp1[1], 55, m_zahyouY + Max_Command_No);
                         if (data_tmp2[6] != "")

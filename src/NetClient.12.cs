@@ -96,7 +96,7 @@ namespace MILANOR
 
         void play_sound(string soundNo)
         {
-            string wavfiles = System.Windows.Forms.Application.StartupPath + "\\Img\\sound\\" + soundNo + ".wav";
+            string wavfiles = System.Windows.Forms.Application.StartupPath + "/Img/sound/" + soundNo + ".wav";
             System.Media.SoundPlayer snd = new System.Media.SoundPlayer(wavfiles);
             snd.Play();
         }
@@ -729,9 +729,9 @@ void draw_filesize1(int Size, int x, int y1)
             {
                 for (int NoPic = 0; NoPic < 5; NoPic++)
                 {
-                    if (File.Exists(MyFunction.Base_Folder_Name() + "Report\\Routine" + NoPic + ".jpg"))
+                    if (File.Exists(MyFunction.Base_Folder_Name() + "Report/Routine" + NoPic + ".jpg"))
                     {
-                        File.Delete(MyFunction.Base_Folder_Name() + "Report\\Routine" + NoPic + ".jpg");
+                        File.Delete(MyFunction.Base_Folder_Name() + "Report/Routine" + NoPic + ".jpg");
                     }
                 }
             }
@@ -830,7 +830,7 @@ void draw_filesize1(int Size, int x, int y1)
                         // above keeps it inside the panel bounds.
                         bp = bp.Clone(new Rectangle(minX, minY, maxX - minX, maxY - minY), System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
-                        bp.Save(MyFunction.Base_Folder_Name() + "Report\\" + "Routine" + NoPic + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
+                        bp.Save(MyFunction.Base_Folder_Name() + "Report/" + "Routine" + NoPic + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
                         bp.Dispose();
                     }
                     else
@@ -848,7 +848,7 @@ void draw_filesize1(int Size, int x, int y1)
 
                         bp = bp.Clone(new Rectangle(minX, minY, maxX - minX, maxY - minY), System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
-                        bp.Save(MyFunction.Base_Folder_Name() + "Report\\" + "Routine" + NoPic + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
+                        bp.Save(MyFunction.Base_Folder_Name() + "Report/" + "Routine" + NoPic + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
                         bp.Dispose();
                     }
                 }

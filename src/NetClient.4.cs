@@ -254,6 +254,8 @@ namespace MILANOR
 		/// </summary>
 		private void trackBar_Scroll_ETC(object sender, System.EventArgs e)
 		{
+			// Mono raises Scroll when the slider's handle is created, before its Tag is set.
+			if (((System.Windows.Forms.TrackBar)sender).Tag == null) { return; }
 			((System.Windows.Forms.TextBox)(((System.Windows.Forms.TrackBar)sender).Tag)).Text = (sender as TrackBar).Value.ToString();
 		}
 		/// <summary>
@@ -1042,11 +1044,11 @@ namespace MILANOR
 			string text;
 			if (this.アクティビティ図ToolStripMenuItem.Checked)
 			{
-				text = System.Windows.Forms.Application.StartupPath + "\\Img\\Icon\\Fro\\ZU\\Activity\\";
+				text = System.Windows.Forms.Application.StartupPath + "/Img/Icon/Fro/ZU/Activity/";
 			}
 			else
 			{
-				text = System.Windows.Forms.Application.StartupPath + "\\Img\\Icon\\Fro\\ZU\\Color\\";
+				text = System.Windows.Forms.Application.StartupPath + "/Img/Icon/Fro/ZU/Color/";
 			}
 			string result;
 			if (commandName == "start" | commandName == "m_start_s" | commandName == "m_start_r")

@@ -789,7 +789,7 @@ namespace MILANOR
             // The stamp number is the control name after the 13-character prefix "Stamp_Picture".
             // It selects the matching PNG under Img\illust.
             stampNo = ((PictureBox)sender).Name.Remove(0, 13);
-            choiceImage.Image = Image.FromFile(Application.StartupPath + @"\Img\illust\" + stampNo + ".png");
+            choiceImage.Image = Image.FromFile(Application.StartupPath + "/Img/illust/" + stampNo + ".png");
         }
 
         private void Cancelbtn_Click(object sender, EventArgs e)
@@ -823,7 +823,7 @@ namespace MILANOR
             bool bool1 = false;
             for (int i = 0; i < 5; i++)
             {
-                string n = MyFunction.Base_Folder_Name() + "Report\\Routine" + i + ".jpg";
+                string n = MyFunction.Base_Folder_Name() + "Report/Routine" + i + ".jpg";
                 if (File.Exists(n))
                 {
                     bool1 = true;
@@ -985,15 +985,15 @@ namespace MILANOR
             // The help PDF is chosen by participant count and opened with its default viewer.
             if (peopleCount=="2")
             {
-                Process helpFile = Process.Start(Application.StartupPath + @"\Help\Help2人.pdf");
+                Process helpFile = MyFunction.Open_File(Application.StartupPath + @"/Help/Help2人.pdf");
             }
             else if (peopleCount=="3")
             {
-                Process helpFile = Process.Start(Application.StartupPath + @"\Help\Help3人クライアント.pdf");
+                Process helpFile = MyFunction.Open_File(Application.StartupPath + @"/Help/Help3人クライアント.pdf");
             }
             else
             {
-                Process helpFile = Process.Start(Application.StartupPath + @"\Help\Helpプログラム.pdf");
+                Process helpFile = MyFunction.Open_File(Application.StartupPath + @"/Help/Helpプログラム.pdf");
             }
         }
     }

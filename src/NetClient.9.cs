@@ -352,7 +352,7 @@ namespace MILANOR
                             }
                             else
                             {
-                                filenameath = Application.StartupPath + "\\Img\\Sample\\0.jpg";
+                                filenameath = Application.StartupPath + "/Img/Sample/0.jpg";
                             }
                             FileInfo CFile = new FileInfo(filenameath);
                             filesize = CFile.Length;

@@ -587,7 +587,7 @@ namespace MILANOR
                         h += 30;
                     }
                     Stamp_Picture[i] = new PictureBox();
-                    Stamp_Picture[i].Image = Image.FromFile(Application.StartupPath + "\\Img\\illust\\" + i.ToString() + ".png");
+                    Stamp_Picture[i].Image = Image.FromFile(Application.StartupPath + "/Img/illust/" + i.ToString() + ".png");
                     Stamp_Picture[i].Size = new Size(25, 25);
                     Stamp_Picture[i].Location = new Point(w, h);
                     Stamp_Picture[i].SizeMode = PictureBoxSizeMode.StretchImage;
@@ -757,7 +757,7 @@ namespace MILANOR
             // displayファイルを読み込む
             try
             {
-                string sFilePath = Application.StartupPath + "\\display.ini";
+                string sFilePath = Application.StartupPath + "/display.ini";
 
                 if (System.IO.File.Exists(sFilePath))
                 {

@@ -11,35 +11,6 @@ namespace MILANOR
 {
     public partial class NetServer : Form
     {
-        private void IP_List_DeleteButton_Click(object sender, System.EventArgs e)
-        {
-            // The index collection is read before the removal; it is live, so it reflects the
-            // selection as it stands when indexes[0] is read.
-            ListView.SelectedIndexCollection indexes = IP_List[0].SelectedIndices;
-
-            // With nothing selected there is nothing to remove. The IP boxes below are then left
-            // untouched.
-            if (IP_List[0].SelectedItems.Count == 0)
-            {
-                return;
-            }
-            else if (IP_List[0].SelectedItems.Count != 0)
-            {
-                // Only the first selected row is removed, even when several rows are selected.
-                IP_List[0].Items.RemoveAt(indexes[0]);
-            }
-
-            // Removing the selected row normally leaves no selection. The four octet boxes are
-            // then cleared so they do not keep showing a value from the list.
-            if (IP_List[0].SelectedItems.Count == 0)
-            {
-                for (int Lp = 0; Lp < 4; Lp++)
-                {
-                    IP_Edit[Lp].Text = "";
-                }
-            }
-        }
-
         /// <summary>
         /// Builds the parameter inputs for rule No of routine Access_Routine on Command_Panel. The
         /// inputs depend on the rule's Command_Name and the kind chosen in Command_Kind_Combo. Para

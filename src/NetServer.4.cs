@@ -556,12 +556,12 @@ namespace MILANOR
             if (アクティビティ図ToolStripMenuItem.Checked)
             {
                 // アクティビティ図
-                ZUkei_Path = Application.StartupPath + @"\Img\Icon\Fro\ZU\Activity\";
+                ZUkei_Path = Application.StartupPath + @"/Img/Icon/Fro/ZU/Activity/";
             }
             else
             {
                 // 色塗りの図
-                ZUkei_Path = Application.StartupPath + @"\Img\Icon\Fro\ZU\Color\";
+                ZUkei_Path = Application.StartupPath + @"/Img/Icon/Fro/ZU/Color/";
             }
 
             if (comname == "start" || comname == "m_start")

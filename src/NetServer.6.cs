@@ -8,7 +8,6 @@ using System.Net.Sockets;
 using System.Text;
 using System.Windows.Forms;
 using System.Security.Cryptography;
-using WindowsFormsApplication6;
 using HidSharp;
 
 namespace MILANOR

@@ -375,12 +375,12 @@ namespace MILANOR
             if (peopleCount == "3")
             {
                 System.Diagnostics.Process myps;
-                myps = System.Diagnostics.Process.Start(Application.StartupPath + @"\Help\Help3人サーバー.pdf");
+                myps = MyFunction.Open_File(Application.StartupPath + @"/Help/Help3人サーバー.pdf");
             }
             else
             {
                 System.Diagnostics.Process myps;
-                myps = System.Diagnostics.Process.Start(Application.StartupPath + @"\Help\Helpプログラム.pdf");
+                myps = MyFunction.Open_File(Application.StartupPath + @"/Help/Helpプログラム.pdf");
             }
         }
         private void レポート作成ToolStripMenuItem_Click(object sender, EventArgs e)
@@ -390,7 +390,7 @@ namespace MILANOR
             bool Flag_Pic = false;
             for (int i = 0; i < 5; i++)
             {
-                string ReportPath = MyFunction.Base_Folder_Name() + "Report\\" + "Server" + ".jpg";
+                string ReportPath = MyFunction.Base_Folder_Name() + "Report/" + "Server" + ".jpg";
                 if (File.Exists(ReportPath))
                 {
                     Flag_Pic = true;
@@ -546,7 +546,7 @@ namespace MILANOR
                 string logtext1 = MyFunction.change_Array_Data(logSt, ',', 2, s_mode);
                 string logtext2;
                 logtext2 = ipadd.Replace(".", "") + ".sflog";
-                string logfilePath = log_path_St + "\\" + logtext2;
+                string logfilePath = log_path_St + "/" + logtext2;
                 // The file is opened for append in Shift_JIS. Any error, including an empty or
                 // missing log folder, is dropped without notice.
                 System.IO.StreamWriter wFile = new System.IO.StreamWriter(logfilePath, true, System.Text.Encoding.GetEncoding("shift_jis"));
@@ -561,7 +561,7 @@ namespace MILANOR
                 //最後に時刻情報を入れているので、最終行を一つ消す
                 string logtext2;
                 logtext2 = ipadd.Replace(".", "") + ".sflog";
-                string serchlogfilePath = log_path_St + "\\" + logtext2;
+                string serchlogfilePath = log_path_St + "/" + logtext2;
 
                 string[] arrayline1;
                 // The file is read in full and written back without its last line. An empty file
@@ -592,7 +592,7 @@ namespace MILANOR
                 // This uses the same naming rule as put_Logfile with the .logt extension, so each
                 // computer has one teacher log file.
                 logtext2 = ipadd.Replace(".", "") + ".logt";
-                string logfilePath = TeacherLog_folderpath + "\\" + logtext2;
+                string logfilePath = TeacherLog_folderpath + "/" + logtext2;
                 System.IO.StreamWriter wFile = new System.IO.StreamWriter(logfilePath, true, System.Text.Encoding.GetEncoding("shift_jis"));
                 wFile.WriteLine(logtext1);
                 wFile.Close();
@@ -621,7 +621,7 @@ namespace MILANOR
             Image retImage = Image.FromStream(ms, true);
 
             // savefilepath is kept in a member so other code can find the last saved picture.
-            savefilepath = log_path_St + "\\" + savefilename;
+            savefilepath = log_path_St + "/" + savefilename;
             //Bitmapの保存
             retImage.Save(savefilepath);
 

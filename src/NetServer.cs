@@ -473,7 +473,7 @@ namespace MILANOR
             //log.iniの読み込み
             try
             {
-                String iniPath = Application.StartupPath + "\\log.ini";
+                String iniPath = Application.StartupPath + "/log.ini";
 
                 if (System.IO.File.Exists(iniPath))
                 {
@@ -527,7 +527,7 @@ namespace MILANOR
             //display.iniの読み込み
             try
             {
-                String iniPath = Application.StartupPath + "\\display.ini";
+                String iniPath = Application.StartupPath + "/display.ini";
                 if (System.IO.File.Exists(iniPath))
                 {
                     string[] strText = System.IO.File.ReadAllLines(iniPath, Encoding.Default);
@@ -718,6 +718,7 @@ namespace MILANOR
             // The prompt appears only when the diagram has commands and they differ from the last
             // saved list. Answering No cancels the close, but the log-deletion question below is
             // still asked.
+            Create_Save_List();
             if (Get_Com_Count() > 0 && !Check_SaveFile(Save_List))
             {
                 System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show(

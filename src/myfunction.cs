@@ -181,4 +181,18 @@ public class MyFunction
         {
         }
     }
+
+    /// <summary>
+    /// ファイルを既定のアプリで開きます。Mono（Linux）は実行ファイルでないファイルを開けないので、xdg-openに渡します。
+    /// </summary>
+    public static System.Diagnostics.Process Open_File(string path)
+    {
+        if (Environment.OSVersion.Platform != PlatformID.Unix)
+        {
+            return System.Diagnostics.Process.Start(path);
+        }
+        System.Diagnostics.ProcessStartInfo info = new System.Diagnostics.ProcessStartInfo("xdg-open", "\"" + path + "\"");
+        info.UseShellExecute = false;
+        return System.Diagnostics.Process.Start(info);
+    }
 }
