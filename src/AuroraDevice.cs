@@ -27,16 +27,16 @@ namespace MILANOR
     }
 
     /// <summary>
-    /// The USB HID unit (オーロラクロック) through HidSharp. Every event is raised on the thread that
+    /// The USB HID unit through HidSharp. Every event is raised on the thread that
     /// created the component (the UI thread), by Post to the SynchronizationContext found there.
     /// </summary>
     public class AuroraDevice : Component
     {
-        // The code names no VID/PID. The unit is recognised by its HID product string: a product
-        // name starting with Family is the unit (IsPresent); the exact name Model is the current
-        // product オーロラクロック２, for which get_old() is true (false means an older product).
-        public const string Family = "Aurora Clock";
-        public const string Model = "Aurora Clock 2";
+        // The code names no VID/PID. The unit is recognised by its HID product string, taken from the
+        // names the form's messages use: a product name starting with Family is the unit (IsPresent);
+        // the exact name Model is the current unit, for which get_old() is true (false means an older one).
+        public const string Family = "オーロラクロック";
+        public const string Model = "オーロラクロック２";
 
         // The device list searched: HidSharp's DeviceList.Local unless a stand-in list is handed in
         // here before the component is created (stubs/).
