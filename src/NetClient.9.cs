@@ -25,7 +25,7 @@ namespace MILANOR
 
         private void 元に戻すToolStripMenuItem_Click(object sender, EventArgs e)
         {
-            if (Undo_List.Count == 0)
+            if (Undo_List.Count == 0 || (Undo_List.Count == 1 && Undo_List[0] == "20=0"))
             { }
             else
             {

@@ -352,7 +352,7 @@ namespace MILANOR
         //////////////////////////////////////////////////////////元に戻す
         private void 元に戻すToolStripMenuItem_Click(System.Object sender, System.EventArgs e)
         {
-            if (Undo_List.Count == 0)
+            if (Undo_List.Count == 0 || (Undo_List.Count == 1 && Undo_List[0] == "20=0"))
             {
 
             }
@@ -405,7 +405,7 @@ namespace MILANOR
                             }
                             // The current state of the slot is saved before it is overwritten.
                             // This collects the data for the matching redo record.
-                            old_data = Com_Info[Access_Routine, int.Parse(Str_Word3[0])].No + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].Command_Name + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].x + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].y + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].Before_No + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].Next_No + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].Next_No2 + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].Para;
+                            old_data = Str_Word3[0] + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].Command_Name + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].x + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].y + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].Before_No + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].Next_No + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].Next_No2 + "-" + Com_Info[Access_Routine, int.Parse(Str_Word3[0])].Para;
 
                             if (new_dat == "")
                             {
@@ -443,10 +443,10 @@ namespace MILANOR
 
                         }
 
-                        // For 1, 2 and 7 the original record is reused for redo, because it
-                        // already holds the block data that redo needs. Other types store the
+                        // For 1 and 7 the original record is reused for redo, because it
+                        // already holds the block data that redo needs. Other types (2 too) store the
                         // state that was just replaced.
-                        if (st == "1" || st == "2" || st == "7")
+                        if (st == "1" || st == "7")
                         {
                             Repair_List.Add(Str);
                         }
@@ -526,9 +526,9 @@ namespace MILANOR
                                 new_dat = new_dat + "/" + old_data;
                             }
 
-                            // Type 2 restored blocks on undo, so redo empties those slots again.
-                            // Types 1 and 7 rewrite the saved blocks from the record.
-                            if (st == "2" )
+                            // Slots recorded empty (a delete undone) are emptied again; the others,
+                            // the neighbours of a delete too, are rewritten from the record.
+                            if (Str_Word3[1] == "")
                             {
                                 Com_Info[Access_Routine, int.Parse(Str_Word3[0])].No = 0;
                                 Com_Info[Access_Routine, int.Parse(Str_Word3[0])].Command_Name = null;
@@ -553,9 +553,9 @@ namespace MILANOR
 
                         }
 
-                        // For 1, 2 and 7 the same record goes back onto the undo list, keeping
+                        // For 1 and 7 the same record goes back onto the undo list, keeping
                         // undo and redo symmetric.
-                        if (st == "1" || st == "2" || st == "7")
+                        if (st == "1" || st == "7")
                         {
                             Undo_List.Add(Str);
                         }

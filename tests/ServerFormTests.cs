@@ -34,12 +34,14 @@ namespace MILANOR.Tests
 
         public void Dispose()
         {
+            closer.Dispose();
             if (client != null) client.Close();
             if (form != null && !form.IsDisposed)
             {
                 C<UDPSocketClient>("server").Close();
                 form.Dispose();
             }
+            foreach (Report r in Application.OpenForms.OfType<Report>().ToList()) r.Dispose();
         }
 
         static IEnumerable<Control> All(Control c)
@@ -47,20 +49,82 @@ namespace MILANOR.Tests
             return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
         }
 
-        // 次に開く確認やファイルの画面に、利用者の代わりに答える（fileがあればその名前で保存する）
-        static void Answer(DialogResult result, string file = null)
+        // 確認とファイルの画面に、利用者の代わりに答える（fileがあればその名前を入れる）
+        DialogResult answer = DialogResult.Yes;
+        string fileAnswer;
+        readonly List<string> boxes = new List<string>();
+        readonly Timer closer = new Timer { Interval = 50 };
+
+        public ServerFormTests()
         {
-            Timer timer = new Timer { Interval = 100 };
-            timer.Tick += (s, e) =>
+            closer.Tick += (s, e) =>
             {
-                Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Modal);
-                if (dialog == null) return;
-                timer.Dispose();
-                if (file == null) { dialog.DialogResult = result; return; }
-                All(dialog).OfType<ComboBox>().First(c => c.DropDownStyle == ComboBoxStyle.DropDown).Text = file;
-                All(dialog).OfType<Button>().First(b => b.Text.Contains("Save") || b.Text.Contains("保存")).PerformClick();
+                foreach (Form d in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
+                {
+                    boxes.Add(TestUtil.Get<string>(d, "msgbox_text"));
+                    d.DialogResult = answer;
+                }
+                if (form == null || fileAnswer == null) return;
+                foreach (FileDialog fd in new FileDialog[] { C<SaveFileDialog>("saveFileDialog1"), C<OpenFileDialog>("openFileDialog1") })
+                {
+                    ComboBox name = TestUtil.Get<ComboBox>(fd, "fileNameComboBox");
+                    if (name.FindForm() == null || !name.FindForm().Visible) continue;
+                    name.Text = fileAnswer;
+                    fileAnswer = null;
+                    TestUtil.Get<Button>(fd, "openSaveButton").PerformClick();
+                }
             };
-            timer.Start();
+            closer.Start();
+        }
+
+        void Answer(DialogResult result, string file = null) { answer = result; fileAnswer = file; }
+
+        object Do(string handler, object sender, EventArgs e = null) { return TestUtil.Call(form, handler, sender, e ?? EventArgs.Empty); }
+
+        void Click(string item) { C<ToolStripMenuItem>(item).PerformClick(); }
+
+        string Com(int i, string field)
+        {
+            object c = C<Array>("Com_Info").GetValue(0, i);
+            return Convert.ToString(c.GetType().GetField(field).GetValue(c));
+        }
+
+        // パレットの命令を (x,y) にドロップし、置かれたブロックを返す
+        PictureBox Drop(string no, int x, int y)
+        {
+            PictureBox icon = C<PictureBox>("DragImage" + no), panel = C<PictureBox>("DropPanel");
+            Do("DragImage0_MouseDown", icon, new MouseEventArgs(MouseButtons.None, 1, 0, 0, 0));
+            System.Drawing.Point p = panel.PointToScreen(new System.Drawing.Point(x, y));
+            Do("DropPanel_DragDrop", panel, new DragEventArgs(new DataObject(DataFormats.Bitmap, icon.Image), 0, p.X, p.Y, DragDropEffects.All, DragDropEffects.Copy));
+            return C<PictureBox[]>("Drop_Image")[C<int>("Access_Image_No")];
+        }
+
+        void Mouse(PictureBox b, string what, int x, int y) { Do("Drop_Image" + what, b, new MouseEventArgs(MouseButtons.Left, 1, x, y, 0)); }
+
+        // a の下端中央（second なら右端中央の分岐）から b へ矢印を引く
+        void Link(PictureBox a, PictureBox b, bool second = false)
+        {
+            Mouse(a, "MouseDown", second ? a.Width - 10 : a.Width / 2, second ? a.Height / 2 : a.Height - 5);
+            Mouse(a, "MouseMove", b.Left - a.Left + 30, b.Top - a.Top + 20);
+            Mouse(a, "MouseUp", b.Left - a.Left + 30, b.Top - a.Top + 20);
+        }
+
+        // ブロックをクリックして横のパネルで種類（と入力欄）を選び、OKを押す
+        void SetPara(PictureBox b, int kind, string text = null)
+        {
+            Mouse(b, "MouseDown", 10, 10);
+            Mouse(b, "MouseUp", 10, 10);
+            Do("Drop_Image_Click", b);
+            C<ComboBox>("Command_Kind_Combo").SelectedIndex = kind;
+            if (text != null) C<TextBox[]>("Para_Edit")[0].Text = text;
+            Do("OK_Button_Click", C<Button>("OK_Button"));
+        }
+
+        PictureBox[] Chain(params string[] nos)
+        {
+            PictureBox[] b = nos.Select((n, i) => Drop(n, 20, 20 + i * 100)).ToArray();
+            for (int i = 1; i < b.Length; i++) Link(b[i - 1], b[i]);
+            return b;
         }
 
         string Wait(string prefix)
@@ -86,6 +150,153 @@ namespace MILANOR.Tests
             C<TabControl>("tabControl2").SelectedIndex = 1;
             Assert.Equal(mode == "3" ? 1 : 0, lists.SelectedIndex);
             Assert.Equal(mode == "3" ? 1 : 0, C<TabControl>("tabControl2").SelectedIndex);
+        }
+
+        [Fact]
+        public void DropLinkAndParameters_BuildTheRelayProgram()
+        {
+            Open("3");
+            PictureBox[] b = { Drop("50", 20, 20), Drop("54", 20, 120), Drop("52", 20, 220), Drop("52", 220, 220), Drop("51", 20, 320) };
+            Link(b[0], b[1]);
+            Link(b[1], b[2]);
+            Link(b[1], b[3], true);   // 条件に合わない時の分岐
+            Link(b[2], b[4]);
+            Link(b[3], b[4]);
+            Assert.Equal("2,3", Com(4, "Before_No"));
+            SetPara(b[1], 2);          // 登録ワードを含む？
+            SetPara(b[3], 1, "だめ");  // 禁止ワードエラーを返す
+            Assert.Equal("1,だめ,0,0,0,0", Com(3, "Para"));
+            Assert.StartsWith("3=3-m_message-220-220-1-4--0,0,0,0,0,0", C<List<string>>("Undo_List").Last());
+            Click("セットtoolStripMenuItem8");
+            Assert.Equal(new[] { "500", "2", "542", "5", "7", "520", "10", "521", "だめ", "10", "501" }, C<List<string>>("Command_List"));
+        }
+
+        [Fact]
+        public void ContextMenuUndoRedoAndActivityView_EditTheProgram()
+        {
+            Open("3");
+            PictureBox[] b = Chain("50", "54", "52", "51");
+            Link(b[1], b[3], true);
+            Mouse(b[2], "MouseDown", 10, 10);
+            Click("コピーToolStripMenuItem");
+            Click("貼り付けToolStripMenuItem");
+            Assert.Equal("m_message", Com(4, "Command_Name"));
+            Assert.Equal("120,270", Com(4, "x") + "," + Com(4, "y"));
+            C<List<string>>("Click_No").AddRange(new[] { "1", "4" });
+            Click("右揃えToolStripMenuItem");
+            Assert.Equal("120", Com(1, "x"));
+            C<List<string>>("Click_No").Clear();
+            Mouse(b[1], "MouseDown", 10, 10);
+            Click("命令の削除ToolStripMenuItem");
+            Assert.Equal("", Com(1, "Command_Name"));
+            Assert.Equal("", Com(0, "Next_No"));
+            Assert.Equal("2", Com(3, "Before_No"));
+            Click("元に戻すToolStripMenuItem");
+            Assert.Equal("2-3", Com(1, "Next_No") + "-" + Com(1, "Next_No2"));
+            Assert.Equal("2,1", Com(3, "Before_No"));
+            Click("やり直すToolStripMenuItem");   // 消すのは選んだ命令だけで、つながっていた命令は残る
+            Assert.Equal(",m_start,m_message,m_end", string.Join(",", new[] { 1, 0, 2, 3 }.Select(i => Com(i, "Command_Name"))));
+            Assert.Equal("2", Com(3, "Before_No"));
+            Click("元に戻すToolStripMenuItem");
+            ToolStripMenuItem view = C<ToolStripMenuItem>("アクティビティ図ToolStripMenuItem");
+            view.PerformClick();
+            Assert.True(view.Checked);
+            Assert.Equal(MyFunction.Graphic_Width("m_if", Com(1, "Para")), C<PictureBox[]>("Drop_Image")[1].Image.Width);
+        }
+
+        [Fact]
+        public void ServerMode_WritesTheLogFilesAndSendsTheLogFolder()
+        {
+            string dir = Path.Combine(Path.GetTempPath(), "milanor_srvlog" + Port), teacher = dir + "_t", ini = Application.StartupPath + "/log.ini";
+            foreach (string d in new[] { dir, teacher }) if (Directory.Exists(d)) Directory.Delete(d, true);
+            Directory.CreateDirectory(dir);
+            File.WriteAllText(MyFunction.Base_Folder_Name() + "setup.ini", DateTime.Now.ToString("yyyy/MM/dd/HH") + "/ログの保存先=" + dir);
+            File.WriteAllText(ini, "shareAddress=" + teacher);
+            try { Open("3"); } finally { File.Delete(ini); }
+            Chain("50", "52", "51");
+            Click("セットtoolStripMenuItem8");
+            C<TabControl>("tabControl2").SelectedIndex = 1;
+            CheckBox server = C<CheckBox>("servercheckBox");
+            server.Checked = true;
+            Do("servercheckBox_Click", server);
+            Assert.Equal(dir, C<TextBox>("logpathtextBox").Text);
+            new UDPSocketClient().Send("127.0.0.1", 2345, "MSG CLIENT_A 3,12:00:00,送信,未読,127.0.0.1,127.0.0.1,127.0.0.2,太郎,文字/False//1/0///こんにちは/9/7/6");
+            Assert.EndsWith(",太郎,信号/False//1/0///" + dir + "/文字/こんにちは", Wait("MSG CLIENT_B "));
+            System.Text.Encoding sjis = System.Text.Encoding.GetEncoding("shift_jis");
+            string[] Lines(string file) => File.ReadAllLines(file, sjis).Select(l => l.Split(',')[2]).ToArray();
+            Assert.Equal(new[] { "送信" }, Lines(dir + "/127001.sflog"));
+            Assert.Equal(new[] { "受信" }, Lines(dir + "/127002.sflog"));
+            Assert.Equal(new[] { "送信", "サーバー" }, Lines(teacher + "/127001.logt"));
+            Assert.Equal(new[] { "受信" }, Lines(teacher + "/127002.logt"));
+            lock (got) got.Clear();
+            Click("メッセージ送信ToolStripMenuItem");
+            C<ListView>("listView2").Items[0].Selected = true;   // 端末リストに登録された送信元
+            C<Button>("logbtn").PerformClick();
+            Assert.Equal("MSG HOST ,,,,,,,サーバー,ログ///////" + dir, Wait("MSG HOST "));
+        }
+
+        [Fact]
+        public void ReadLog_BringsASavedLogBackIntoTheView()
+        {
+            Open("5");
+            TestUtil.Call(form, "Log_Add", "プログラムセット");
+            foreach (bool encrypted in new[] { false, true })
+            {
+                string csv = Path.Combine(Path.GetTempPath(), "milanor_serverlog" + Port + encrypted + ".csv");
+                File.Delete(csv);
+                C<CheckBox>("enc_checkBox").Checked = encrypted;
+                Answer(DialogResult.OK, csv);
+                C<Button>("LogSave_btn").PerformClick();
+                Answer(DialogResult.Yes, csv);   // 今のログを破棄して読み込む
+                Click("ログの読み込みToolStripMenuItem");
+                Assert.Equal(1, C<TextBox>("logTextBox").Lines.Count(l => l.EndsWith("　プログラムセット")));
+                Assert.Equal(2, C<List<string>>("Log_List_CSV").Count);
+                Assert.EndsWith(",プログラムセット", C<List<string>>("Log_List_CSV")[1]);
+            }
+            Assert.Equal(new[] { "ログを破棄して読み込みします。よろしいですか？", "ログを破棄して読み込みします。よろしいですか？" }, boxes);
+        }
+
+        [Fact]
+        public void Report_SavesTheProgramPictureAndOpensTheReport()
+        {
+            Open("3");
+            string pic = MyFunction.Base_Folder_Name() + "Report/Server.jpg";
+            Click("レポート作成ToolStripMenuItem");
+            Assert.Equal("プログラムがない為レポート作成出来ません。", boxes.Single());
+            Chain("50", "52", "51");
+            Click("レポート作成ToolStripMenuItem");
+            Assert.True(File.Exists(pic));
+            Assert.Equal(6, Application.OpenForms.OfType<Report>().Single().Print_Mode);
+        }
+
+        [Fact]
+        public void SaveAsThenSave_AndDeleteAll()
+        {
+            Open("3");
+            Chain("50", "52", "51");
+            string path = Path.Combine(Path.GetTempPath(), "milanor_srvsave" + Port + ".sfnet"), saved = path.Replace(".sfnet", "(ネット).sfnet");
+            File.Delete(saved);
+            Answer(DialogResult.OK, path);
+            Click("名前を付けて保存ToolStripMenuItem");
+            Assert.EndsWith(saved, form.Text);
+            Assert.Equal("20=0", C<List<string>>("Undo_List").Last());
+            C<TabControl>("tabControl1").SelectedIndex = 1;
+            C<TextBox>("Bantextbox").Text = "ばか";
+            C<Button>("button3").PerformClick();
+            Click("上書き保存ToolStripMenuItem");   // 同じファイルへ、ダイアログなしで
+            Assert.Equal(new[] { "SERVER3", "BAN", "ばか,部分一致", "BAN_END" }, File.ReadAllLines(saved, System.Text.Encoding.Default).Take(4));
+            Answer(DialogResult.No);
+            Click("プログラム全削除ToolStripMenuItem");
+            Assert.Equal(3, TestUtil.Call(form, "Get_Com_Count"));
+            Answer(DialogResult.Yes);
+            Click("プログラム全削除ToolStripMenuItem");
+            Assert.Equal(0, TestUtil.Call(form, "Get_Com_Count"));
+            Assert.Empty(C<PictureBox>("DropPanel").Controls);
+            Assert.Empty(C<ListView>("listView_kinsi").Items);
+            Assert.Equal(2, boxes.Count(x => x == "プログラムを全て消去します。よろしいですか？"));
+            Click("上書き保存ToolStripMenuItem");
+            Click("元に戻すToolStripMenuItem");   // 保存の印しか無い時は何もしない
+            Assert.Equal(new[] { "20=0" }, C<List<string>>("Undo_List"));
         }
 
         [Fact]

@@ -160,6 +160,39 @@ namespace MILANOR.Tests
             Assert.Contains("エラーメッセージ（禁止ワード）", Log);
         }
 
+        // パスワード1234を設定してから条件を調べ、合えば送信先へ中継し、合わなければ「不可」のエラーを返す
+        [Theory]
+        [InlineData("2,0,0,0,0,0", "太郎", "", "宿題です", "MSG CLIENT_B ")]        // 登録ワードを含む
+        [InlineData("6,0,0,0,0,0", "太郎", "9999", "こんにちは", "MSG ERR ")]     // パスワードが一致しない
+        [InlineData("5,0,0,0,0,0", "太郎", "", "こんにちは", "MSG CLIENT_B ")]      // 0時0分より後
+        [InlineData("14,127.0.0.9,0,0,0,0", "太郎", "", "こんにちは", "MSG ERR ")]  // 設定したアドレスではない
+        [InlineData("20,0,0,0,0,0", "", "", "こんにちは", "MSG ERR ")]            // 名前を登録していない
+        public void Relay_FollowsTheConditionOfTheSetProgram(string ifPara, string name, string password, string text, string answer)
+        {
+            Open("3");
+            DropAndSet(Sfnet("3", new[] { "REGIST", "宿題,部分一致", "REGIST_END" }, new[] {
+                "0-m_start-40-20--1--0,0,0,0,0,0", "1-m_pass-40-60-0-2--0,1234,0,0,0,0", "2-m_if-40-100-1-3-4-" + ifPara,
+                "3-m_message-40-180-2-5--0,0,0,0,0,0", "4-m_message-200-180-2-5--6,不可,0,0,0,0", "5-m_end-40-260-3,4---0,0,0,0,0,0" }));
+            Send("3,12:00:00,送信,未読,127.0.0.1,127.0.0.1,127.0.0.1," + name + ",文字/False//1/0/" + password + "//" + text + "/9/7/6");
+            string sent = Wait(answer);
+            Assert.EndsWith(answer == "MSG ERR " ? ",エラー/False//1/0/" + password + "//不可/9/7/" : "," + name + ",文字/False//1/0/" + password + "//" + text + "/9/7/6", sent);
+        }
+
+        [Fact]
+        public void Relay_ForwardsToAnotherServer_AndPassesItsAnswerBack()
+        {
+            Open("3");
+            DropAndSet(Sfnet("3", new string[0], new[] { "0-m_start-40-20--1--0,0,0,0,0,0",
+                "1-m_message-40-100-0-2--7,127.0.0.1,0,0,0,0", "2-m_end-40-180-1---0,0,0,0,0,0" }));
+            Send("3,12:00:00,送信,未読,127.0.0.1,127.0.0.3,127.0.0.2,太郎,文字/False//1/0///こんにちは/9/7/6");
+            string forwarded = Wait("MSG CLIENT_S ");   // 経由したサーバーを5番目の項目に足して送る
+            Assert.Equal("MSG CLIENT_S 3,12:00:00,送信,未読,127.0.0.1,127.0.0.3/127.0.0.1,127.0.0.2,太郎,文字/False//1/0///こんにちは/9/7/6", forwarded);
+            Assert.Contains("サーバー(127.0.0.1)へ送信：こんにちは", Log);
+            lock (got) got.Clear();
+            new UDPSocketClient().Send("127.0.0.1", 2345, forwarded.Replace("MSG CLIENT_S ", "MSG HOST_S "));
+            Assert.Equal("MSG HOST 3,12:00:00,送信,未読,127.0.0.1,127.0.0.3,127.0.0.2,,文字/False//1/0///こんにちは/9/7/6", Wait("MSG HOST"));
+        }
+
         [Fact]
         public void Relay_AnswersAWrongModeOnlyInTheLog()
         {
