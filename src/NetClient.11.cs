@@ -21,10 +21,13 @@ namespace MILANOR
                 {
                     //ファイルの存在チェック
                     string filename = IPLabel.Text.Replace(".", "") + ".sflog";
-                    string path = data_tmp2[7] + "/" + filename;
+                    // 保存先のフォルダ名自体が'/'を含むことがある（信号は後に種類と本文が続く）
+                    string path = string.Join("/", data_tmp2, 7, data_tmp2.Length - (data_tmp2[0] == "信号" ? 9 : 7)) + "/" + filename;
+                    // サーバーはログをshift_jisで書く
+                    System.Text.Encoding sjis = System.Text.Encoding.GetEncoding("shift_jis");
                     if (System.IO.File.Exists(path))
                     {
-                        string[] readStr_tmp = System.IO.File.ReadAllLines(path, System.Text.Encoding.Default);
+                        string[] readStr_tmp = System.IO.File.ReadAllLines(path, sjis);
                         display_List.Clear();
                         for (int i = 0; i < readStr_tmp.Length; i++)
                         {
@@ -36,17 +39,15 @@ namespace MILANOR
                                 wk_st = MyFunction.change_Array_Data(wk_st, '/', 9, recieve_fontcolor);
                                 wk_st = MyFunction.change_Array_Data(wk_st, '/', 10, recieve_backcolor);
                                 readStr_tmp[i] = MyFunction.change_Array_Data(readStr_tmp[i], ',', 8, wk_st);
-                                File_Read_Write.File wk_File = new File_Read_Write.File();
-                                wk_File.File_Save(readStr_tmp, path);
+                                System.IO.File.WriteAllLines(path, readStr_tmp, sjis);
                             }
                             display_List.Add(readStr_tmp[i]);
                         }
                         networkMode = 2;
                         disp_MessagepictureBox();
 
-                        File_Read_Write.File File_Save = new File_Read_Write.File();
                         string[] writeStr_tmp = display_List.ToArray();
-                        File_Save.File_Save(writeStr_tmp, path);
+                        System.IO.File.WriteAllLines(path, writeStr_tmp, sjis);
 
                     }
                 }

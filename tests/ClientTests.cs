@@ -511,5 +511,138 @@ namespace MILANOR.Tests
             Assert.Equal(new[] { "400", "3", "401", "437", "12", "30", "2", "8", "412", "2" }, code);
             Assert.Equal(new[] { "3,2", "2,1", "8,3", "2,1" }, Get<List<string>>("Jikko_Address_List"));
         }
+        // 受信プログラムを Com_Info[1,*] に置いて受信登録する。各要素は "命令名:Para:次:次2"（Para 空は全て0）
+        void Register(params string[] coms)
+        {
+            for (int i = 0; i < coms.Length; i++)
+            {
+                string[] c = coms[i].Split(':');
+                SetCom(i, c[0], c[2], c[3], c[1] == "" ? "0,0,0,0,0,0" : c[1], 1);
+            }
+            Do("recieve_btn_Click", Get<Button>("recieve_btn"));
+            Assert.NotEqual("", Get<Label>("label22").Text);
+        }
+
+        // 相手（ip）から時刻 12:00:00 の記録を1件、フォームの受信ポートへ送る
+        void Arrive(string host, string msg, string ip = "127.0.0.1")
+        {
+            new UDPSocketClient().Send("127.0.0.1", Port, "MSG " + host + " " + f.peopleCount + ",12:00:00,送信,未読," + ip + ",127.0.0.1,127.0.0.1,花子," + msg);
+        }
+
+        List<string> Shown(int n)
+        {
+            List<string> shown = Get<List<string>>("display_List");
+            Assert.True(TestUtil.WaitFor(() => shown.Count == n));
+            return shown;
+        }
+
+        // 送信元への返信（HOST）を別のポートで受け取る（フォームは Port で受信したまま）
+        void Echoes()
+        {
+            TestUtil.Set(f, "MYPORT", Port + 1);
+            listener = new UDPSocketClient();
+            listener.ReceivedData += (d, ep) => { lock (got) got.Add(d); };
+            listener.Listen(Port + 1);
+        }
+
+        int[] Box(int i) { return Get<List<string>>("coordinate_List")[i].Split(',').Select(int.Parse).ToArray(); }
+
+        Color Pixel(int x, int y) { return ((Bitmap)Get<PictureBox>("MessagepictureBox").Image).GetPixel(x, y); }
+
+        [Theory]
+        [InlineData("0", "0", false)]            // 0時0分より前
+        [InlineData("1", "0", true)]             // 0時0分以降
+        [InlineData("2", "0", true)]             // 重要
+        [InlineData("3", "0", false)]            // 重要でない
+        [InlineData("4", "0", true)]             // 起動から0分以上
+        [InlineData("5", "0", false)]            // 起動から0分未満
+        [InlineData("6", "127.0.0.1", true)]     // 送信元が127.0.0.1
+        [InlineData("7", "127.0.0.1", false)]    // 送信元が127.0.0.1でない
+        [InlineData("8", "0", false)]            // エラー
+        [InlineData("9", "0", true)]             // エラーでない
+        public void ReceiveIf_TakesTheBranchOfEachCondition(string kind, string value, bool yes)
+        {
+            Open("2");
+            TestUtil.Set(f, "MYPORT", Port + 1);   // 送信元への返信は誰も待たないポートへ
+            Register("m_start_r::1:", "m_if_r:" + kind + "," + value + ",0,0,0,0:2:3", "m_font_r:0,20,0,0,0,0:3:", "m_message_r::4:", "m_end_r:::");
+            Arrive("CLIENT_A", "文字/True//1/0///やあ///");
+            Assert.Equal(yes ? "20" : "", Shown(1)[0].Split(',')[8].Split('/')[8]);
+        }
+
+        [Fact]
+        public void ReceiveProgram_PasswordSoundWaitAndColours_ShapeTheShownBubble()
+        {
+            Open("2");
+            TestUtil.Set(f, "MYPORT", Port + 1);
+            Register("m_start_r::1:", "m_pass_r:0,1234,0,0,0,0:2:", "m_sound_r:3,0,0,0,0,0:3:", "m_wait_r:0,0,0,0,0,0:4:",
+                "m_font_r:1,2,0,0,0,0:5:", "m_font_r:2,5,0,0,0,0:6:", "m_font_r:3,3,0,0,0,0:7:", "m_message_r::8:", "m_end_r:::");
+            Arrive("CLIENT_A", "文字/False//1/0///やあ///");
+            Assert.EndsWith(",花子,文字/False//1/0///やあ//2/3", Shown(1)[0]);
+            Assert.Equal("1234", Get<string>("pass_r"));
+            Assert.Empty(boxes);
+            int[] b = Box(0);
+            Assert.Equal(Color.Yellow.ToArgb(), Pixel((b[0] + b[2]) / 2, b[1] + 5).ToArgb());   // 吹き出しの色
+            Assert.Equal(Color.Aqua.ToArgb(), Pixel(b[2] + 5, b[1]).ToArgb());                 // 画面の色
+        }
+
+        [Fact]
+        public void Receive_ShowsTheStampAndAnswersTheSender()
+        {
+            Open("2");
+            Echoes();
+            Arrive("CLIENT_A", "スタンプ/False//1/0///7.png");
+            Assert.Equal("受信", Shown(1)[0].Split(',')[2]);
+            Assert.Equal(new[] { 5, 15, 55, 65 }, Box(0));
+            Assert.Equal("MSG HOST 2,12:00:00,送信,未読,127.0.0.1,127.0.0.1,127.0.0.1,,スタンプ/False//1/0///7.png", Received());
+        }
+
+        [Fact]
+        public void Receive_ReassemblesThePictureFromItsSlices_WhileOthersWait()
+        {
+            Open("2");
+            Echoes();
+            string b64;
+            using (Bitmap bmp = new Bitmap(40, 30))
+            using (MemoryStream ms = new MemoryStream())
+            {
+                bmp.Save(ms, System.Drawing.Imaging.ImageFormat.Jpeg);
+                b64 = Convert.ToBase64String(ms.ToArray());
+            }
+            int n = b64.Length / 300 + 1;
+            for (int i = 0; i < n; i++)
+            {
+                Arrive("CLIENT_A", "画像/False//1/0///a.jpg/999/" + n + "/" + i + "/message=" + b64.Substring(i * 300, Math.Min(300, b64.Length - i * 300)));
+                if (i == 0) Arrive("CLIENT_A", "文字/False//1/0///割り込み///", "127.0.0.2");
+            }
+            List<string> shown = Shown(2);
+            Assert.EndsWith(",受信,既読,127.0.0.1,127.0.0.1,127.0.0.1,花子,画像/False//1/0///a.jpg/999/" + n + "/" + (n - 1) + "/message=120000.jpg", shown[0]);
+            Assert.Contains("割り込み", shown[1]);
+            using (Bitmap pic = new Bitmap(MyFunction.Base_Folder_Name() + "120000.jpg")) Assert.Equal(new Size(40, 30), pic.Size);
+            Assert.Equal(new[] { 0, 15, 40, 45 }, Box(0));
+            Assert.Contains(",127.0.0.1,,画像/False//1/0///a.jpg/999/" + n + "/" + (n - 1) + "/message=", Received());   // 最後の切れ端で返信
+        }
+
+        [Fact]
+        public void Receive_ViaServer_ShowsItsLogInTheReceiveFont()
+        {
+            Open("3");
+            Register("m_start_r::1:", "m_font_r:0,14,0,0,0,0:2:", "m_message_r::3:", "m_end_r:::");
+            string dir = Path.Combine(Path.GetTempPath(), "client_log" + Port);   // サーバーのログの保存先
+            Directory.CreateDirectory(dir);
+            string log = Path.Combine(dir, Get<Label>("IPLabel").Text.Replace(".", "") + ".sflog");
+            Encoding sjis = Encoding.GetEncoding("shift_jis");
+            string[] lines = { "3,11:00:00,送信,未読,127.0.0.1,192.0.2.9,192.0.2.1,,文字/False//1/0///おはよう///",
+                "3,12:00:00,受信,未読,192.0.2.1,192.0.2.9,127.0.0.1,花子,文字/False//1/0///やあ///" };
+            File.WriteAllLines(log, lines, sjis);
+            Arrive("CLIENT_B", "信号/False//1/0///" + dir + "/文字/やあ", "192.0.2.1");
+            List<string> shown = Shown(2);
+            Assert.Equal(lines[0].Replace("未読", "既読"), shown[0]);
+            Assert.Equal("3,12:00:00,受信,既読,192.0.2.1,192.0.2.9,127.0.0.1,花子,文字/False//1/0///やあ/14//", shown[1]);
+            Assert.Equal(shown, File.ReadAllLines(log, sjis));
+            Assert.Equal(2, Get<List<string>>("coordinate_List").Count);
+            File.AppendAllLines(log, new[] { lines[1].Replace("12:00", "12:01") }, sjis);
+            Arrive("HOST", "ログ///////" + dir);   // サーバーの「ログ送信」
+            Assert.StartsWith("3,12:01:00,受信,既読,", Shown(3)[2]);
+        }
     }
 }
