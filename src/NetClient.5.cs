@@ -97,10 +97,10 @@ namespace MILANOR
                                     break;
                                 }
 
-                                // The undo record holds the selected blocks (Click_No), not the
-                                // target block. t5 carries on from any move record built above in
-                                // the same call.
-                                foreach (string j in Click_No)
+                                // The undo record holds the selected blocks (Click_No) and the new
+                                // and old targets, whose Before_No the link changes. t5 carries on
+                                // from any move record built above in the same call.
+                                foreach (string j in (string.Join(",", Click_No) + "," + i + "," + Com_Info[Access_Routine, Access_Image_No].Next_No).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                                 {
                                     t = Access_Routine.ToString() + "-" + Com_Info[Access_Routine, int.Parse(j)].No.ToString()
                                         + "-" + Com_Info[Access_Routine, int.Parse(j)].Command_Name + "-" + Com_Info[Access_Routine, int.Parse(j)].x.ToString()

@@ -75,14 +75,14 @@ namespace MILANOR
                         Access_Routine = int.Parse(Info[0]);
                         // This snapshot is taken before the slot is overwritten below, so it holds
                         // the state the undo is replacing. Redo uses it to put that state back.
-                        Com_Info_Element = Access_Routine + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].No.ToString() + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].Command_Name + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].x.ToString() + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].y.ToString() + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].Before_No + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].Next_No + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].Next_No2 + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].Para;
+                        Com_Info_Element = Access_Routine + "-" + Info[1] + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].Command_Name + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].x.ToString() + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].y.ToString() + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].Before_No + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].Next_No + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].Next_No2 + "-" + Com_Info[Access_Routine, int.Parse(Info[1])].Para;
                         if (Com_Info_Sum == "")
                         {
                             Com_Info_Sum = Com_Info_Element;
                         }
                         else
                         {
-                            Com_Info_Sum = Com_Info_Sum + "/" + Com_Info_Element;
+                            Com_Info_Sum = Com_Info_Element + "/" + Com_Info_Sum;
                         }
                         //Com_Info
                         if (select == "1" || select == "7")
@@ -109,10 +109,11 @@ namespace MILANOR
                         }
                     }
 
-                    // For selects 1, 2 and 7 the original entry is enough to replay the edit, so
-                    // it is pushed unchanged. For other selects the pre-undo snapshot is pushed so
-                    // redo can restore it.
-                    if (select == "1" || select == "2" || select == "7")
+                    // For selects 1 and 7 the original entry is enough to replay the edit, so
+                    // it is pushed unchanged. For other selects (2 too) the pre-undo snapshot is
+                    // pushed so redo can restore it, in reverse order, so that a slot recorded
+                    // twice ends at its first snapshot.
+                    if (select == "1" || select == "7")
                     {
                         Repair_List.Add(wind);
                     }
@@ -185,12 +186,12 @@ namespace MILANOR
                         }
                         else
                         {
-                            Com_Info_Sum = Com_Info_Sum + "/" + Com_Info_Element;
+                            Com_Info_Sum = Com_Info_Element + "/" + Com_Info_Sum;
                         }
 
-                        // On redo only select 2 empties the slot. Selects 1 and 7, which undo
-                        // emptied, get their stored values written back here.
-                        if (select == "2")
+                        // Slots recorded empty (a delete undone) are emptied again; the others,
+                        // the neighbours of a delete too, get their stored values written back here.
+                        if (Info[2] == "")
                         {
                             Com_Info[Access_Routine, int.Parse(Info[1])].No = 0;
                             Com_Info[Access_Routine, int.Parse(Info[1])].Command_Name = null;
@@ -214,9 +215,9 @@ namespace MILANOR
                         }
                     }
 
-                    // This mirrors undo: selects 1, 2 and 7 go back unchanged, and other selects
-                    // push the state they replaced.
-                    if (select == "1" || select == "2" || select == "7")
+                    // This mirrors undo: selects 1 and 7 go back unchanged, and other selects
+                    // push the state they replaced (in reverse order, as undo does).
+                    if (select == "1" || select == "7")
                     {
                         Undo_List.Add(wind);
                     }

@@ -246,6 +246,48 @@ namespace MILANOR.Tests
             Assert.NotNull(Get<PictureBox[]>("Drop_Image")[1]);
         }
 
+        // 開始→ブロック→ブロック→終了の真ん中を消す：やり直しで消えるのはそのブロックだけ
+        [Fact]
+        public void RedoOfADelete_EmptiesOnlyTheDeletedBlock()
+        {
+            Open("5");
+            Mouse(Chain("80", "82", "83", "81")[2], "MouseDown", 10, 10);
+            Click("命令の削除ToolStripMenuItem");
+            Click("元に戻すToolStripMenuItem");
+            Assert.Equal("2", Com(1, "Next_No"));
+            Click("やり直すToolStripMenuItem");
+            Assert.Equal(new[] { "start", "server", "", "end" }, Enumerable.Range(0, 4).Select(i => Com(i, "Command_Name")));
+            Assert.Equal("", Com(1, "Next_No") + Com(3, "Before_No"));
+        }
+
+        // 1 と 3 の矢印を消す：共通の隣 2 は記録に二度入るが、やり直しと元に戻すで正しい状態になる
+        [Fact]
+        public void UndoAndRedo_OfAnUnlinkOfTwoBlocksWithACommonNeighbour()
+        {
+            Open("5");
+            Chain("80", "82", "83", "82", "81");
+            Get<List<string>>("Click_No").AddRange(new[] { "1", "3" });
+            Click("矢印を消すToolStripMenuItem");
+            Click("元に戻すToolStripMenuItem");
+            Click("やり直すToolStripMenuItem");
+            Assert.Equal("", Com(2, "Before_No"));
+            Click("元に戻すToolStripMenuItem");
+            Assert.Equal("1", Com(2, "Before_No"));
+        }
+
+        // 開始の矢印を 1 から 2 へ付け替えて元に戻す：両方の行き先の Before_No も戻る
+        [Fact]
+        public void UndoAndRedo_OfALink_RestoreTheTargetsBeforeNo()
+        {
+            Open("5");
+            PictureBox[] b = Chain("80", "82", "81");
+            Link(b[0], b[2]);
+            Click("元に戻すToolStripMenuItem");
+            Assert.Equal(new[] { "1", "0", "1" }, new[] { Com(0, "Next_No"), Com(1, "Before_No"), Com(2, "Before_No") });
+            Click("やり直すToolStripMenuItem");
+            Assert.Equal(new[] { "2", "", "1,0" }, new[] { Com(0, "Next_No"), Com(1, "Before_No"), Com(2, "Before_No") });
+        }
+
         [Fact]
         public void SaveAsThenReopen_ByMenuAndByDrop_RestoresTheProgram()
         {
