@@ -12,12 +12,6 @@ namespace MILANOR.Tests
     /// </summary>
     public class ResourceTests
     {
-        static string Beside(string path)
-        {
-            // テストランナーの下ではStartupPathがランナーの場所になるので、テストdllの横で確かめる
-            return Path.Combine(AppDomain.CurrentDomain.BaseDirectory, path.Substring(Application.StartupPath.Length).TrimStart('/', '\\').Replace('\\', '/'));
-        }
-
         static IEnumerable<Control> All(Control c)
         {
             return c.Controls.Cast<Control>().SelectMany(x => new[] { x }.Concat(All(x)));
@@ -40,7 +34,7 @@ namespace MILANOR.Tests
                         ci.GetType().GetField("Para").SetValue(ci, para);
                         info.SetValue(ci, 0, 0);
                         view.Checked = activity;
-                        string file = Beside((string)TestUtil.Call(form, "Change_Image", 0, 0));
+                        string file = (string)TestUtil.Call(form, "Change_Image", 0, 0);
                         if (!File.Exists(file)) missing.Add(c.Name + " " + file);
                     }
             return missing;
@@ -66,9 +60,9 @@ namespace MILANOR.Tests
             List<string> files = new List<string> { "Img/Sample/0.jpg", "Help/Help2人.pdf", "Help/Help3人クライアント.pdf", "Help/Help3人サーバー.pdf", "Help/Helpプログラム.pdf" };
             for (int i = 0; i < stamps; i++) files.Add("Img/illust/" + i + ".png");
             for (int i = 0; i < 10; i++) files.Add("Img/sound/" + i + ".wav");   // 音の命令950～959
-            Assert.Empty(files.Where(f => !File.Exists(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, f))));
+            Assert.Empty(files.Where(f => !File.Exists(Path.Combine(Application.StartupPath, f))));
             // 受信した音はSoundPlayerで鳴らすので、読める形式であること
-            new System.Media.SoundPlayer(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "Img/sound/0.wav")).Load();
+            new System.Media.SoundPlayer(Path.Combine(Application.StartupPath, "Img/sound/0.wav")).Load();
         }
     }
 }
