@@ -882,8 +882,8 @@ namespace MILANOR
                             break;  // スタートにはつけられない
                         }
 
-                        // パーツリストに操作を記録
-                        foreach (string ClickNo in Click_No)
+                        // パーツリストに操作を記録 (選んだパーツと、Before_Noが変わる新旧の接続先)
+                        foreach (string ClickNo in (string.Join(",", Click_No) + "," + i + "," + Com_Info[Access_Routine, Access_Image_No].Next_No).Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries))
                         {
                             div = Com_Info[Access_Routine, int.Parse(ClickNo)].No.ToString() + "-" + Com_Info[Access_Routine, int.Parse(ClickNo)].Command_Name + "-" + Com_Info[Access_Routine, int.Parse(ClickNo)].x.ToString() + "-" + Com_Info[Access_Routine, int.Parse(ClickNo)].y.ToString() + "-" + Com_Info[Access_Routine, int.Parse(ClickNo)].Before_No + "-" + Com_Info[Access_Routine, int.Parse(ClickNo)].Next_No + "-" + Com_Info[Access_Routine, int.Parse(ClickNo)].Next_No2 + "-" + Com_Info[Access_Routine, int.Parse(ClickNo)].Para;
                             if (allpara == "")

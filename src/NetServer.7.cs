@@ -413,7 +413,7 @@ namespace MILANOR
                             }
                             else
                             {
-                                new_dat = new_dat + "/" + old_data;
+                                new_dat = old_data + "/" + new_dat;
                             }
 
                             // Types 1 and 7 added blocks, so undoing them empties the slots. Every
@@ -445,7 +445,8 @@ namespace MILANOR
 
                         // For 1 and 7 the original record is reused for redo, because it
                         // already holds the block data that redo needs. Other types (2 too) store the
-                        // state that was just replaced.
+                        // state that was just replaced, in reverse order, so that a slot recorded
+                        // twice ends at its first state.
                         if (st == "1" || st == "7")
                         {
                             Repair_List.Add(Str);
@@ -523,7 +524,7 @@ namespace MILANOR
                             }
                             else
                             {
-                                new_dat = new_dat + "/" + old_data;
+                                new_dat = old_data + "/" + new_dat;
                             }
 
                             // Slots recorded empty (a delete undone) are emptied again; the others,
@@ -554,7 +555,8 @@ namespace MILANOR
                         }
 
                         // For 1 and 7 the same record goes back onto the undo list, keeping
-                        // undo and redo symmetric.
+                        // undo and redo symmetric; other types push the state they replaced
+                        // (in reverse order, as undo does).
                         if (st == "1" || st == "7")
                         {
                             Undo_List.Add(Str);

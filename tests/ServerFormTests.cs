@@ -204,6 +204,42 @@ namespace MILANOR.Tests
             Assert.Equal(MyFunction.Graphic_Width("m_if", Com(1, "Para")), C<PictureBox[]>("Drop_Image")[1].Image.Width);
         }
 
+        // 全ブロックの名前・位置・つながり・パラメータ
+        string Blocks() { return string.Join("|", Enumerable.Range(0, 6).Select(i => string.Join(";", new[] { "Command_Name", "x", "y", "Before_No", "Next_No", "Next_No2", "Para" }.Select(f => Com(i, f))))); }
+
+        [Fact]
+        public void UndoRelink_RestoresTheOldAndNewTargets()
+        {
+            Open("3");
+            PictureBox[] b = Chain("50", "52");
+            PictureBox m = Drop("52", 220, 120);
+            string before = Blocks();
+            Link(b[0], m);   // つなぎ替えで、前の接続先と新しい接続先の Before_No が変わる
+            Click("元に戻すToolStripMenuItem");
+            Assert.Equal(before, Blocks());
+        }
+
+        [Fact]
+        public void UndoRedoUndo_DeleteOfTwoBlocksWithOneNeighbour()
+        {
+            Open("3");
+            PictureBox[] b = { Drop("50", 20, 20), Drop("52", 20, 120), Drop("52", 220, 120), Drop("51", 20, 320) };
+            Link(b[0], b[1]);
+            Link(b[1], b[3]);
+            Link(b[2], b[3]);
+            string before = Blocks();
+            List<string> sel = C<List<string>>("Click_No");
+            sel.Clear();
+            sel.AddRange(new[] { "1", "2" });   // どちらも終わりにつながる（終わりは記録に2度入る）
+            Click("命令の削除ToolStripMenuItem");
+            string after = Blocks();
+            Click("元に戻すToolStripMenuItem");
+            Click("やり直すToolStripMenuItem");
+            Assert.Equal(after, Blocks());
+            Click("元に戻すToolStripMenuItem");
+            Assert.Equal(before, Blocks());
+        }
+
         [Fact]
         public void ServerMode_WritesTheLogFilesAndSendsTheLogFolder()
         {
