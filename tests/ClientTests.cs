@@ -31,26 +31,7 @@ namespace MILANOR.Tests
         }
 
         // モーダルのメッセージボックスとファイルダイアログに利用者の代わりに答える
-        void Answer()
-        {
-            foreach (Form d in Application.OpenForms.Cast<Form>().ToList())
-            {
-                if (d.GetType().Name == "MessageBoxForm")
-                {
-                    boxes.Add((string)d.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(d));
-                    d.DialogResult = answer;
-                }
-            }
-            if (f == null || fileAnswer == null) return;
-            foreach (FileDialog fd in new FileDialog[] { Get<SaveFileDialog>("saveFileDialog1"), Get<OpenFileDialog>("openFileDialog1") })
-            {
-                ComboBox name = TestUtil.Get<ComboBox>(fd, "fileNameComboBox");
-                if (name.FindForm() == null || !name.FindForm().Visible) continue;
-                name.Text = fileAnswer;
-                fileAnswer = null;
-                TestUtil.Get<Button>(fd, "openSaveButton").PerformClick();
-            }
-        }
+        void Answer() { TestUtil.AnswerDialogs(f, boxes, answer, ref fileAnswer); }
 
         public void Dispose()
         {

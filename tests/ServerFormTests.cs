@@ -57,23 +57,7 @@ namespace MILANOR.Tests
 
         public ServerFormTests()
         {
-            closer.Tick += (s, e) =>
-            {
-                foreach (Form d in Application.OpenForms.Cast<Form>().Where(f => f.GetType().Name == "MessageBoxForm").ToList())
-                {
-                    boxes.Add(TestUtil.Get<string>(d, "msgbox_text"));
-                    d.DialogResult = answer;
-                }
-                if (form == null || fileAnswer == null) return;
-                foreach (FileDialog fd in new FileDialog[] { C<SaveFileDialog>("saveFileDialog1"), C<OpenFileDialog>("openFileDialog1") })
-                {
-                    ComboBox name = TestUtil.Get<ComboBox>(fd, "fileNameComboBox");
-                    if (name.FindForm() == null || !name.FindForm().Visible) continue;
-                    name.Text = fileAnswer;
-                    fileAnswer = null;
-                    TestUtil.Get<Button>(fd, "openSaveButton").PerformClick();
-                }
-            };
+            closer.Tick += (s, e) => TestUtil.AnswerDialogs(form, boxes, answer, ref fileAnswer);
             closer.Start();
         }
 

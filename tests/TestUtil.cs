@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using System.Linq;
 using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
@@ -56,6 +58,28 @@ namespace MILANOR.Tests
                 System.Threading.Thread.Sleep(10);
             }
             return true;
+        }
+    
+        /// <summary>
+        /// 開いているメッセージボックスに answer で答え（その文を boxes に入れる）、owner のファイルダイアログ
+        /// （saveFileDialog1 / openFileDialog1）が開いていれば fileAnswer の名前を入れて閉じます。利用者の代わり。
+        /// </summary>
+        public static void AnswerDialogs(Form owner, List<string> boxes, DialogResult answer, ref string fileAnswer)
+        {
+            foreach (Form d in Application.OpenForms.Cast<Form>().Where(x => x.GetType().Name == "MessageBoxForm").ToList())
+            {
+                boxes.Add(Get<string>(d, "msgbox_text"));
+                d.DialogResult = answer;
+            }
+            if (owner == null || fileAnswer == null) return;
+            foreach (FileDialog fd in new FileDialog[] { Get<SaveFileDialog>(owner, "saveFileDialog1"), Get<OpenFileDialog>(owner, "openFileDialog1") })
+            {
+                ComboBox name = Get<ComboBox>(fd, "fileNameComboBox");
+                if (name.FindForm() == null || !name.FindForm().Visible) continue;
+                name.Text = fileAnswer;
+                fileAnswer = null;
+                Get<Button>(fd, "openSaveButton").PerformClick();
+            }
         }
     }
 }
