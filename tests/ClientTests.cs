@@ -325,6 +325,12 @@ namespace MILANOR.Tests
             Assert.Equal(new[] { "プログラムを全て消去します。よろしいですか？", "プログラムを全て消去します。よろしいですか？" }, boxes);
             Assert.Equal(0, TestUtil.Call(f, "Get_Com_Count"));
             Assert.Empty(Get<PictureBox>("DropPanel").Controls);
+            // 消した後に保存すると取り消しの一覧は保存の印だけになり、元に戻すは何もしない
+            fileAnswer = Path.Combine(Path.GetTempPath(), "client_test_empty.sfnet");
+            Click("上書き保存ToolStripMenuItem");
+            Assert.Equal(new[] { "20=0" }, Get<List<string>>("Undo_List"));
+            Click("元に戻すToolStripMenuItem");
+            Assert.Equal(new[] { "20=0" }, Get<List<string>>("Undo_List"));
         }
 
         [Fact]
