@@ -633,7 +633,7 @@ namespace MILANOR
 
         private string Get_Time()
         {
-            return (DateTime.Now.ToString("HH:mm:ss"));
+            return MyFunction.Get_Time();
         }
 
         private string Get_Day()
@@ -644,7 +644,7 @@ namespace MILANOR
         /// <summary>サーバーが作るデータの時刻（クライアントと同じ形で、削除のキーになる）</summary>
         private string Get_Time1()
         {
-            return (DateTime.Now.ToString("HH:mm:ss"));
+            return MyFunction.Get_Time();
         }
 
         /// <summary>端末リストに登録された名前（無い場合は""）</summary>
