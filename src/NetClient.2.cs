@@ -698,6 +698,7 @@ namespace MILANOR
             if (cz.Length > 0)
             {
                 ((Button)cz[0]).Dispose();
+                this.AcceptButton = null;   // 消したボタンをEnterで押さない
             }
             Control[] cbox = this.Controls.Find("Command_Kind_Combo", true);
             if (cbox.Length > 0)

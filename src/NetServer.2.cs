@@ -336,6 +336,7 @@ namespace MILANOR {
             Control[] control_array = this.Controls.Find("OK_Button", true);
             if (control_array.Length != 0) {
                 control_array[0].Dispose();
+                AcceptButton = null;   // 消したボタンをEnterで押さない
             }
 
             //コンボリスト

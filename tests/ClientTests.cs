@@ -188,6 +188,7 @@ namespace MILANOR.Tests
             Do("OK_Button_Click", Get<Button>("OK_Button"));
             Assert.Equal("4,9,30,0,0,0", Com(1, "Para"));
             Assert.StartsWith("3=", Get<List<string>>("Undo_List").Last());
+            Assert.False((bool)TestUtil.Call(f, "ProcessDialogKey", Keys.Enter));   // 消えたOKボタンをEnterで押さない
         }
 
         [Fact]

@@ -150,6 +150,7 @@ namespace MILANOR.Tests
             SetPara(b[1], 2);          // 登録ワードを含む？
             SetPara(b[3], 1, "だめ");  // 禁止ワードエラーを返す
             Assert.Equal("1,だめ,0,0,0,0", Com(3, "Para"));
+            Assert.False((bool)TestUtil.Call(form, "ProcessDialogKey", Keys.Enter));   // 消えたOKボタンをEnterで押さない
             Assert.StartsWith("3=3-m_message-220-220-1-4--0,0,0,0,0,0", C<List<string>>("Undo_List").Last());
             Click("セットtoolStripMenuItem8");
             Assert.Equal(new[] { "500", "2", "542", "5", "7", "520", "10", "521", "だめ", "10", "501" }, C<List<string>>("Command_List"));
