@@ -813,6 +813,7 @@ void draw_filesize1(int Size, int x, int y1)
                     {
                         System.Drawing.Bitmap bp = new Bitmap(DropPanel.Width, DropPanel.Height);
                         DropPanel.DrawToBitmap(bp, new Rectangle(0, 0, DropPanel.Width, DropPanel.Height));
+                        MyFunction.Draw_Blocks(bp, DropPanel);
 
                         // A 22-pixel margin is added on each side, but the left and top edges are
                         // only moved when that keeps them at or above 0.
@@ -837,6 +838,7 @@ void draw_filesize1(int Size, int x, int y1)
                     {
                         System.Drawing.Bitmap bp = new Bitmap(DropPanel_Recieve.Width, DropPanel_Recieve.Height);
                         DropPanel_Recieve.DrawToBitmap(bp, new Rectangle(0, 0, DropPanel_Recieve.Width, DropPanel_Recieve.Height));
+                        MyFunction.Draw_Blocks(bp, DropPanel_Recieve);
 
                         if (minX >= 22) minX = minX - 22;
                         if (maxX + graphic_width + 22 >= DropPanel_Recieve.Width) { maxX = DropPanel_Recieve.Width; }

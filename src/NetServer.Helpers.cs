@@ -614,6 +614,7 @@ namespace MILANOR
 
             Bitmap bp = new Bitmap(DropPanel.Width, DropPanel.Height);
             DropPanel.DrawToBitmap(bp, new Rectangle(0, 0, DropPanel.Width, DropPanel.Height));
+            MyFunction.Draw_Blocks(bp, DropPanel);
 
             // 周囲に22ピクセルの余白を付け、パネルの中に収める
             if (minX >= 22) minX = minX - 22;

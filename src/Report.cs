@@ -53,8 +53,9 @@ namespace MILANOR
             foreach (string name in names)
             {
                 if (!File.Exists(name)) continue;
-                // 次のレポート作成で上書きできるよう、ファイルはメモリにコピーしてから開く
-                Image image = Image.FromStream(new MemoryStream(File.ReadAllBytes(name)));
+                // 次のレポート作成で上書きできるよう、ファイルはメモリにコピーしてから開く。
+                // MonoのPictureBoxはJPEGのままの画像を表示しないので、Bitmapに写して渡す
+                Image image = new Bitmap(Image.FromStream(new MemoryStream(File.ReadAllBytes(name))));
                 Report_Images.Add(image);
                 PictureBox box = new PictureBox();
                 box.Image = image;

@@ -161,6 +161,21 @@ public class MyFunction
     }
 
     /// <summary>
+    /// DrawToBitmapで描いたパネルの絵に、見えているブロック（パネル上のPictureBox）の図柄をその位置に描き足します。
+    /// MonoのDrawToBitmapは子コントロールを描かないためです。
+    /// </summary>
+    public static void Draw_Blocks(Bitmap bp, Control panel)
+    {
+        using (Graphics g = Graphics.FromImage(bp))
+        {
+            foreach (Control block in panel.Controls)
+            {
+                if (block.Visible && block is PictureBox && ((PictureBox)block).Image != null) g.DrawImage(((PictureBox)block).Image, block.Location);
+            }
+        }
+    }
+
+    /// <summary>
     /// 現在時刻を「HH:mm:ss」で返します。
     /// </summary>
     public static string Get_Time()

@@ -488,6 +488,11 @@ namespace MILANOR.Tests
             Assert.False(File.Exists(MyFunction.Base_Folder_Name() + "Report/Routine1.jpg"));
             Report r = Application.OpenForms.OfType<Report>().Single();
             Assert.Equal(5, r.Print_Mode);
+            // 図にはブロックも描かれ（図の左上がブロック0）、レポート画面にその図が見える
+            Color block = ((Bitmap)Get<PictureBox[]>("Drop_Image")[0].Image).GetPixel(10, 10);
+            using (Bitmap saved = new Bitmap(pic)) Assert.True(TestUtil.Near(saved.GetPixel(10, 10), block));
+            PictureBox shown = TestUtil.Get<FlowLayoutPanel>(r, "Image_Panel").Controls.OfType<PictureBox>().First();
+            Assert.True(TestUtil.WaitFor(() => TestUtil.Near(OnScreen(shown, 10, 10), block)));
         }
 
         [Fact]
@@ -573,6 +578,16 @@ namespace MILANOR.Tests
             listener = new UDPSocketClient();
             listener.ReceivedData += (d, ep) => { lock (got) got.Add(d); };
             listener.Listen(Port + 1);
+        }
+
+        // 画面に見えている、コントロール c の (x,y) の色
+        static Color OnScreen(Control c, int x, int y)
+        {
+            using (Bitmap b = new Bitmap(1, 1))
+            {
+                using (Graphics g = Graphics.FromImage(b)) g.CopyFromScreen(c.PointToScreen(new Point(x, y)), Point.Empty, b.Size);
+                return b.GetPixel(0, 0);
+            }
         }
 
         int[] Box(int i) { return Get<List<string>>("coordinate_List")[i].Split(',').Select(int.Parse).ToArray(); }

@@ -288,6 +288,8 @@ namespace MILANOR.Tests
             Click("レポート作成ToolStripMenuItem");
             Assert.True(File.Exists(pic));
             Assert.Equal(6, Application.OpenForms.OfType<Report>().Single().Print_Mode);
+            using (System.Drawing.Bitmap saved = new System.Drawing.Bitmap(pic))   // 図の左上はブロック0
+                Assert.True(TestUtil.Near(saved.GetPixel(10, 10), ((System.Drawing.Bitmap)C<PictureBox[]>("Drop_Image")[0].Image).GetPixel(10, 10)));
         }
 
         [Fact]

@@ -59,6 +59,14 @@ namespace MILANOR.Tests
             }
             return true;
         }
+
+        /// <summary>
+        /// JPEGの誤差の内で同じ色か。
+        /// </summary>
+        public static bool Near(System.Drawing.Color a, System.Drawing.Color b)
+        {
+            return Math.Abs(a.R - b.R) + Math.Abs(a.G - b.G) + Math.Abs(a.B - b.B) < 8;
+        }
     
         /// <summary>
         /// 開いているメッセージボックスに answer で答え（その文を boxes に入れる）、owner のファイルダイアログ
