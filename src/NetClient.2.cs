@@ -93,8 +93,10 @@ namespace MILANOR
         // ---<アプリケーション終了イベント>------------------------------
         private void Fro_FormClosing(object sender, FormClosingEventArgs e)
         {
-            // The prompt appears only when commands are placed and Save_List does not match a
-            // saved file. The timer is stopped even when the close is cancelled.
+            // The prompt appears only when commands are placed and the current program (Save_List,
+            // made anew here) does not match a saved file. The timer is stopped even when the close
+            // is cancelled.
+            Create_Save_List();
             if (Get_Com_Count() > 0 && !Check_SaveFile(Save_List))
             {
                 DialogResult ret = MessageBox.Show("画面を閉じるとプログラムは消去されます。よろしいですか？", "確認", MessageBoxButtons.YesNo);

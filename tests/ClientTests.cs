@@ -499,7 +499,12 @@ namespace MILANOR.Tests
         public void Close_AsksWhenUnsaved_ThenShowsTheMenuAgain()
         {
             Open("5");
-            Drop("80", 20, 20);
+            PictureBox b = Drop("80", 20, 20);
+            fileAnswer = Path.Combine(Path.GetTempPath(), "client_test_close.sfnet");
+            Click("上書き保存ToolStripMenuItem");   // 保存した後に動かした
+            Mouse(b, "MouseDown", 10, 10);
+            Mouse(b, "MouseMove", 40, 10);
+            Mouse(b, "MouseUp", 40, 10);
             File.WriteAllText(MyFunction.Base_Folder_Name() + "scratch.jpg", "x");
             answer = DialogResult.No;
             f.Close();
