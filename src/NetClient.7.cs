@@ -888,7 +888,7 @@ namespace MILANOR
         }
 
         /// <summary>
-        /// Only the first line naming CLIENT2, 3, 5 or 6 is acted on. A file without one shows the
+        /// Only the first line naming CLIENT2, 3, 5, 6 or 7 is acted on. A file without one shows the
         /// wrong-step message, and errors are swallowed by the empty catch.
         /// </summary>
         void Read_File(string FileName)
@@ -898,7 +898,7 @@ namespace MILANOR
                 string[] strArr = System.IO.File.ReadAllLines(FileName, Encoding.Default);
                 for (int i = 0; i < strArr.Length; i = i + 1)
                 {
-                    if (strArr[i] == "CLIENT2" || strArr[i] == "CLIENT3" || strArr[i] == "CLIENT5" || strArr[i] == "CLIENT6")
+                    if (strArr[i] == "CLIENT2" || strArr[i] == "CLIENT3" || strArr[i] == "CLIENT5" || strArr[i] == "CLIENT6" || strArr[i] == "CLIENT7")
                     {
                         //プログラム通信の通信先の数設定
                         string PeopleCount = strArr[i].Remove(0, 6);
@@ -911,6 +911,10 @@ namespace MILANOR
                             else if (strArr[i] == "CLIENT6")
                             {
                                 MessageBox.Show("このファイルはプログラム通信３人で保存されたファイルです。", "エラー", MessageBoxButtons.OK);
+                            }
+                            else if (strArr[i] == "CLIENT7")
+                            {
+                                MessageBox.Show("このファイルはプログラミング・USB機器転送で保存されたファイルです。", "エラー", MessageBoxButtons.OK);
                             }
                             else if (strArr[i] == "CLIENT2")
                             {

@@ -302,15 +302,23 @@ namespace MILANOR.Tests
         }
 
         [Fact]
-        public void ReadFile_RefusesAFileOfAnotherMode()
+        public void ReadFile_OpensOnlyAFileOfItsOwnMode()
         {
             Open("6");
-            string path = Path.Combine(Path.GetTempPath(), "client_test5.sfnet");
+            string path = Path.Combine(Path.GetTempPath(), "client_test5.sfnet"), path7 = path.Replace("5.", "7.");
             File.WriteAllLines(path, new[] { "NG", "CLIENT5", "NAME", "x", "IP", "1.2.3.4", "COMMAND" }, Encoding.Default);
+            File.WriteAllLines(path7, new[] { "NG", "CLIENT7", "NAME", "x", "IP", "1.2.3.4", "COMMAND", "0-start-20-20--1--0,0,0,0,0,0" }
+                .Concat(Enumerable.Repeat("0--0-0----", 5 * 40 - 1)), Encoding.Default);
             Drop("80", 20, 20);
             TestUtil.Call(f, "Read_File", path);
-            Assert.Equal("このファイルはプログラム通信２人で保存されたファイルです。", boxes.Single());
+            TestUtil.Call(f, "Read_File", path7);
+            Assert.Equal(new[] { "このファイルはプログラム通信２人で保存されたファイルです。", "このファイルはプログラミング・USB機器転送で保存されたファイルです。" }, boxes);
             Assert.Equal("start", Com(0, "Command_Name"));
+            f.Close();
+            Open("7");
+            TestUtil.Call(f, "Read_File", path7);
+            Assert.Equal("1", Com(0, "Next_No"));
+            Assert.Equal("x", Get<TextBox>("NameTextBox").Text);
         }
 
         [Fact]
