@@ -518,7 +518,7 @@ namespace MILANOR
                         NameSt = data_tmp1[7];
                         stamp_url = Application.StartupPath + "/Img/illust/" + data_tmp2[7];
                         draw_Stamp(stamp_url, MessagepictureBox.Width - 55, m_zahyouY);
-                        draw_Time(Get_Time(), MessagepictureBox.Width - 105, m_zahyouY + Max_Command_No);
+                        draw_Time(data_tmp1[1], MessagepictureBox.Width - 105, m_zahyouY + Max_Command_No);
                         m_zahyouY += 55;
                     }
                     else if (data_tmp2[0] == "文字")

@@ -652,6 +652,14 @@ namespace MILANOR.Tests
             Assert.Equal("受信", Shown(1)[0].Split(',')[2]);
             Assert.Equal(new[] { 5, 15, 55, 65 }, Box(0));
             Assert.Equal("MSG HOST 2,12:00:00,送信,未読,127.0.0.1,127.0.0.1,127.0.0.1,,スタンプ/False//1/0///7.png", Received());
+            // 返信を送った側で受けると、自分のスタンプをその記録の時刻（今ではない）を添えて描く
+            new UDPSocketClient().Send("127.0.0.1", Port, Received());
+            List<string> shown = Shown(2);
+            string Drawn() { int[] b = Box(1); return string.Concat(Enumerable.Range(b[0] - 50, 100).SelectMany(x => Enumerable.Range(b[1], 60).Select(y => Pixel(x, y).ToArgb().ToString("X")))); }   // スタンプと時刻の所
+            string at12 = Drawn();
+            shown[1] = shown[1].Replace("12:00:00", "23:59:59");
+            TestUtil.Call(f, "disp_MessagepictureBox");
+            Assert.NotEqual(at12, Drawn());
         }
 
         [Fact]
