@@ -16,7 +16,7 @@ namespace MILANOR
 
         private void InitializeComponent()
         {
-            this.Text = "SF-18 ネットワークプログラミングソフト";
+            this.Text = "ネットワークプログラミングソフト";
             this.ClientSize = new Size(560, 300);
             this.FormBorderStyle = FormBorderStyle.FixedSingle;
             this.MaximizeBox = false;

@@ -321,7 +321,7 @@ namespace MILANOR
             this.KeyPreview = true;
             this.StartPosition = FormStartPosition.Manual;
             this.Name = "NetClient";
-            this.Text = "SF-18 ネットワークプログラミングソフト :";
+            this.Text = Form_Title;
             this.Load += new System.EventHandler(this.Fro_Load);
             this.Shown += new System.EventHandler(this.Fro_Shown);
             this.FormClosing += new FormClosingEventHandler(this.Fro_FormClosing);

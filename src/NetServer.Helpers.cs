@@ -493,7 +493,7 @@ namespace MILANOR
         {
             try
             {
-                saveFileDialog1.Filter = "SF-18ネットワークファイル(*.sfnet)|*.sfnet";
+                saveFileDialog1.Filter = "ネットワークファイル(*.sfnet)|*.sfnet";
                 saveFileDialog1.FileName = "";
                 if (saveFileDialog1.ShowDialog() == DialogResult.OK)
                 {
