@@ -262,8 +262,9 @@ namespace MILANOR
         {
             string t;
             // The block number comes from the control name after the 10-character prefix
-            // "Drop_Image". For example, "Drop_Image12" gives 12.
-            Access_Image_No = int.Parse((sender as PictureBox).Name.Remove(0, 10));
+            // "Drop_Image", less Access_Routine * Max_Command_No. For example, "Drop_Image12" gives
+            // 12 in routine 0.
+            Access_Image_No = int.Parse((sender as PictureBox).Name.Remove(0, 10)) - Access_Routine * Max_Command_No;
             // The undo record is taken before the command name and parameters are replaced, so
             // undo brings back the old block type.
             Undo_List.Add("8=" + Access_Routine.ToString() + "-" + Com_Info[Access_Routine, Access_Image_No].No.ToString()

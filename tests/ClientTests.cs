@@ -440,7 +440,10 @@ namespace MILANOR.Tests
             Open("2");
             Get<TabControl>("Program_tab").SelectedIndex = 1;
             Assert.True(Get<Panel>("Comm_panel3").Visible);
-            Chain("90", "96", "92", "91");
+            PictureBox[] b = Chain("90", "96", "92", "92", "91");
+            Do("DragImage0_MouseDown", Get<PictureBox>("DragImage96"), new MouseEventArgs(MouseButtons.None, 1, 0, 0, 0));
+            Do("Drop_ImageDragDrop", b[3], new DragEventArgs(new DataObject(DataFormats.Bitmap, b[1].Image), 0, 0, 0, DragDropEffects.All, DragDropEffects.Copy));   // 置いたブロックの命令を置き換える
+            Assert.Equal("m_font_r", Com(3, "Command_Name", 1));
             Do("recieve_btn_Click", Get<Button>("recieve_btn"));
             Assert.NotEqual("", Get<Label>("label22").Text);
             Assert.Equal("960", Get<List<string>>("Command_RecieveList")[2]);
