@@ -312,6 +312,7 @@ namespace MILANOR
                                 if (ipSt == "CLIENT_A")
                                 {
                                     System.Threading.Thread.Sleep(100);
+                                    namek = lista.Length > 1 ? "グループ" : Check_IP_Entry(lista[0]);   // 送信元のログに書く送信先の名前
 
                                     if (mesco[0] == "削除") {
                                         change_File_Data(fromcmnd, mesco[1], 2, "削除");

@@ -241,17 +241,19 @@ namespace MILANOR.Tests
             server.Checked = true;
             Do("servercheckBox_Click", server);
             Assert.Equal(dir, C<TextBox>("logpathtextBox").Text);
+            C<ListView>("listView1").Items.Add(new ListViewItem(new[] { "花子", "127.0.0.2" }));
             new UDPSocketClient().Send("127.0.0.1", 2345, "MSG CLIENT_A 3,12:00:00,送信,未読,127.0.0.1,127.0.0.1,127.0.0.2,太郎,文字/False//1/0///こんにちは/9/7/6");
             Assert.EndsWith(",太郎,信号/False//1/0///" + dir + "/文字/こんにちは", Wait("MSG CLIENT_B "));
             System.Text.Encoding sjis = System.Text.Encoding.GetEncoding("shift_jis");
             string[] Lines(string file) => File.ReadAllLines(file, sjis).Select(l => l.Split(',')[2]).ToArray();
             Assert.Equal(new[] { "送信" }, Lines(dir + "/127001.sflog"));
+            Assert.Equal("花子", File.ReadAllLines(dir + "/127001.sflog", sjis)[0].Split(',')[7]);   // 送信元のログには送信先の名前
             Assert.Equal(new[] { "受信" }, Lines(dir + "/127002.sflog"));
             Assert.Equal(new[] { "送信", "サーバー" }, Lines(teacher + "/127001.logt"));
             Assert.Equal(new[] { "受信" }, Lines(teacher + "/127002.logt"));
             lock (got) got.Clear();
             Click("メッセージ送信ToolStripMenuItem");
-            C<ListView>("listView2").Items[0].Selected = true;   // 端末リストに登録された送信元
+            C<ListView>("listView2").Items[1].Selected = true;   // 端末リストに登録された送信元（花子の次）
             C<Button>("logbtn").PerformClick();
             Assert.Equal("MSG HOST ,,,,,,,サーバー,ログ///////" + dir, Wait("MSG HOST "));
         }
