@@ -107,23 +107,24 @@ namespace MILANOR
 			//  大きさをMBに変換
 			double dSize = Size / 10000;
 			dSize = dSize / 100;
-			System.Drawing.Font zfont2 = new System.Drawing.Font("MS UI Gothic", 9);
-			System.Drawing.StringFormat hanyou = new System.Drawing.StringFormat();
+			using (System.Drawing.Font zfont2 = new System.Drawing.Font("MS UI Gothic", 9))
+			using (System.Drawing.StringFormat hanyou = new System.Drawing.StringFormat())
+			{
 			// Only this overload draws the size on m_grfx1 at x=5; both overloads draw the "(n
 			// MB)" label 50 pixels below y1 on m_grfx.
 			m_grfx1.DrawString(dSize.ToString(), zfont2, Brushes.Black, 5, y1, hanyou);
 			SizeF path2 = m_grfx1.MeasureString(dSize.ToString(), zfont2, 1000, hanyou);
 
 			m_grfx.DrawString("(" + dSize.ToString() + "MB)", zfont2, Brushes.Black, x, y1 + 50, hanyou);
+			}
 }
 void draw_filesize1(int Size, int x, int y1)
 		{
 			//  大きさをMBに変換
 			double dSize = Size / 10000;
 			dSize = dSize / 100;
-			System.Drawing.Font zfont2 = new System.Drawing.Font("MS UI Gothic", 9);
-			System.Drawing.StringFormat hanyou = new System.Drawing.StringFormat();
-
+			using (System.Drawing.Font zfont2 = new System.Drawing.Font("MS UI Gothic", 9))
+			using (System.Drawing.StringFormat hanyou = new System.Drawing.StringFormat())
 			m_grfx.DrawString("(" + dSize.ToString() + "MB)", zfont2, Brushes.Black, x, y1 + 50, hanyou);
 		}
 
@@ -829,7 +830,7 @@ void draw_filesize1(int Size, int x, int y1)
 
                         // Clone requires the rectangle to lie inside the bitmap; the clamping
                         // above keeps it inside the panel bounds.
-                        bp = bp.Clone(new Rectangle(minX, minY, maxX - minX, maxY - minY), System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                        using (System.Drawing.Bitmap whole = bp) bp = whole.Clone(new Rectangle(minX, minY, maxX - minX, maxY - minY), System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
                         bp.Save(MyFunction.Base_Folder_Name() + "Report/" + "Routine" + NoPic + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
                         bp.Dispose();
@@ -848,7 +849,7 @@ void draw_filesize1(int Size, int x, int y1)
                         if (maxY + graphic_height + 22 >= DropPanel_Recieve.Height) { maxY = DropPanel_Recieve.Height; }
                         else { maxY = maxY + graphic_height + 22; }
 
-                        bp = bp.Clone(new Rectangle(minX, minY, maxX - minX, maxY - minY), System.Drawing.Imaging.PixelFormat.Format24bppRgb);
+                        using (System.Drawing.Bitmap whole = bp) bp = whole.Clone(new Rectangle(minX, minY, maxX - minX, maxY - minY), System.Drawing.Imaging.PixelFormat.Format24bppRgb);
 
                         bp.Save(MyFunction.Base_Folder_Name() + "Report/" + "Routine" + NoPic + ".jpg", System.Drawing.Imaging.ImageFormat.Jpeg);
                         bp.Dispose();

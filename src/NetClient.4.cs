@@ -365,6 +365,7 @@ namespace MILANOR
 				System.Drawing.StringFormat stringFormat = new System.Drawing.StringFormat();
 				stringFormat.Alignment = System.Drawing.StringAlignment.Center;
 				stringFormat.LineAlignment = System.Drawing.StringAlignment.Center;
+				this.objFont.Dispose();	// 前のフォントを解放する（下で作り直す）
 				if (this.アクティビティ図ToolStripMenuItem.Checked)
 				{
 					string text = this.Com_Detail(this.Com_Info[this.Access_Routine, cNo].Command_Name, this.Com_Info[this.Access_Routine, cNo].Para);
@@ -392,7 +393,9 @@ namespace MILANOR
 					text = text.Replace("  ", "\r\n");
 					graphics.DrawString(text, this.objFont, System.Drawing.Brushes.Black, rect, stringFormat);
 				}
+				stringFormat.Dispose();
 			}
+			graphics.Dispose();
 		}
 		/// <summary>
 		/// Turns a block's comma-separated Para into its caption. The first field is the option

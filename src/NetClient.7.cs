@@ -381,6 +381,7 @@ namespace MILANOR
                     }
                 }
             }
+            pen.Dispose();
         }
 
         /// <summary>
@@ -401,6 +402,7 @@ namespace MILANOR
                     pen.DashStyle = DashStyle.DashDot;
 
                     e.Graphics.DrawRectangle(pen, sX, sY, eX - sX, eY - sY);
+                    pen.Dispose();
                 }
                 else
                 {
@@ -865,7 +867,7 @@ namespace MILANOR
                 {
                     // The extension is checked again because a typed name can bypass the dialog
                     // filter.
-                    if (System.IO.Path.GetExtension(openFileDialog1.FileName) != ".sfnet")
+                    if (System.IO.Path.GetExtension(openFileDialog1.FileName).ToLower() != ".sfnet")
                     {
                         MessageBox.Show("指定したファイルを開くことが出来ません。ファイル名を確認して下さい。", "エラー", MessageBoxButtons.OK);
                     }

@@ -254,7 +254,7 @@ namespace MILANOR
                 MessageBox.Show(this, "プログラムが終了しない可能性があります。全ての処理が終了命令になるようにプログラムして下さい。", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
                 return;
             }
-            // An empty command list ends the send with no message shown.
+            // An empty command list ends the send. Create_Data_List has shown the reason.
             Command_List = Create_Data_List();//コマンドリストを生成 送信側
             if (Command_List.Count == 0)
             {
@@ -386,6 +386,7 @@ namespace MILANOR
                             smallBmp.Save(MyFunction.Base_Folder_Name() + savePictureName, System.Drawing.Imaging.ImageFormat.Jpeg);
                             //リソースを解放する
                             smallBmp.Dispose();
+                            seizeBmp.Dispose();
                             //バイナリファイルに変換　　縮小した後なので
                             FileStream cFile1 = new FileStream(MyFunction.Base_Folder_Name() + savePictureName, FileMode.Open, FileAccess.Read);
                             // The saved shrunken jpeg is read back, so the Base64 payload is the

@@ -476,6 +476,7 @@ namespace MILANOR
                         // address arrives.
                         System.Threading.Thread.Sleep(50);
                     }
+                    myPen.Dispose();
                     Paint_Line();  //矢印を描く
                     // Only DropPanel is refreshed here, which matches the routine 0 restriction
                     // above.
