@@ -53,8 +53,8 @@ namespace MILANOR
                             }
 
                             // Access_Routine selects which canvas is cleared: 0 is the send-side
-                            // canvas and any other value is the receive-side canvas. Only
-                            // DropPanel is refreshed on this path.
+                            // canvas and any other value is the receive-side canvas, and the
+                            // panel of that canvas is refreshed.
                             if (Access_Routine == 0)
                             {
                                 grfx.Clear(Color.FromArgb(230, 230, 250));
@@ -66,7 +66,7 @@ namespace MILANOR
 
                             Paint_Line();
 
-                            DropPanel.Refresh();
+                            (Access_Routine == 0 ? DropPanel : DropPanel_Recieve).Refresh();
                             return;
                         }
                     }

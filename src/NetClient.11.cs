@@ -148,9 +148,10 @@ namespace MILANOR
 
                                 Send(remote, "HOST");
 
-                                string wkst = MyFunction.change_Array_Data(Msg, '/', 8, recieve_fontsize); ;
+                                string wkst = MyFunction.change_Array_Data(data_tmp[8], '/', 8, recieve_fontsize); ;
                                 wkst = MyFunction.change_Array_Data(wkst, '/', 9, recieve_fontcolor);
                                 wkst = MyFunction.change_Array_Data(wkst, '/', 10, recieve_backcolor);
+                                wkst = MyFunction.change_Array_Data(Msg, ',', 8, wkst);
                                 wkst = MyFunction.change_Array_Data(wkst, ',', 2, "受信");
                                 add_display_List(wkst);
                             }
@@ -567,7 +568,7 @@ namespace MILANOR
                             draw_Picture_recieve(data_tmptmp3[1], 0, m_zahyouY);
                         }
                         draw_Time(data_tmp1[1], 200, m_zahyouY - Max_Font_Size);
-                        if (data_tmp2[6] != "")
+                        if (data_tmp2[6] != "" && i == display_List.Count - 1)   // 音は最新のメッセージのみ
                         {
                             play_sound(data_tmp2[6]);
                         }
@@ -578,7 +579,7 @@ namespace MILANOR
                         stamp_url = Application.StartupPath + "/Img/illust/" + data_tmp2[7];
                         draw_Stamp(stamp_url, 5, m_zahyouY);
                         draw_Time(data_tmp1[1], 55, m_zahyouY + Max_Command_No);
-                        if (data_tmp2[6] != "")
+                        if (data_tmp2[6] != "" && i == display_List.Count - 1)   // 音は最新のメッセージのみ
                         {
                             play_sound(data_tmp2[6]);
                         }
@@ -606,7 +607,7 @@ namespace MILANOR
                             }
                         }
                         draw_Fukidashi(data_tmp1[1], data_tmp1[8], m_zahyouY);
-                        if (data_tmp2[6] != "")
+                        if (data_tmp2[6] != "" && i == display_List.Count - 1)   // 音は最新のメッセージのみ
                         {
                             play_sound(data_tmp2[6]);
                         }
@@ -681,6 +682,7 @@ namespace MILANOR
             Font fnt = new Font("MS UI Gothic", 9);
             StringFormat sf = new StringFormat();
             m_grfx.DrawString(St, fnt, System.Drawing.Brushes.Black, 5, y1, sf);
+            fnt.Dispose(); sf.Dispose();
         }
         private void draw_Fukidashi(string disptime, string St, int y1)
         {
@@ -812,6 +814,7 @@ namespace MILANOR
             int h3 = y1 + fukidashi_h - 10;
             int j3 = fukidashi_w + fukidashi_zurashi + 10;
             m_grfx.DrawString(disptime, fnt3, System.Drawing.Brushes.Black, j3, h3, sf);
+            fnt.Dispose(); fnt3.Dispose(); sf.Dispose();
 
             coordinate_List.Add(fukidashi_zurashi + "," + y1 + "," + (fukidashi_zurashi + fukidashi_w) + "," + (y1 + fukidashi_h));
         }
@@ -847,6 +850,7 @@ namespace MILANOR
             Bitmap stampImg = new Bitmap(stamp_path);
             stampImg.MakeTransparent(Color.White);
             m_grfx.DrawImage(stampImg, x, y, 50, 50);
+            stampImg.Dispose();
             coordinate_List.Add(x + "," + y + "," + (x + 50) + "," + (y + 50));
         }
 
@@ -855,6 +859,7 @@ namespace MILANOR
             Font fnt = new Font("MS UI Gothic", 9);
             StringFormat sf = new StringFormat();
             m_grfx.DrawString(disptime, fnt, System.Drawing.Brushes.Black, x, y, sf);
+            fnt.Dispose(); sf.Dispose();
 
         }
         private void draw_IPText1(string St, int y1)
@@ -864,6 +869,7 @@ namespace MILANOR
             m_grfx1.DrawString(St, fnt, System.Drawing.Brushes.Black, 5, y1, sf);
             System.Drawing.SizeF measuretext = m_grfx1.MeasureString(St, fnt, 1000, sf);
             m_grfx.DrawString(St, fnt, System.Drawing.Brushes.Black, MessagepictureBox.Width - measuretext.Width - 10, y1, sf);
+            fnt.Dispose(); sf.Dispose();
         }
 
 
@@ -986,6 +992,7 @@ namespace MILANOR
             int h3 = y1 + fukidashi_h - 10;
             int j3 = fukidashi_zurashi - 50;
             m_grfx.DrawString(disptime, fnt3, System.Drawing.Brushes.Black, j3, h3, sf);
+            fnt.Dispose(); fnt3.Dispose(); sf.Dispose();
 
             coordinate_List.Add(fukidashi_zurashi + "," + y1 + "," + (fukidashi_zurashi + fukidashi_w) + "," + (y1 + fukidashi_h));
         }

@@ -203,8 +203,8 @@ namespace MILANOR
                         return;
                     }
 
-                    // The comparison is case sensitive, so a file ending in ".SFNET" is rejected.
-                    if(Path.GetExtension(FileName[0]) != ".sfnet")
+                    // The extension is compared in lower case, so ".SFNET" is accepted too.
+                    if(Path.GetExtension(FileName[0]).ToLower() != ".sfnet")
                     {
                         MessageBox.Show("指定したファイルを開くことが出来ません。ファイル名を確認して下さい。", "エラー");
 

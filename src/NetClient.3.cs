@@ -865,8 +865,10 @@ namespace MILANOR
                 // their numeric positions decide which case applies.
                 if (MyFunction.CutData(Com_Info[Access_Routine, No].Para, 1, ',') == "2")
                 {
-                    if (Command_Kind_Combo.SelectedIndex == (int)N_m_message_s_Kind.onkai_shup ||
-                        Command_Kind_Combo.SelectedIndex == (int)N_m_message_s_Kind.onkai_temp)
+                    // The octet boxes exist only for the ip variant, built above.
+                    if (Com_Info[Access_Routine, No].Command_Name == "m_message_ip_s" &&
+                        (Command_Kind_Combo.SelectedIndex == (int)N_m_message_s_Kind.onkai_shup ||
+                        Command_Kind_Combo.SelectedIndex == (int)N_m_message_s_Kind.onkai_temp))
                     {
                         IP_Edit[3].Text = "";
                     }

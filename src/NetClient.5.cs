@@ -905,9 +905,10 @@ namespace MILANOR
         private void Program_tab_SelectedIndexChanged(object sender, EventArgs e)
         {
             // Client mode 0 allows only the send routine. The tab is forced back to 0, which
-            // raises this event again with index 0.
+            // raises this event again with index 0, and that second call does nothing.
             if (client_mode == 0)
             {
+                if (Program_tab.SelectedIndex == 0) return;
                 Program_tab.SelectedIndex = 0;
                 MessageBox.Show("プログラムモードでは受信プログラムは作成できません。", "エラー", MessageBoxButtons.OK);
             }

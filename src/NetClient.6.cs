@@ -28,7 +28,7 @@ namespace MILANOR
             if (openFileDialog1.ShowDialog() == DialogResult.OK)
             {
                 //拡張子の確認
-                if (Path.GetExtension(openFileDialog1.FileName) != ".sf16")
+                if (Path.GetExtension(openFileDialog1.FileName).ToLower() != ".sf16")
                 {
                     MessageBox.Show("指定したファイルを選択する事が出来ません。ファイル名を確認して下さい。",
                         "エラー",
@@ -94,6 +94,7 @@ namespace MILANOR
 
             //DrawStringで文字を描く
             e.Graphics.DrawString(txt, e.Font, my_Char, e.Bounds, sf);
+            sf.Dispose();
         }
 
         /// <summary>
@@ -1070,6 +1071,7 @@ namespace MILANOR
             }
             catch
             {
+                MessageBox.Show("送信プログラムが正しくありません。プログラムを確認して下さい。", "エラー", MessageBoxButtons.OK);
                 Com_List.Clear();
                 return Com_List;
             }
