@@ -121,11 +121,11 @@ namespace MILANOR
                                     string savename = "";
                                     if (data_tmp[1].IndexOf(":") > 0)
                                     {
-                                        savename = data_tmp[1].Replace(":", "");
+                                        savename = Path.GetFileName(data_tmp[1].Replace(":", ""));
                                     }
                                     else
                                     {
-                                        savename = data_tmp[1];
+                                        savename = Path.GetFileName(data_tmp[1]);
 
                                     }
 
@@ -382,11 +382,11 @@ namespace MILANOR
                                     string savename = "";
                                     if (data_tmp[1].IndexOf(":") > 0)
                                     {
-                                        savename = data_tmp[1].Replace(":", "");
+                                        savename = Path.GetFileName(data_tmp[1].Replace(":", ""));
                                     }
                                     else
                                     {
-                                        savename = data_tmp[1];
+                                        savename = Path.GetFileName(data_tmp[1]);
 
                                     }
                                     draw_Picture_Binary(wkst, savename + ".jpg");
