@@ -1182,8 +1182,8 @@ namespace MILANOR
         {
             try
             {
-                // Datagrams arrive off the UI thread and are marshalled back synchronously, so
-                // Log_process is only touched on the UI thread.
+                // Datagrams arrive off the UI thread and are marshalled back synchronously. The
+                // worker moves pooled entries back, so both threads lock Log_process.
                 if (InvokeRequired == true)
                 {
 
@@ -1206,11 +1206,13 @@ namespace MILANOR
 
             // Entries are stored with '|' between parts for DoActionCommand. A '|' inside the
             // first two parts would shift its fields.
+            lock (Log_process)
+            {
             Log_process.Add(aaa[0] + "|" + aaa[1] + "|" + aaa[2]);
             list3cnt = Log_process.Count;
 
-            // Only one worker drains the queue at a time. The flag is cleared in the worker's
-            // finally block.
+            // Only one worker drains the queue at a time. The worker clears the flag under the
+            // same lock when it finds the queue empty, so a new entry always finds a worker.
             if (thread_bool != true)
             {   //LongTaskが起動していないことを確認
                 thread_bool = true;   //起動フラグを立てる
@@ -1218,18 +1220,21 @@ namespace MILANOR
                 th1.IsBackground = true;
                 th1.Start();
             }
+            }
 
 
         }
 
         private void LongTask()
         {
+            bool more = true;
             try
             {
 
                 // The worker only schedules processing on the UI thread, one entry per 100 ms.
-                // list3cnt is updated by DoActionCommand on the UI thread, and this loop polls it.
-                while (list3cnt > 0)
+                // list3cnt is updated by DoActionCommand on the UI thread, and this loop reads it
+                // under the lock that both threads take on Log_process.
+                while (more)
                 {
 
 
@@ -1242,6 +1247,8 @@ namespace MILANOR
                     // When the live queue is empty, entries held back during picture mode are
                     // moved back for another pass. If picture mode is still active they are pooled
                     // again, so the worker keeps cycling until they drain.
+                    lock (Log_process)
+                    {
                     if (list3cnt == 0)
                     {
                         foreach (string receced in Log_Pool)
@@ -1253,12 +1260,34 @@ namespace MILANOR
                         list3cnt = Log_process.Count;
 
                     }
+                    more = thread_bool = list3cnt > 0;
+                    }
                 }
             }
             finally
             {
-                thread_bool = false;
+                // On a normal end the flag was already cleared under the lock.
+                if (more) thread_bool = false;
             }
+        }
+
+        /// <summary>
+        /// 受信プログラムの時刻待ち（970）の間、画面を止めずに0.1秒待つ。待つ間に届いた受信は
+        /// この受信の後で処理する。フォームが閉じられた時はfalseを返す。
+        /// </summary>
+        private bool Recieve_Wait()
+        {
+            recieve_wait = true;
+            try
+            {
+                Application.DoEvents();
+            }
+            finally
+            {
+                recieve_wait = false;
+            }
+            System.Threading.Thread.Sleep(100);
+            return !IsDisposed;
         }
 
         /// <summary>
@@ -1268,8 +1297,9 @@ namespace MILANOR
         {
 
             // A BeginInvoke can be queued after the list has emptied, so an empty queue is a
-            // no-op.
-            if (list3cnt == 0)
+            // no-op. While a receive script waits for its time (970), the next entries wait in
+            // the queue.
+            if (list3cnt == 0 || recieve_wait)
             {
                 return;
             }
@@ -1289,8 +1319,11 @@ namespace MILANOR
                 // is discarded unprocessed.
                 if (comma.Length < 9)
                 {
+                    lock (Log_process)
+                    {
                     Log_process.RemoveAt(0);
                     list3cnt = Log_process.Count;
+                    }
                     return;
                 }
 
@@ -1308,13 +1341,14 @@ namespace MILANOR
                 // uninterrupted.
                 if (picturemode == true && picture_IP != ClientA_IP)
                 {
-
+                    lock (Log_process)
+                    {
                     Log_Pool.Add(Log_process[0]);
 
 
                     Log_process.RemoveAt(0);
                     list3cnt = Log_process.Count;
-
+                    }
 
 
 
@@ -1323,9 +1357,11 @@ namespace MILANOR
                 {
 
 
-
+                    lock (Log_process)
+                    {
                     Log_process.RemoveAt(0);
                     list3cnt = Log_process.Count;
+                    }
 
                     // SIGNAL and HOST messages, and any message when no receive script exists,
                     // skip the script and go straight to Message_Process.
@@ -1589,7 +1625,7 @@ namespace MILANOR
                                 DateTime dt = DateTime.Now;
                                 // 970 has one target. When the time has not yet been reached, n1
                                 // is left unchanged, so this same row is evaluated again on the
-                                // next pass.
+                                // next pass, after Recieve_Wait has let the form run for 0.1 s.
                                 if (dt.Hour > int.Parse(Command_RecieveList[n1 + 1]))
                                 {
                                     n1 = int.Parse(Command_RecieveList[n1 + 3]);
@@ -1601,12 +1637,18 @@ namespace MILANOR
                                     {
                                         n1 = int.Parse(Command_RecieveList[n1 + 3]);
                                     }
-                                 
+                                    else if (!Recieve_Wait())
+                                    {
+                                        return;
+                                    }
 
                                 }
                                 else
                                 {
-
+                                    if (!Recieve_Wait())
+                                    {
+                                        return;
+                                    }
 
                                 }
                             }

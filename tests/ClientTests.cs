@@ -644,6 +644,20 @@ namespace MILANOR.Tests
             int[] b = Box(0);
             Assert.Equal(Color.Yellow.ToArgb(), Pixel((b[0] + b[2]) / 2, b[1] + 5).ToArgb());   // 吹き出しの色
             Assert.Equal(Color.Aqua.ToArgb(), Pixel(b[2] + 5, b[1]).ToArgb());                 // 画面の色
+            // 先の時刻までの待機：待つ間もフォームは動き（タイマーが進む）、時刻が来てから表示する
+            List<string> code = Get<List<string>>("Command_RecieveList");
+            int w = code.IndexOf("970"), held = 0;
+            code[w + 1] = DateTime.Now.Hour.ToString();
+            code[w + 2] = (DateTime.Now.Minute + 1).ToString();
+            using (Timer tick = new Timer { Interval = 50 })
+            {
+                tick.Tick += (s, e) => { if (Get<List<string>>("display_List").Count == 1 && ++held == 20) code[w + 1] = "-1"; };
+                tick.Start();
+                new System.Threading.Thread(() => { System.Threading.Thread.Sleep(3000); code[w + 1] = "-1"; }) { IsBackground = true }.Start();   // 止まったフォームを放す
+                Arrive("CLIENT_A", "文字/False//1/0///また///");
+                Assert.Contains("また", Shown(2)[1]);
+            }
+            Assert.Equal(20, held);
         }
 
         [Fact]
