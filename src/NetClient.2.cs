@@ -211,7 +211,7 @@ namespace MILANOR
                         return;
                     }
 
-                    Read_File(FileName[0]);
+                    if (!Read_File(FileName[0])) return;
                     this.Text = Form_Title + FileName[0];      // タイトルにファイル名を表示
                     Total_FileName = FileName[0];              // ファイル名を取得
 

@@ -873,7 +873,7 @@ namespace MILANOR
                     }
                     else
                     {
-                        Read_File(openFileDialog1.FileName);
+                        if (!Read_File(openFileDialog1.FileName)) return;
                         this.Text = Form_Title + openFileDialog1.FileName;
                         // Undo and redo history are cleared after loading, so the loaded file
                         // becomes the new baseline.
@@ -891,9 +891,10 @@ namespace MILANOR
 
         /// <summary>
         /// Only the first line naming CLIENT2, 3, 5, 6 or 7 is acted on. A file without one shows the
-        /// wrong-step message, and errors are swallowed by the empty catch.
+        /// wrong-step message, and a file that cannot be read shows the read error. Returns true
+        /// only when the program was loaded.
         /// </summary>
-        void Read_File(string FileName)
+        bool Read_File(string FileName)
         {
             try
             {
@@ -926,7 +927,7 @@ namespace MILANOR
                             {
                                 MessageBox.Show("このファイルはメッセージ通信３人で保存されたファイルです。", "エラー", MessageBoxButtons.OK);
                             }
-                            return;
+                            return false;
                         }
                         // The current program is cleared only after the file's client count is
                         // accepted, so a rejected file leaves the editor unchanged.
@@ -982,15 +983,16 @@ namespace MILANOR
                         Re_Paint();
                         Click_No.Clear();
 
-                        return;
+                        return true;
                     }
                 }
                 MessageBox.Show("ファイルを作成したステップで開いて下さい。", "エラー");
             }
             catch
             {
-
+                MessageBox.Show("ファイルの読み込みに失敗しました。", "エラー", MessageBoxButtons.OK);
             }
+            return false;
         }
 
 

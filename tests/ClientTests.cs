@@ -310,10 +310,17 @@ namespace MILANOR.Tests
             File.WriteAllLines(path7, new[] { "NG", "CLIENT7", "NAME", "x", "IP", "1.2.3.4", "COMMAND", "0-start-20-20--1--0,0,0,0,0,0" }
                 .Concat(Enumerable.Repeat("0--0-0----", 5 * 40 - 1)), Encoding.Default);
             Drop("80", 20, 20);
-            TestUtil.Call(f, "Read_File", path);
+            string title = f.Text, cut = path.Replace("5.", "6.");
+            fileAnswer = path;
+            Click("保存ファイルの読み込みToolStripMenuItem");   // 開かなかったファイルは題名にも上書き保存先にもならない
             TestUtil.Call(f, "Read_File", path7);
-            Assert.Equal(new[] { "このファイルはプログラム通信２人で保存されたファイルです。", "このファイルはプログラミング・USB機器転送で保存されたファイルです。" }, boxes);
+            Assert.Equal(new[] { "プログラムが保存されておりません。よろしいですか？", "このファイルはプログラム通信２人で保存されたファイルです。", "このファイルはプログラミング・USB機器転送で保存されたファイルです。" }, boxes);
             Assert.Equal("start", Com(0, "Command_Name"));
+            File.WriteAllLines(cut, File.ReadAllLines(path7, Encoding.Default).Take(20).Select(l => l.Replace("CLIENT7", "CLIENT6")), Encoding.Default);
+            fileAnswer = cut;
+            Click("保存ファイルの読み込みToolStripMenuItem");   // 途中で切れたファイルは読み込みの失敗を知らせる
+            Assert.Equal("ファイルの読み込みに失敗しました。", boxes.Last());
+            Assert.Equal(new[] { title, "" }, new[] { f.Text, Get<string>("Total_FileName") });
             f.Close();
             Open("7");
             TestUtil.Call(f, "Read_File", path7);
