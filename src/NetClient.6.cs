@@ -516,11 +516,11 @@ namespace MILANOR
                     {
                         TempData += i;
                     }
-                    // Splices the else branch in front of the join command by replacing the first
-                    // exact text match of "-name,rNo,No" in Re_Data; if the same token appears
-                    // earlier as part of a longer number (for example "-end,0,1" inside
-                    // "-end,0,12"), that earlier occurrence is the one changed.
-                    Re_Data = Re_Data.Replace(i, TempData);
+                    // Splices the else branch in front of the join command by replacing the whole
+                    // token "-name,rNo,No" in Re_Data, followed by "-" or the end, so a longer
+                    // number (for example "-end,0,12" for "-end,0,1") is left as it is.
+                    Re_Data = (Re_Data + "-").Replace(i + "-", TempData + "-");
+                    Re_Data = Re_Data.Remove(Re_Data.Length - 1);
                 }
                 else
                 {

@@ -569,6 +569,20 @@ namespace MILANOR.Tests
             Assert.Equal(new[] { "400", "3", "401", "437", "12", "30", "2", "8", "412", "2" }, code);
             Assert.Equal(new[] { "3,2", "2,1", "8,3", "2,1" }, Get<List<string>>("Jikko_Address_List"));
         }
+        [Fact]
+        public void SaveList_SplicesTheElseBeforeItsJoinBlockOnly()
+        {
+            Open("5");
+            SetCom(0, "start", "2", "", "0,0,0,0,0,0");
+            SetCom(2, "if", "12", "1", "5,12,30,0,0,0");
+            SetCom(12, "wait", "1", "", "0,3,0,0,0,0");
+            SetCom(1, "wait", "3", "", "0,4,0,0,0,0");
+            SetCom(3, "end", "", "", "0,0,0,0,0,0");
+            TestUtil.Call(f, "Create_Save_List");
+            // 「いいえ」の先（1番）は本線の1番の前で合流する（12番の前ではない）
+            Assert.Equal(new[] { "OK", "START", "84,5,12,30,0,0,0", "83,0,3,0,0,0,0", "88,0,0,0,0,0,0", "89,0,0,0,0,0,0", "83,0,4,0,0,0,0", "END" }, Get<List<string>>("Save_List").Take(8));
+        }
+
         // 受信プログラムを Com_Info[1,*] に置いて受信登録する。各要素は "命令名:Para:次:次2"（Para 空は全て0）
         void Register(params string[] coms)
         {
