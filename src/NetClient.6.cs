@@ -250,9 +250,9 @@ namespace MILANOR
                     string[] t = Check.Split('-');
                     foreach (string a in t)
                     {
-                        // The separator is added before the check, so each dropped routine entry
-                        // still leaves an empty "-" slot.
-                        if (Send_Program != "")
+                        // The separator is added only for an entry that is kept, so a dropped
+                        // routine entry leaves no empty "-" slot.
+                        if (Send_Program != "" && a.Split(',')[0] != "routine")
                         {
                             Send_Program += "-";
                         }
