@@ -770,13 +770,14 @@ namespace MILANOR
 
             // Second pass: builds LIST1 as a token stream. A plain command becomes its slot
             // number, codes 84 and 64 become "if,<slot>", and 88 and 89 become "else" and "endif".
-            // Every later layout step reads only these tokens.
+            // 68 and 69 get no slot, as in the first pass. Every later layout step reads only
+            // these tokens.
             ON = 0;
 
             for (int LinePTR = BeginPort; LinePTR <= EndPort; LinePTR++)
             {
                 string[] SplitText = Data[LinePTR].Split(',');
-                if (SplitText[0] == "")
+                if (SplitText[0] == "" || SplitText[0] == "68" || SplitText[0] == "69")
                 {
                     continue;
                 }
