@@ -18,8 +18,8 @@ namespace MILANOR
             {
                 string rowCommand = "";
                 disp_color = "";
-                // The start time bounds the whole run to 15 seconds, and commands 694 and 695
-                // measure elapsed minutes from it.
+                // The start time bounds the whole run to 15 seconds. Commands 694 and 695
+                // measure elapsed minutes from StartTime, as the receive side does.
                 DateTime stDatetime = DateTime.Now;
 
                 while (true)
@@ -279,10 +279,9 @@ namespace MILANOR
                         }
 
 
-                        // This test matches "jpg" anywhere in the text, while 610 requires "jpg/".
-                        // The split still uses "/jpg/", so result[1] exists only when that
-                        // separator is present.
-                        if (tempst.IndexOf("jpg") != -1)
+                        // As for 610, a picture is recognised by "jpg/", which the split on "/jpg/"
+                        // below needs; a text that only contains "jpg" is sent as text.
+                        if (tempst.IndexOf("jpg/") != -1)
                         {
 
                             string[] sep1 = { "/jpg/" };
@@ -677,7 +676,7 @@ namespace MILANOR
                             // Elapsed minutes are fractional and compared with a whole-number
                             // operand. With operand 5, 4.9 minutes takes +3 and 5.0 minutes takes
                             // +2.
-                            if (((DateTime.Now - stDatetime).TotalMinutes) >=
+                            if (((DateTime.Now - StartTime).TotalMinutes) >=
                                 int.Parse(Command_List[Banticount + 1]))
                             {
                                 Banticount = int.Parse(Command_List[Banticount + 2]);
@@ -691,7 +690,7 @@ namespace MILANOR
                         }
                         else if (rowCommand == "695")
                         {
-                            if (((DateTime.Now - stDatetime).TotalMinutes) >=
+                            if (((DateTime.Now - StartTime).TotalMinutes) >=
                                 int.Parse(Command_List[Banticount + 1]))
                             {
                                 Banticount = int.Parse(Command_List[Banticount + 3]);

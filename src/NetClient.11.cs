@@ -206,7 +206,7 @@ namespace MILANOR
                     {
                         //文字列のデータ加工
                         string wk_file1 = MyFunction.change_Array_Data(Msg, ',', 2, "受信");
-                        if (tempst.IndexOf("jpg") != -1)
+                        if (tempst.IndexOf("jpg/") != -1)
                         {
                             add_display_List(wk_file1);
 

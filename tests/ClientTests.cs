@@ -396,10 +396,18 @@ namespace MILANOR.Tests
             Assert.Equal("太郎", rec[7]);
             Assert.Equal("文字/False//1/0///こんにちは/9//", rec[8]);
             Assert.Equal("", Get<TextBox>("sendTextBox").Text);
+            // 「起動から1分経過」は起動時刻から数える（実行は15秒で打ち切られる）：2分前に起動なら「はい」でフォント20へ
+            TestUtil.Set(f, "StartTime", DateTime.Now.AddMinutes(-2));
+            SetCom(0, "m_start_s", "4", "", Com(0, "Para"));
+            SetCom(4, "m_if_s", "1", "2", "4,1,0,0,0,0");
+            SetCom(1, "m_font_s", "2", "", "0,20,0,0,0,0");
+            Get<TextBox>("sendTextBox").Text = "x";
+            Do("sendButton_Click", Get<Button>("Sendbutton"));
+            Assert.EndsWith("///x/20//", Received(2));
         }
 
         [Fact]
-        public void SendStamp_SendsTheChosenStamp()
+        public void SendStampAndText_ThroughTheAddressCommand()
         {
             Open("3");
             Chain("60", "63", "61");
@@ -410,6 +418,9 @@ namespace MILANOR.Tests
             Do("sendButton_Click", Get<Button>("OKbtn_Stamp"));
             Assert.EndsWith(",スタンプ/False//1/0///7.png", Received());
             Assert.False(Get<Panel>("stamppanel").Visible);
+            Get<TextBox>("sendTextBox").Text = "写真.jpgを見て";   // 「jpg/」の無い文は文字として送る
+            Do("sendButton_Click", Get<Button>("Sendbutton"));
+            Assert.Contains(",文字/False//1/0///写真.jpgを見て/", Received(2));
         }
 
         [Fact]
