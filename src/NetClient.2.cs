@@ -94,8 +94,8 @@ namespace MILANOR
         private void Fro_FormClosing(object sender, FormClosingEventArgs e)
         {
             // The prompt appears only when commands are placed and the current program (Save_List,
-            // made anew here) does not match a saved file. The timer is stopped even when the close
-            // is cancelled.
+            // made anew here) does not match a saved file. The timer is stopped only when the form
+            // really closes.
             Create_Save_List();
             if (Get_Com_Count() > 0 && !Check_SaveFile(Save_List))
             {
@@ -103,6 +103,7 @@ namespace MILANOR
                 if (ret == DialogResult.No)
                 {
                     e.Cancel = true;    // キャンセルの場合は閉じない
+                    return;
                 }
             }
             USBRecieveTimer.Enabled = false; // タイマー停止

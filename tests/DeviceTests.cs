@@ -49,6 +49,21 @@ namespace MILANOR.Tests
             Assert.Equal("接続されていません", Text("label1"));
             File.WriteAllText(unit, "brightness=5");
             Assert.True(TestUtil.WaitFor(() => Text("label1") == "接続中" && Polling()));
+            // 保存していないプログラムがあり、閉じるのを「いいえ」でやめたら、受信タイマーは動いたまま
+            Array com = TestUtil.Get<Array>(form, "Com_Info");
+            object c = com.GetValue(0, 0);
+            c.GetType().GetField("Command_Name").SetValue(c, "start");
+            com.SetValue(c, 0, 0);
+            List<string> boxes = new List<string>();
+            string noFile = null;
+            using (System.Windows.Forms.Timer answer = new System.Windows.Forms.Timer { Interval = 50 })
+            {
+                answer.Tick += (s, e) => TestUtil.AnswerDialogs(null, boxes, DialogResult.No, ref noFile);
+                answer.Start();
+                form.Close();
+            }
+            Assert.Equal(new[] { "画面を閉じるとプログラムは消去されます。よろしいですか？" }, boxes);
+            Assert.True(Polling());
             File.Delete(unit);
             Assert.True(TestUtil.WaitFor(() => Text("label1") == "接続されていません" && !Polling()));
         }
