@@ -1051,9 +1051,9 @@ namespace MILANOR
                 {
                     return;
                 }
-                // The timer kind here reads para[1] and para[2] straight into the pickers while
-                // building them. So a record whose Para lacks those fields throws at this point,
-                // before the default logic below runs.
+                // The timer kind reads para[1] and para[2] into the pickers while building them
+                // only when the stored kind is the timer (0); any other record gets the 12:00
+                // default below.
                 if (Command_Kind_Combo.SelectedIndex == (int)N_m_wait_Kind.timer)
                 {
                     Para_Label[0] = new Label();
@@ -1071,7 +1071,7 @@ namespace MILANOR
                     {
                         Para_ClockCombo[0].Items.Add(i.ToString("D2"));
                     }
-                    Para_ClockCombo[0].SelectedIndex = int.Parse(para[1]);
+                    if (MyFunction.CutData(Com_Info[Access_Routine, No].Para, 1, ',') == "0") Para_ClockCombo[0].SelectedIndex = int.Parse(para[1]);
                     Para_ClockCombo[0].DropDownStyle = ComboBoxStyle.DropDownList;
                     Command_Panel.Controls.Add(Para_ClockCombo[0]);
                     Para_ClockCombo[1] = new ComboBox();
@@ -1082,7 +1082,7 @@ namespace MILANOR
                     {
                         Para_ClockCombo[1].Items.Add(i.ToString("D2"));
                     }
-                    Para_ClockCombo[1].SelectedIndex = int.Parse(para[2]);
+                    if (MyFunction.CutData(Com_Info[Access_Routine, No].Para, 1, ',') == "0") Para_ClockCombo[1].SelectedIndex = int.Parse(para[2]);
                     Para_ClockCombo[1].DropDownStyle = ComboBoxStyle.DropDownList;
                     Command_Panel.Controls.Add(Para_ClockCombo[1]);
                 }
