@@ -342,6 +342,12 @@ namespace MILANOR
                             Com_Info[Access_Routine, Access_Image_No].Para = n.Para_Result;
                             Zukei_Output(Access_Image_No);                      // 図形を出力する
                         }
+                        else
+                        {
+                            // キャンセルの場合はドロップ時の初期値にする
+                            Com_Info[Access_Routine, Access_Image_No].Para = Get_DropPara(Drag_No);
+                            Zukei_Output(Access_Image_No);
+                        }
                     }
                     else
                     {
@@ -362,8 +368,7 @@ namespace MILANOR
                 {
                     // Font blocks keep a flag in field 0 and a colour name in field 1; a non-zero
                     // flag paints the block background with that colour. This must run after the
-                    // parameters are set, because Para is null when the dialog was cancelled and
-                    // Split would throw, which ends in the catch below.
+                    // parameters are set.
                     string[] buf = Com_Info[Access_Routine, Access_Image_No].Para.Split(',');
                     if (((Drag_No == "66") && (buf[0] != "0")) || ((Drag_No == "96") && (buf[0] != "0"))) // 設定色がターゲット設定されていたら
                     {
