@@ -1271,22 +1271,14 @@ namespace MILANOR
         }
 
         /// <summary>
-        /// 受信プログラムの時刻待ち（970）の間、画面を止めずに0.1秒待つ。待つ間に届いた受信は
-        /// この受信の後で処理する。フォームが閉じられた時はfalseを返す。
+        /// 時刻待ち（970）の受信を、その行と表示設定を添えて Log_Pool に戻す（時刻まで後で処理し直す）
         /// </summary>
-        private bool Recieve_Wait()
+        private void Recieve_Hold(int n1, string[] aaa)
         {
-            recieve_wait = true;
-            try
+            lock (Log_process)
             {
-                Application.DoEvents();
+                Log_Pool.Add(n1 + "/" + recieve_fontsize + "/" + recieve_fontcolor + "/" + recieve_dispcolor + "/" + recieve_backcolor + "|" + aaa[1] + "|" + string.Join("|", aaa, 2, aaa.Length - 2));
             }
-            finally
-            {
-                recieve_wait = false;
-            }
-            System.Threading.Thread.Sleep(100);
-            return !IsDisposed;
         }
 
         /// <summary>
@@ -1296,9 +1288,8 @@ namespace MILANOR
         {
 
             // A BeginInvoke can be queued after the list has emptied, so an empty queue is a
-            // no-op. While a receive script waits for its time (970), the next entries wait in
-            // the queue.
-            if (list3cnt == 0 || recieve_wait)
+            // no-op.
+            if (list3cnt == 0)
             {
                 return;
             }
@@ -1367,17 +1358,21 @@ namespace MILANOR
                     if (sendername != "SIGNAL" && sendername != "HOST" && Command_RecieveList.Count!=0)
                     {
                         // Receive display settings are cleared per message, so only values set by
-                        // this message's script pass apply.
-                        recieve_fontsize = "";
-                        recieve_fontcolor = "";
-                        recieve_dispcolor = "";
-                        recieve_backcolor = "";
+                        // this message's script pass apply. An entry held back at a 970 wait carries
+                        // its row and settings in its first part ("row/size/colour/screen/back"),
+                        // and goes on from there; a new entry ("MSG") starts at row 0.
+                        string[] resume = (IMEI_ID + "////").Split('/');
+                        recieve_fontsize = resume[1];
+                        recieve_fontcolor = resume[2];
+                        recieve_dispcolor = resume[3];
+                        recieve_backcolor = resume[4];
 
                         // comma2[1] is the important flag as written by bool.ToString(), which is
                         // "True" or "False".
                         string[] comma2 = MessageSt.Split(new char[] { '/' });
 
-                        int n1 = 0;
+                        int n1;
+                        int.TryParse(resume[0], out n1);
                         string row="";
 
                         while (true)
@@ -1622,9 +1617,10 @@ namespace MILANOR
                             else if (row == "970")
                             {
                                 DateTime dt = DateTime.Now;
-                                // 970 has one target. When the time has not yet been reached, n1
-                                // is left unchanged, so this same row is evaluated again on the
-                                // next pass, after Recieve_Wait has let the form run for 0.1 s.
+                                // 970 has one target. When the time has not yet been reached, the
+                                // entry is held back in Log_Pool with this row and the settings so
+                                // far, and the worker brings it back to this row until the time
+                                // comes; the form keeps running meanwhile.
                                 if (dt.Hour > int.Parse(Command_RecieveList[n1 + 1]))
                                 {
                                     n1 = int.Parse(Command_RecieveList[n1 + 3]);
@@ -1636,19 +1632,17 @@ namespace MILANOR
                                     {
                                         n1 = int.Parse(Command_RecieveList[n1 + 3]);
                                     }
-                                    else if (!Recieve_Wait())
+                                    else
                                     {
+                                        Recieve_Hold(n1, aaa);
                                         return;
                                     }
 
                                 }
                                 else
                                 {
-                                    if (!Recieve_Wait())
-                                    {
-                                        return;
-                                    }
-
+                                    Recieve_Hold(n1, aaa);
+                                    return;
                                 }
                             }
                         }

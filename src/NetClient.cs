@@ -123,7 +123,6 @@ namespace MILANOR
         private int MYPORT = 2345;
 
         private bool thread_bool = false;   //スレッド含んでブレーク
-        private bool recieve_wait = false;  //受信プログラムの時刻待ち中（この間、次の受信は処理しない）
         private string msg_ForServer = "";  //サーバーMSG
 
         private DateTime StartTime;
