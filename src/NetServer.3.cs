@@ -613,7 +613,8 @@ namespace MILANOR
                     Command_Panel.Controls.Add(Para_ClockCombo[1]);
 
                     // && binds tighter than ||, so each kind is checked against its own stored
-                    // index. A mismatch sets the time to 12:00.
+                    // index. A mismatch sets the time to 12:00; a match shows the stored hour and
+                    // minute from Para[1] and Para[2].
                     if (MyFunction.CutData(Com_Info[Access_Routine, No].Para, 1, ',') != "4"
                         && Command_Kind_Combo.SelectedIndex == 4
                         || MyFunction.CutData(Com_Info[Access_Routine, No].Para, 1, ',') != "5"
@@ -621,6 +622,11 @@ namespace MILANOR
                     {
                         Para_ClockCombo[0].SelectedIndex = 12;
                         Para_ClockCombo[1].SelectedIndex = 0;
+                    }
+                    else
+                    {
+                        Para_ClockCombo[0].SelectedIndex = int.Parse(Para[1]);
+                        Para_ClockCombo[1].SelectedIndex = int.Parse(Para[2]);
                     }
                 }
                 else if (Command_Kind_Combo.SelectedIndex == 8 || Command_Kind_Combo.SelectedIndex == 9)

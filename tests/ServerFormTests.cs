@@ -147,6 +147,15 @@ namespace MILANOR.Tests
             Link(b[2], b[4]);
             Link(b[3], b[4]);
             Assert.Equal("2,3", Com(4, "Before_No"));
+            Mouse(b[1], "MouseDown", 10, 10);
+            Mouse(b[1], "MouseUp", 10, 10);
+            Do("Drop_Image_Click", b[1]);
+            C<ComboBox>("Command_Kind_Combo").SelectedIndex = 4;   // 設定時刻より前なら 9時30分
+            C<ComboBox[]>("Para_ClockCombo")[0].SelectedIndex = 9;
+            C<ComboBox[]>("Para_ClockCombo")[1].SelectedIndex = 30;
+            Do("OK_Button_Click", C<Button>("OK_Button"));
+            SetPara(b[1], 4);          // 開き直してそのままOKしても、保存した時刻のまま
+            Assert.Equal("4,9,30,0,0,0", Com(1, "Para"));
             SetPara(b[1], 2);          // 登録ワードを含む？
             SetPara(b[3], 1, "だめ");  // 禁止ワードエラーを返す
             Assert.Equal("1,だめ,0,0,0,0", Com(3, "Para"));
