@@ -360,7 +360,8 @@ namespace MILANOR
                 }
                 else
                 {
-                    return "「３」を受信するまで停止";
+                    // 3番目から7番目の種類は、選んだ番号（全角）をそのまま示す
+                    return "「" + "１２３４５６７"[int.Parse(div[0])] + "」を受信するまで停止";
                 }
             }
             else if (comname == "if")
