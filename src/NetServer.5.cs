@@ -1149,7 +1149,8 @@ namespace MILANOR
 
                 foreach (string nelement in Str_Split)
                 {
-                    if (NewSt != "")
+                    // 区切りは残す区間の前にだけ入れる（除いた区間の分の空の区間を作らない）
+                    if (NewSt != "" && nelement.Split(',')[0] != "routine")
                     {
                         NewSt += "-";
                     }
