@@ -605,19 +605,23 @@ namespace MILANOR
             }
 
             Encoding enc = Encoding.UTF8;
-            Log_process.Add(Str_Word[0] + "|" + Str_Word[1] + "|" + Str_Word[2]);
-            // list3cnt is the worker's signal that there is queued work to hand off.
-            list3cnt = Log_process.Count;
-            // Only one worker runs at a time. LongTask clears thread_bool when it exits, so the
-            // next message starts a new worker.
-            if(thread_bool == false)
+            // 待ち行列と処理中の印は、処理スレッド（LongTask）と同じロックの中で扱う
+            lock (Log_process)
             {
-                thread_bool = true;
-                System.Threading.Thread newThread = new System.Threading.Thread(new System.Threading.ThreadStart(LongTask));
-                // A background thread, so it does not keep the process alive after the form
-                // closes.
-                newThread.IsBackground = true;
-                newThread.Start();
+                Log_process.Add(Str_Word[0] + "|" + Str_Word[1] + "|" + Str_Word[2]);
+                // list3cnt is the worker's signal that there is queued work to hand off.
+                list3cnt = Log_process.Count;
+                // Only one worker runs at a time. LongTask clears thread_bool under this lock when
+                // it finds nothing left, so the next message starts a new worker.
+                if(thread_bool == false)
+                {
+                    thread_bool = true;
+                    System.Threading.Thread newThread = new System.Threading.Thread(new System.Threading.ThreadStart(LongTask));
+                    // A background thread, so it does not keep the process alive after the form
+                    // closes.
+                    newThread.IsBackground = true;
+                    newThread.Start();
+                }
             }
         }
         /// <summary>
@@ -644,8 +648,8 @@ namespace MILANOR
             try
             {
                 // Loops while queued entries remain. It exits as soon as list3cnt is 0 and
-                // Log_Pool had nothing to add.
-                while (list3cnt > 0)
+                // Log_Pool had nothing to add; that is decided under the receive lock.
+                while (true)
                 {
                     // BeginInvoke posts DoActionCommand to the UI thread without waiting. A new
                     // call is posted about every 100 ms while work remains.
@@ -655,16 +659,25 @@ namespace MILANOR
                         System.Threading.Thread.Sleep(100);
 
                         // When the count reaches 0, entries held in Log_Pool are moved into
-                        // Log_process and the count is refreshed. If the pool was empty, the outer
-                        // loop ends.
+                        // Log_process and the count is refreshed. If the pool was empty, the
+                        // worker ends.
                         if (list3cnt == 0)
                         {
-                            foreach (string str in Log_Pool)
+                            // 受信（UIスレッド）と同じロックの中で移し、何も無ければ印を下ろして終わる
+                            lock (Log_process)
                             {
-                                Log_process.Add(str);
+                                foreach (string str in Log_Pool)
+                                {
+                                    Log_process.Add(str);
+                                }
+                                Log_Pool.Clear();
+                                list3cnt = Log_process.Count;
+                                if (list3cnt == 0)
+                                {
+                                    thread_bool = false;
+                                    return;
+                                }
                             }
-                            Log_Pool.Clear();
-                            list3cnt = Log_process.Count;
                             // Ends the single-pass inner loop early once the pool has been moved.
                             i = 1;
                         }
@@ -672,11 +685,12 @@ namespace MILANOR
                     }
                 }
             }
-            finally
+            catch
             {
-                // Runs even if an exception occurs, so a later message can always start a new
+                // An exception also clears the flag, so a later message can still start a new
                 // worker.
                 thread_bool = false;
+                throw;
             }
 
 

@@ -30,7 +30,7 @@ namespace MILANOR
                 string[] sp = sp1[2].Split(',');
                 if (sp.Length < 9) //受信する一行の条件数が満たされていない場合は処理しない。
                 {
-                    Log_process.RemoveAt(0);
+                    lock (Log_process) Log_process.RemoveAt(0);
                     list3cnt = Log_process.Count;
                     return;
                 }
@@ -49,8 +49,11 @@ namespace MILANOR
                 {
                     if (picture_IP != ClientA_IP)
                     {
-                        Log_Pool.Add(Log_process[0]);
-                        Log_process.RemoveAt(0);
+                        lock (Log_process)   // 処理スレッドが Log_Pool を移している間は待つ
+                        {
+                            Log_Pool.Add(Log_process[0]);
+                            Log_process.RemoveAt(0);
+                        }
                         list3cnt = Log_process.Count;
                         return;
                     }
@@ -58,7 +61,7 @@ namespace MILANOR
 
                 //--------------------------------------------------
 
-                Log_process.RemoveAt(0);
+                lock (Log_process) Log_process.RemoveAt(0);
                 list3cnt = Log_process.Count;
 
                 if (ClientA_IP != "")
