@@ -243,6 +243,13 @@ namespace MILANOR
             foreach (string IPSt in IPAddList)
             {
                 string IP = IPSt;
+                // アドレスとして読めない宛先（打ち間違えた番号など）には送らない
+                if (!IPAddress.TryParse(IP, out _))
+                {
+                    MessageBox.Show(this, "IPアドレスが正しく設定されていません。", "エラー",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    continue;
+                }
                 IPEndPoint RIP = new IPEndPoint(IPAddress.Parse(IP), MYPORT);
                 // Each destination gets the same message, because MessageSt and savelogSt are set
                 // once before the loop.
@@ -313,6 +320,13 @@ namespace MILANOR
             foreach (string IPSt in IPAddList)
             {
                 string IP = IPSt;
+                // アドレスとして読めない宛先（打ち間違えた番号など）には送らない
+                if (!IPAddress.TryParse(IP, out _))
+                {
+                    MessageBox.Show(this, "IPアドレスが正しく設定されていません。", "エラー",
+                        MessageBoxButtons.OK, MessageBoxIcon.Error);
+                    continue;
+                }
                 // The shared fields are reset for each destination, so ClientB_IP and the time in
                 // savelogSt match the address being sent to.
                 ClientA_IP = label13.Text;
@@ -435,10 +449,13 @@ namespace MILANOR
             else
             {
                 // Every computer in listView1 gets a signal, whether or not it is selected, and
-                // the shared message fields are overwritten each time.
+                // the shared message fields are overwritten each time. A computer whose address
+                // cannot be read is skipped.
                 foreach (ListViewItem item in listView1.Items)
                 {
                     string IP = item.SubItems[1].Text;
+                    // アドレスとして読めない端末には送らない（定期的に送るので画面は出さない）
+                    if (!IPAddress.TryParse(IP, out _)) continue;
                     ClientA_IP = label13.Text;
                     Server_IP = label13.Text;
                     ClientB_IP = label13.Text;

@@ -265,6 +265,10 @@ namespace MILANOR.Tests
             C<ListView>("listView2").Items[1].Selected = true;   // 端末リストに登録された送信元（花子の次）
             C<Button>("logbtn").PerformClick();
             Assert.Equal("MSG HOST ,,,,,,,サーバー,ログ///////" + dir, Wait("MSG HOST "));
+            C<RadioButton>("radioButton2").Checked = true;   // 打ち込んだアドレスの番号が大きすぎる
+            C<TextBox>("IPAddTextbox13").Text = "300";
+            C<Button>("logbtn").PerformClick();
+            Assert.Equal("IPアドレスが正しく設定されていません。", boxes.Last());
         }
 
         [Fact]
@@ -383,6 +387,13 @@ namespace MILANOR.Tests
             Assert.Single(got);
             Assert.False(C<Panel>("messagePanel").Visible);
             Assert.Contains("127.0.0.2 へメッセージ送信：こんにちは", C<TextBox>("logTextBox").Text);
+            C<ListView>("listView1").Items.Add(new ListViewItem(new[] { "次郎", "127.0.0.300" }));   // 打ち間違えたアドレス
+            C<ToolStripMenuItem>("メッセージ送信ToolStripMenuItem").PerformClick();
+            to.Items[2].Selected = true;
+            C<TextBox>("textBox7").Text = "やあ";
+            C<Button>("button6").PerformClick();
+            Assert.Equal("IPアドレスが正しく設定されていません。", boxes.Last());
+            Assert.DoesNotContain("へメッセージ送信：やあ", C<TextBox>("logTextBox").Text);
         }
 
         [Fact]
@@ -415,6 +426,7 @@ namespace MILANOR.Tests
         {
             Open("3");
             C<ListView>("listView1").Items.Add(new ListViewItem(new[] { "太郎", "127.0.0.1" }));
+            C<ListView>("listView1").Items.Add(new ListViewItem(new[] { "次郎", "127.0.0.300" }));   // 打ち間違えたアドレスは飛ばす
             Timer timer = C<Timer>("signalspantimer");
             C<CheckBox>("signalcheckBox").Checked = true;
             Assert.Contains(",定期信号//", Wait("MSG SIGNAL 3,"));
