@@ -31,10 +31,9 @@ namespace MILANOR {
                                        , "エラー");
                         return;
                     }
-                    // The title and Total_FileName change only after Read_File returns; if it
-                    // throws, the catch below shows the generic error and both keep their old
-                    // values.
-                    Read_File(files[0]);
+                    // The title and Total_FileName change only when Read_File reports the file
+                    // loaded; otherwise both keep their old values.
+                    if (!Read_File(files[0])) return;
                     this.Text = Form_Title + files[0];
                     Total_FileName = files[0];
                     return;

@@ -53,8 +53,8 @@ namespace MILANOR
                     }
                     else
                     {
-                        /* ファイルの読込み */
-                        Read_File(openFileDialog1.FileName);
+                        /* ファイルの読込み（読めなかったファイルは題名にも保存先にもしない） */
+                        if (!Read_File(openFileDialog1.FileName)) return;
                         /* ファイルのタイトルをフォームに表示 */
                         this.Text = Form_Title + openFileDialog1.FileName;
                         /* アンドゥ情報のクリア */
@@ -78,9 +78,9 @@ namespace MILANOR
         *  
         * 引数     : string FileName  読み込むファイル
         * 
-        * 戻り値 　: void
+        * 戻り値 　: bool  読み込めた時 true
         */
-        private void Read_File(string FileName)
+        private bool Read_File(string FileName)
         {
             string[] arr;
             int pt_s;
@@ -121,7 +121,7 @@ namespace MILANOR
                                 , "エラー"
                                 , MessageBoxButtons.OK);
                         }
-                        return;
+                        return false;
                     }
 
                     Delete_Program();
@@ -228,7 +228,7 @@ namespace MILANOR
                     Drop_Image_Create();
                     Re_Paint();
                     Click_No.Clear();
-                    return;
+                    return true;
                 }
 
                 MessageBox.Show("ファイルを作成したステップで開いて下さい。"
@@ -236,7 +236,11 @@ namespace MILANOR
             }
             catch
             {
+                MessageBox.Show("ファイルの読み込みに失敗しました。"
+                    , "エラー"
+                    , MessageBoxButtons.OK);
             }
+            return false;
         }
 
         /* 

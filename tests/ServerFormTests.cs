@@ -323,6 +323,12 @@ namespace MILANOR.Tests
             C<Button>("button3").PerformClick();
             Click("上書き保存ToolStripMenuItem");   // 同じファイルへ、ダイアログなしで
             Assert.Equal(new[] { "SERVER3", "BAN", "ばか,部分一致", "BAN_END" }, File.ReadAllLines(saved, System.Text.Encoding.Default).Take(4));
+            string other = Path.Combine(Path.GetTempPath(), "milanor_srvsave" + Port + "_5.sfnet");
+            File.WriteAllLines(other, new[] { "SERVER5" });
+            Answer(DialogResult.OK, other);
+            Click("保存ファイルの読み込みToolStripMenuItem");   // 別のモードのファイルは開かず、題名も保存先も変えない
+            Assert.Equal("このファイルはプログラム通信２人で保存されたファイルです。", boxes.Last());
+            Assert.EndsWith(saved, form.Text);
             Answer(DialogResult.No);
             Click("プログラム全削除ToolStripMenuItem");
             Assert.Equal(3, TestUtil.Call(form, "Get_Com_Count"));
