@@ -940,8 +940,14 @@ namespace MILANOR
         /// </summary>
         private void Portbtn_Click(object sender, EventArgs e)
         {
-            // int.Parse throws on a non-numeric port. The socket is re-listened only when the port
-            // actually changes.
+            // A port that is not a number from 0 to 65535 is refused and the panel stays open.
+            // The socket is re-listened only when the port actually changes.
+            int port;
+            if (!int.TryParse(this.textBox5.Text, out port) || port < System.Net.IPEndPoint.MinPort || port > System.Net.IPEndPoint.MaxPort)
+            {
+                MessageBox.Show("ポート番号が正しく設定されていません。", "エラー", MessageBoxButtons.OK);
+                return;
+            }
             if (MYPORT != int.Parse(this.textBox5.Text))
             {
                 MYPORT = int.Parse(this.textBox5.Text);

@@ -269,6 +269,11 @@ namespace MILANOR.Tests
             C<TextBox>("IPAddTextbox13").Text = "300";
             C<Button>("logbtn").PerformClick();
             Assert.Equal("IPアドレスが正しく設定されていません。", boxes.Last());
+            Click("設定toolStripMenuItem");
+            C<TextBox>("textBox5").Text = "abc";   // ポート番号の打ち間違いは受け付けず、設定の画面は開いたまま
+            C<Button>("Portbtn").PerformClick();
+            Assert.Equal("ポート番号が正しく設定されていません。", boxes.Last());
+            Assert.True(C<Panel>("setupPanel").Visible);
         }
 
         [Fact]
