@@ -1018,6 +1018,8 @@ namespace MILANOR
             string info = "";       //命令情報文字列
             string sentakuInfo = "";       //命令情報文字列
             List<string> tmplist = new List<string>();
+            //選択が無ければ何もしない（空のアンドゥ情報を残さない）
+            if (Click_No.Count == 0) return;
            
             //取出し位置
             for (int i = 0; i < Click_No.Count; i++)
@@ -1195,6 +1197,8 @@ namespace MILANOR
             string info = "";
             string sentakuInfo = "";
             List<string> tmplist = new List<string>();
+            //選択が無ければ何もしない（空のアンドゥ情報を残さない）
+            if (Click_No.Count == 0) return;
 
             //選択された命令情報退避
             for (int i = 0; i < Click_No.Count; i++)

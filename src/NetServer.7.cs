@@ -17,6 +17,9 @@ namespace MILANOR
             // record: blocks joined by "/", fields joined by "-", with Para last so it may itself
             // contain "-".
             string old_data = "", new_dat = "";
+            // With nothing selected there is nothing to align, and no empty record is left for
+            // undo.
+            if (Click_No.Count == 0) return;
             for (int k = 0; k < Click_No.Count; k++)
             {
                 int no = int.Parse(Click_No[k]);

@@ -180,6 +180,9 @@ namespace MILANOR.Tests
             Click("右揃えToolStripMenuItem");
             Assert.Equal("120", Com(1, "x"));
             C<List<string>>("Click_No").Clear();
+            foreach (string item in new[] { "左揃えToolStripMenuItem", "矢印を消すToolStripMenuItem", "命令の削除ToolStripMenuItem" }) Click(item);
+            Click("元に戻すToolStripMenuItem");   // 何も選ばずにした操作は記録に残らず、右揃えが元に戻る
+            Assert.Equal("20", Com(1, "x"));
             Mouse(b[1], "MouseDown", 10, 10);
             Click("命令の削除ToolStripMenuItem");
             Assert.Equal("", Com(1, "Command_Name"));
