@@ -371,8 +371,8 @@ namespace MILANOR
                 string Str = Undo_List[Undo_List.Count - 1];
 
                 // The record format is "type=payload". Type 10 carries a routine number instead of
-                // block data.
-                string[] Str_Word = Str.Split('=');
+                // block data. Only the first "=" splits, because Para may itself hold "=".
+                string[] Str_Word = Str.Split(new char[] { '=' }, 2);
                 string st = Str_Word[0];
                 string Str_Word1 = Str_Word[1];
                 Drop_Image_Dispose();
@@ -488,7 +488,7 @@ namespace MILANOR
             else
             {
                 string Str = Repair_List[Repair_List.Count - 1];
-                string[] Str_Word = Str.Split('=');
+                string[] Str_Word = Str.Split(new char[] { '=' }, 2);
                 string st = Str_Word[0];
                 string Str_Word1 = Str_Word[1];
                 Drop_Image_Dispose();
