@@ -716,8 +716,8 @@ namespace MILANOR
         private void Fro_FormClosing(object sender, System.Windows.Forms.FormClosingEventArgs e)
         {
             // The prompt appears only when the diagram has commands and they differ from the last
-            // saved list. Answering No cancels the close, but the log-deletion question below is
-            // still asked.
+            // saved list. Answering No cancels the close, and the log-deletion question below is
+            // then not asked.
             Create_Save_List();
             if (Get_Com_Count() > 0 && !Check_SaveFile(Save_List))
             {
@@ -732,9 +732,9 @@ namespace MILANOR
                     e.Cancel = true;
                 }
             }
-            // The log folder is deleted only when the server check box is checked and the user
-            // answers Yes. This happens even if the close was cancelled above.
-            if (servercheckBox.Checked)
+            // The log folder is deleted only when the server check box is checked, the close goes
+            // ahead, and the user answers Yes.
+            if (servercheckBox.Checked && !e.Cancel)
             {
                 System.Windows.Forms.DialogResult result = System.Windows.Forms.MessageBox.Show(
                 "ログファイルを消去しますか？。”Yes”の場合は通信ログの履歴がすべて消去されます。",
