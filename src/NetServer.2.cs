@@ -142,6 +142,7 @@ namespace MILANOR {
                         Com_Info[Access_Routine, Access_Image_No].Para = Get_DropPara(Drag_No);
                         Zukei_Output(Access_Image_No);
                     }
+                    para_form.Dispose();
                 } else {
                     Com_Info[Access_Routine, Access_Image_No].Para = ("0,0,0,0,0,0");
                     Zukei_Output(Access_Image_No);

@@ -1125,6 +1125,7 @@ namespace MILANOR
                     (Drag_No);
                 Zukei_Output(Access_Image_No);
             }
+            Net_Para.Dispose();
             }
 
             // PC間ioは省略
