@@ -668,11 +668,12 @@ namespace MILANOR
                     string IP_str = "";
                     for (int i = 0; i < 4; i++)
                     {
-                        // An empty octet only raises a warning. The loop goes on, so the stored
-                        // address can look like "192..1.2".
+                        // An empty octet is refused: the editor stays open and Para is not
+                        // changed, so no address like "192..1.2" is stored.
                         if (IP_Edit[i].Text == "")
                         {
                             MessageBox.Show("IPアドレスが設定されておりません。", "エラー", MessageBoxButtons.OK);
+                            return;
                         }
                         IP_str += IP_Edit[i].Text;
                         if (i < 3)
@@ -722,6 +723,7 @@ namespace MILANOR
                         if (IP_Edit[i].Text == "")
                         {
                             MessageBox.Show("IPアドレスが設定されておりません。", "エラー", MessageBoxButtons.OK);
+                            return;
                         }
                         IP_str += IP_Edit[i].Text;
                         if (i < 3)
@@ -865,6 +867,7 @@ namespace MILANOR
                             if (((TextBox)IPControls[0]).Text.ToString() == "")
                             {
                                 MessageBox.Show("IPアドレスが設定されておりません。", "エラー", MessageBoxButtons.OK);
+                                return;
                             }
                             if (i == 0)
                             {
