@@ -2302,12 +2302,15 @@ namespace MILANOR
                                         return;
                                     }
 
+                                    // 信号（410～416）でなければプログラムを受信した
+                                    int signal;
+                                    string received = int.TryParse(MessageSt, out signal) ? "「" + (signal - 409).ToString() + "」" : "プログラム";
                                     if (NameSt == "")
                                     {
-                                        list2name = ClientA_IP + "から「" + (int.Parse(MessageSt) - 409).ToString() + "」を受信";
+                                        list2name = ClientA_IP + "から" + received + "を受信";
                                     } else
                                     {
-                                        list2name = NameSt + "(" + ClientA_IP + ")から「" + (int.Parse(MessageSt) - 409).ToString() + "」を受信";
+                                        list2name = NameSt + "(" + ClientA_IP + ")から" + received + "を受信";
                                     }
                                     Log_Add(list2name);
                                     MessageSt = prochar;
@@ -2442,7 +2445,7 @@ namespace MILANOR
                                 {
                                     string[] msgSp;
                                     msgSp = MessageSt.Split('-');
-                                    if (msgSp.Length == 1)
+                                    if (msgSp.Length < 3)   // 送信先と内容が揃っていない
                                     {
                                         Log_Add(ClientA_IP + "から信号受信");
                                         Log_Add(ClientB_IP + "に信号は送信できません");
