@@ -242,6 +242,7 @@ namespace MILANOR
                 StringFormat sf = new StringFormat();
                 sf.Alignment = StringAlignment.Center;        // 水平方向の中央に配置
                 sf.LineAlignment = StringAlignment.Center;    // 垂直方向の中央に配置
+                objFont.Dispose();                            // 前のラベルのフォントを解放する
 
                 // In the activity-diagram style, the if and m_if labels are bold blue so branches
                 // stand out. The colour-filled style always uses plain black.
@@ -276,8 +277,10 @@ namespace MILANOR
 
 
                 }
+                sf.Dispose();
 
             }
+            g.Dispose();
         }
 
         // 通信コマンドを文字程度に直す
@@ -637,6 +640,7 @@ namespace MILANOR
                         // frame stays visible between quick steps.
                         Thread.Sleep(50);
                     } 
+                    p.Dispose();
                     Paint_Line();  // 線の再描画
                     DropPanel.Refresh();
 

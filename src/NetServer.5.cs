@@ -418,6 +418,7 @@ namespace MILANOR
 
                 }
             }
+            YellowPen.Dispose();
         }
 
         #endregion  " 実体化の少ないメソッド "
@@ -442,6 +443,7 @@ namespace MILANOR
                 // sX/sY and eX/eY are already normalised by MouseMove, so the width and height are
                 // never negative.
                 e.Graphics.DrawRectangle(drawRectanglePen, sX, sY, eX - sX, eY - sY);
+                drawRectanglePen.Dispose();
             }
             else
             {

@@ -639,12 +639,17 @@ namespace MILANOR
 
             // savefilepath is kept in a member so other code can find the last saved picture.
             savefilepath = log_path_St + "/" + savefilename;
-            //Bitmapの保存
-            retImage.Save(savefilepath);
-
-            //後始末
-            ms.Dispose();
-            retImage.Dispose();
+            //Bitmapの保存（保存に失敗しても後始末はする）
+            try
+            {
+                retImage.Save(savefilepath);
+            }
+            finally
+            {
+                //後始末
+                ms.Dispose();
+                retImage.Dispose();
+            }
 
         }
 
