@@ -397,6 +397,7 @@ namespace MILANOR
                         }
                     }
                     position = y + 80;
+                    stack.RemoveAt(stack.Count - 1);   //閉じたifは外側のelseの基準にしない
                 }
                 else
                 {
