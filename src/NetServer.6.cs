@@ -943,8 +943,8 @@ namespace MILANOR
                             }
                             else if (flag == false)
                             {
-                                /* 暗号化されていない場合の処理 */
-                                string[] ary = Data[i].Split(',');
+                                /* 暗号化されていない場合の処理（内容の「,」では分けない） */
+                                string[] ary = Data[i].Split(new char[] { ',' }, 6);
 
                                 if (ary[5] == "----------------")
                                 {
@@ -971,7 +971,7 @@ namespace MILANOR
                                 string Back_Log = Back_encryption(Data[i]);
 
                                 string Log_tmp;
-                                string[] ary = Back_Log.Split(',');
+                                string[] ary = Back_Log.Split(new char[] { ',' }, 6);
 
                                 if (ary[5] == "----------------")
                                 {
