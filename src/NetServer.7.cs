@@ -267,8 +267,9 @@ namespace MILANOR
                     Access_Image_No = Get_Image_No();
                     if (Access_Image_No == -1)
                     {
-                        // Blocks already placed in this loop stay placed when the limit is
-                        // reached.
+                        // Blocks already placed in this loop are taken away again when the limit
+                        // is reached, so nothing is pasted (they would have no undo record).
+                        foreach (string placed in pasted_No) Com_Info[Access_Routine, int.Parse(placed)] = new Command_Info();
                         MessageBox.Show("配置できる命令数は" + Max_Command_No + "個までです。これ以上命令を追加できません。", "警告", MessageBoxButtons.OK);
                         return;
                     }
