@@ -383,10 +383,11 @@ namespace MILANOR
                 {
 
                     // Every other type carries a list of blocks, separated by "/", with eight "-"
-                    // fields each.
+                    // fields each. Only a "/" that starts the next block ("No-Name-x-y-") splits,
+                    // because Para may itself hold "/" (a group of addresses, a file path).
                     if (st != "10")
                     {
-                        string[] Str_Word2 = Str_Word1.Split('/');
+                        string[] Str_Word2 = System.Text.RegularExpressions.Regex.Split(Str_Word1, "/(?=[0-9]+-[^-/]*-[0-9]+-[0-9]+-)");
 
                         foreach (string str_word2 in Str_Word2)
                         {
@@ -502,7 +503,7 @@ namespace MILANOR
                     // the undo list.
                     if (st != "10")
                     {
-                        string[] Str_Word2 = Str_Word1.Split('/');
+                        string[] Str_Word2 = System.Text.RegularExpressions.Regex.Split(Str_Word1, "/(?=[0-9]+-[^-/]*-[0-9]+-[0-9]+-)");
 
                         foreach (string str_word2 in Str_Word2)
                         {

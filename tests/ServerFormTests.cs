@@ -210,7 +210,7 @@ namespace MILANOR.Tests
             Open("3");
             PictureBox[] b = Chain("50", "52");
             PictureBox m = Drop("52", 220, 120);
-            SetPara(m, 6, "a=b");   // 返すメッセージに「=」
+            SetPara(m, 6, "a=b/c");   // 返すメッセージに「=」と「/」
             string before = Blocks();
             Link(b[0], m);   // つなぎ替えで、前の接続先と新しい接続先の Before_No が変わる
             Click("元に戻すToolStripMenuItem");
