@@ -683,7 +683,7 @@ namespace MILANOR.Tests
             code[w + 2] = (DateTime.Now.Minute + 1).ToString();
             using (Timer tick = new Timer { Interval = 50 })
             {
-                tick.Tick += (s, e) => { if (Get<List<string>>("display_List").Count == 1 && ++held == 20) code[w + 1] = "-1"; };
+                tick.Tick += (s, e) => { if (held < 20 && Get<List<string>>("display_List").Count == 1 && ++held == 20) code[w + 1] = "-1"; };
                 tick.Start();
                 new System.Threading.Thread(() => { System.Threading.Thread.Sleep(3000); code[w + 1] = "-1"; }) { IsBackground = true }.Start();   // 止まったフォームを放す
                 Arrive("CLIENT_A", "文字/False//1/0///また///");
