@@ -250,13 +250,13 @@ namespace MILANOR
                     string[] t = Check.Split('-');
                     foreach (string a in t)
                     {
+                        string[] b = a.Split(',');
                         // The separator is added only for an entry that is kept, so a dropped
                         // routine entry leaves no empty "-" slot.
-                        if (Send_Program != "" && a.Split(',')[0] != "routine")
+                        if (Send_Program != "" && b[0] != "routine")
                         {
                             Send_Program += "-";
                         }
-                        string[] b = a.Split(',');
                         if (b[0] != "routine")
                         {
                             Send_Program += a;

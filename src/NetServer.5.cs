@@ -1160,14 +1160,14 @@ namespace MILANOR
 
                 foreach (string nelement in Str_Split)
                 {
+                    //スプリット
+                    string[] strSplit = nelement.Split(',');
+
                     // 区切りは残す区間の前にだけ入れる（除いた区間の分の空の区間を作らない）
-                    if (NewSt != "" && nelement.Split(',')[0] != "routine")
+                    if (NewSt != "" && strSplit[0] != "routine")
                     {
                         NewSt += "-";
                     }
-
-                    //スプリット
-                    string[] strSplit = nelement.Split(',');
                     if (strSplit[0] != "routine")
                     {
                         NewSt += nelement;
