@@ -929,8 +929,30 @@ namespace MILANOR
                             }
                             return false;
                         }
-                        // The current program is cleared only after the file's client count is
-                        // accepted, so a rejected file leaves the editor unchanged.
+                        // The block lines are read into File_Info first, and the current program
+                        // is cleared only after the file's client count is accepted and every block
+                        // line has been read, so a rejected, truncated or malformed file leaves the
+                        // editor unchanged.
+                        Command_Info[,] File_Info = new Command_Info[Max_Routine, Max_Command_No];
+                        int Command_No = Get_FileData_No(strArr, "COMMAND");
+                        for (int a = 0; a < 5; a = a + 1)
+                        {
+                            for (int j = 0; j < Max_Command_No; j = j + 1)
+                            {
+                                // Block lines follow COMMAND routine by routine. For example, with
+                                // Max_Command_No = 100, routine 1 slot 3 is line Command_No + 104.
+                                int line = Command_No + ((a * Max_Command_No) + j) + 1;
+                                string[] strArr2 = strArr[line].Split('-');
+                                File_Info[a, j].No = int.Parse(strArr2[0]);
+                                File_Info[a, j].Command_Name = strArr2[1];
+                                File_Info[a, j].x = int.Parse(strArr2[2]);
+                                File_Info[a, j].y = int.Parse(strArr2[3]);
+                                File_Info[a, j].Before_No = strArr2[4];
+                                File_Info[a, j].Next_No = strArr2[5];
+                                File_Info[a, j].Next_No2 = strArr2[6];
+                                File_Info[a, j].Para = strArr2[7];
+                            }
+                        }
                         Delete_Program();
 
                         int NameNo = Get_FileData_No(strArr, "NAME");
@@ -946,25 +968,7 @@ namespace MILANOR
                             // form.
                             IPAddTextbox4.Text = IPArr[3];
                         }
-                        int Command_No = Get_FileData_No(strArr, "COMMAND");
-                        for (int a = 0; a < 5; a = a + 1)
-                        {
-                            for (int j = 0; j < Max_Command_No; j = j + 1)
-                            {
-                                // Block lines follow COMMAND routine by routine. For example, with
-                                // Max_Command_No = 100, routine 1 slot 3 is line Command_No + 104.
-                                int line = Command_No + ((a * Max_Command_No) + j) + 1;
-                                string[] strArr2 = strArr[line].Split('-');
-                                Com_Info[a, j].No = int.Parse(strArr2[0]);
-                                Com_Info[a, j].Command_Name = strArr2[1];
-                                Com_Info[a, j].x = int.Parse(strArr2[2]);
-                                Com_Info[a, j].y = int.Parse(strArr2[3]);
-                                Com_Info[a, j].Before_No = strArr2[4];
-                                Com_Info[a, j].Next_No = strArr2[5];
-                                Com_Info[a, j].Next_No2 = strArr2[6];
-                                Com_Info[a, j].Para = strArr2[7];
-                            }
-                        }
+                        Com_Info = File_Info;
                         // Scrolls back to the origin before the block images are rebuilt, so the
                         // saved coordinates map onto the panel from its top-left.
                         panel1.AutoScrollPosition = new Point(0, 0);

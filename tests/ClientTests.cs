@@ -310,7 +310,7 @@ namespace MILANOR.Tests
             File.WriteAllLines(path7, new[] { "NG", "CLIENT7", "NAME", "x", "IP", "1.2.3.4", "COMMAND", "0-start-20-20--1--0,0,0,0,0,0" }
                 .Concat(Enumerable.Repeat("0--0-0----", 5 * 40 - 1)), Encoding.Default);
             Drop("80", 20, 20);
-            string title = f.Text, cut = path.Replace("5.", "6.");
+            string title = f.Text, cut = path.Replace("5.", "6."), name = Get<TextBox>("NameTextBox").Text;
             fileAnswer = path;
             Click("保存ファイルの読み込みToolStripMenuItem");   // 開かなかったファイルは題名にも上書き保存先にもならない
             TestUtil.Call(f, "Read_File", path7);
@@ -320,7 +320,8 @@ namespace MILANOR.Tests
             fileAnswer = cut;
             Click("保存ファイルの読み込みToolStripMenuItem");   // 途中で切れたファイルは読み込みの失敗を知らせる
             Assert.Equal("ファイルの読み込みに失敗しました。", boxes.Last());
-            Assert.Equal(new[] { title, "" }, new[] { f.Text, Get<string>("Total_FileName") });
+            Assert.Equal(new[] { title, "", name }, new[] { f.Text, Get<string>("Total_FileName"), Get<TextBox>("NameTextBox").Text });
+            Assert.NotEmpty(Get<PictureBox>("DropPanel").Controls);   // 今のプログラムは消えずに残る
             f.Close();
             Open("7");
             TestUtil.Call(f, "Read_File", path7);
