@@ -124,6 +124,48 @@ namespace MILANOR
                         return false;
                     }
 
+                    //命令情報の読込み（今のプログラムを消す前に全行を読むので、途中で切れたり
+                    //壊れた行のあるファイルでは、プログラムも各リストもそのまま残る）
+                    Command_Info[,] File_Info = new Command_Info[5, Max_Command_No];
+                    pt_s = Get_FileData_No(arr, "COMMAND");
+
+                    for (i = 0; i < 5; i++)
+                    {
+                        for (j = 0; j < Max_Command_No; j++)
+                        {
+                            int ary_p_No = pt_s + i * Max_Command_No + j + 1;
+                            string[] tan_ary = arr[ary_p_No].Split('-');
+
+                            File_Info[i, j].No = int.Parse(tan_ary[0]);
+                            File_Info[i, j].Command_Name = tan_ary[1];
+                            File_Info[i, j].x = int.Parse(tan_ary[2]);
+                            File_Info[i, j].y = int.Parse(tan_ary[3]);
+                            File_Info[i, j].Before_No = tan_ary[4];
+                            File_Info[i, j].Next_No = tan_ary[5];
+                            File_Info[i, j].Next_No2 = tan_ary[6];
+                            if (tan_ary.Length > 8)
+                            {
+                                string para = "";
+                                for(int para_No = 7;para_No < tan_ary.Length;para_No++)
+                                {
+                                    if(para == "")
+                                    {
+                                        para = tan_ary[para_No];
+                                    }
+                                    else
+                                    {
+                                        para = para + "-" + tan_ary[para_No];
+                                    }
+                                }
+                                File_Info[i, j].Para = para;
+                            }
+                            else
+                            {
+                                File_Info[i, j].Para = tan_ary[7];
+                            }
+                        }
+                    }
+
                     Delete_Program();
                     //チェックOKで保存されたファイルの読込み
 
@@ -182,45 +224,7 @@ namespace MILANOR
                             }
                         }
                     }
-                    //命令情報の読込み
-                    pt_s = Get_FileData_No(arr, "COMMAND");
-
-                    for (i = 0; i < 5; i++)
-                    {
-                        for (j = 0; j < Max_Command_No; j++)
-                        {
-                            int ary_p_No = pt_s + i * Max_Command_No + j + 1;
-                            string[] tan_ary = arr[ary_p_No].Split('-');
-
-                            Com_Info[i, j].No = int.Parse(tan_ary[0]);
-                            Com_Info[i, j].Command_Name = tan_ary[1];
-                            Com_Info[i, j].x = int.Parse(tan_ary[2]);
-                            Com_Info[i, j].y = int.Parse(tan_ary[3]);
-                            Com_Info[i, j].Before_No = tan_ary[4];
-                            Com_Info[i, j].Next_No = tan_ary[5];
-                            Com_Info[i, j].Next_No2 = tan_ary[6];
-                            if (tan_ary.Length > 8)
-                            {
-                                string para = "";
-                                for(int para_No = 7;para_No < tan_ary.Length;para_No++)
-                                {
-                                    if(para == "")
-                                    {
-                                        para = tan_ary[para_No];
-                                    }
-                                    else
-                                    {
-                                        para = para + "-" + tan_ary[para_No];
-                                    }
-                                }
-                                Com_Info[i, j].Para = para;
-                            }
-                            else
-                            {
-                                Com_Info[i, j].Para = tan_ary[7];
-                            }
-                        }
-                    }
+                    Com_Info = File_Info;
 
                     //プログラムエリアのスクロールを初期化する。
                     panel1.AutoScrollPosition = new Point(0, 0);
