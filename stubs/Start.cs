@@ -17,7 +17,7 @@ namespace AuroraStandIn
             Console.WriteLine("stand-in unit: " + file + (File.Exists(file) ? " (plugged in)" : " (create it to plug in)"));
             MethodInfo main = typeof(AuroraDevice).Assembly.GetType("MILANOR.Program")
                 .GetMethod("Main", BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic);
-            main.Invoke(null, main.GetParameters().Length == 0 ? null : new object[] { new string[0] });
+            main.Invoke(null, null);
         }
     }
 }
