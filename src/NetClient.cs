@@ -670,7 +670,7 @@ namespace MILANOR
             // client_mode at 0 and shows no mode-specific panels.
             if (_peopleCount == "2")
             {
-                showMwssaage(); //② メッセージ送信・Mixモード（児童は送信用と取込用のタブが別々、教員は１つのタブ上で全てを設定する。）
+                showMessage(); //② メッセージ送信・Mixモード（児童は送信用と取込用のタブが別々、教員は１つのタブ上で全てを設定する。）
                 show_2();
                 label19.Text = "メッセージを送信する相手の" + Environment.NewLine + "IPアドレスを入力して下さい。";
                 label28.Text = "※チェックを入れる前に送信先のIPアドレスの登録を";
@@ -678,7 +678,7 @@ namespace MILANOR
             }
             else if (_peopleCount == "3")
             {
-                showMwssaage_ip();  //③　メッセージ受信・IPモード（児童は送信用と取込用のタブが別々、教員は１つのタブ上で全てを設定する。）
+                showMessage_ip();  //③　メッセージ受信・IPモード（児童は送信用と取込用のタブが別々、教員は１つのタブ上で全てを設定する。）
                 show_3();
                 label19.Text = "サーバー担当のＰＣの" + Environment.NewLine + "IPアドレスを入力して下さい。";
                 label28.Text = "※チェックを入れる前にサーバーのIPアドレスの登録を";
@@ -842,9 +842,9 @@ namespace MILANOR
         }
 
         //メッセージモード（IPだけ編集可能）
-        private void showMwssaage_ip()
+        private void showMessage_ip()
         {
-            // The IP mode uses the show_3 layout, while showMwssaage uses show_2. Apart from that
+            // The IP mode uses the show_3 layout, while showMessage uses show_2. Apart from that
             // the two methods lay out the same message area.
             show_3();
 
@@ -862,7 +862,7 @@ namespace MILANOR
         }
 
         //メッセージモード（IP・送信先編集可能）
-        private void showMwssaage()
+        private void showMessage()
         {
             show_2();
 
