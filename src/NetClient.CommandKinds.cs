@@ -22,7 +22,7 @@ namespace MILANOR
 		private void Create_Combo(int No)
 		{
 			Command_Kind_Combo = new System.Windows.Forms.ComboBox();
-			Command_Kind_Combo.Size = new Size(150, NetClient.Max_Font_Size);
+			Command_Kind_Combo.Size = new Size(150, 20);
 			Command_Kind_Combo.Location = new Point(3, 434);
 			Command_Kind_Combo.Name = "Command_Kind_Combo";
 			Command_Kind_Combo.DropDownStyle = System.Windows.Forms.ComboBoxStyle.DropDownList;
@@ -1184,12 +1184,12 @@ namespace MILANOR
 			this.graphic_width = this.Get_graphic_Width(this.Com_Info[this.Access_Routine, this.Access_Image_No].Command_Name, this.Com_Info[this.Access_Routine, this.Access_Image_No].Para);
 			this.graphic_height = this.Get_graphic_Height(this.Com_Info[this.Access_Routine, this.Access_Image_No].Command_Name, this.Com_Info[this.Access_Routine, this.Access_Image_No].Para);
 			// The 30-pixel-wide strip centred horizontally on the block, in its bottom
-			// Max_Font_Size pixels, starts an outgoing link. Any other press in this horizontal
+			// 20 pixels, starts an outgoing link. Any other press in this horizontal
 			// band starts a drag. The x and y terms cancel on both sides, so the test is really on
 			// e.X and e.Y alone.
 			if (x + e.X > x + (int)Math.Floor(this.graphic_width / 2 + 0.5) - 15 && x + e.X < x + (int)Math.Floor(this.graphic_width / 2 + 0.5) + 15)
 			{
-				if (y + e.Y > y + this.graphic_height - NetClient.Max_Font_Size && y + e.Y < y + this.graphic_height)
+				if (y + e.Y > y + this.graphic_height - 20 && y + e.Y < y + this.graphic_height)
 				{
 					// End blocks are terminal, so no outgoing link can start from them.
 					if (this.Com_Info[this.Access_Routine, this.Access_Image_No].Command_Name != "end" & this.Com_Info[this.Access_Routine, this.Access_Image_No].Command_Name != "m_end_s" & this.Com_Info[this.Access_Routine, this.Access_Image_No].Command_Name != "m_end_r")
@@ -1210,7 +1210,7 @@ namespace MILANOR
 			{
 				// The right edge of the block, over the middle 30 pixels vertically, is the second
 				// link origin. Only condition blocks use it, as the branch output.
-				if (x + e.X > x + this.graphic_width - NetClient.Max_Font_Size && x + e.X < x + this.graphic_width)
+				if (x + e.X > x + this.graphic_width - 20 && x + e.X < x + this.graphic_width)
 				{
 					if (y + e.Y > y + (int)Math.Floor(this.graphic_height / 2 + 0.5) - 15 && y + e.Y < y + (int)Math.Floor(this.graphic_height / 2 + 0.5) + 15)
 					{

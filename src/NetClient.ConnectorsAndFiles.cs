@@ -22,31 +22,31 @@ namespace MILANOR
 
             string[] Start_End = new string[6];
 
-            // A target less than Max_Command_No pixels below the source gets a detoured route, and
+            // A target less than 40 pixels below the source gets a detoured route, and
             // a target further down gets a short elbow or a straight line.
-            if (y2 < y1 + Max_Command_No)
+            if (y2 < y1 + 40)
             {
                 if (y2 > y1)
                 {
                     // When the target is more than 50 px to the left or right, the route drops
-                    // Max_Font_Size below the source, runs 60 px sideways, climbs to Max_Font_Size
+                    // 20 px below the source, runs 60 px sideways, climbs to 20 px
                     // above the target and comes in from above.
                     if (x2 < x1 - 50)
                     {
                         Start_End[0] = x1.ToString() + "," + y1.ToString();
-                        Start_End[1] = x1.ToString() + "," + (y1 + Max_Font_Size).ToString();
-                        Start_End[2] = (x1 - 60).ToString() + "," + (y1 + Max_Font_Size).ToString();
-                        Start_End[3] = (x1 - 60).ToString() + "," + (y2 - Max_Font_Size).ToString();
-                        Start_End[4] = x2.ToString() + "," + (y2 - Max_Font_Size).ToString();
+                        Start_End[1] = x1.ToString() + "," + (y1 + 20).ToString();
+                        Start_End[2] = (x1 - 60).ToString() + "," + (y1 + 20).ToString();
+                        Start_End[3] = (x1 - 60).ToString() + "," + (y2 - 20).ToString();
+                        Start_End[4] = x2.ToString() + "," + (y2 - 20).ToString();
                         Start_End[5] = x2.ToString() + "," + y2.ToString();
                     }
                     else if (x2 > x1 + 50)
                     {
                         Start_End[0] = x1.ToString() + "," + y1.ToString();
-                        Start_End[1] = x1.ToString() + "," + (y1 + Max_Font_Size).ToString();
-                        Start_End[2] = (x1 + 60).ToString() + "," + (y1 + Max_Font_Size).ToString();
-                        Start_End[3] = (x1 + 60).ToString() + "," + (y2 - Max_Font_Size).ToString();
-                        Start_End[4] = x2.ToString() + "," + (y2 - Max_Font_Size).ToString();
+                        Start_End[1] = x1.ToString() + "," + (y1 + 20).ToString();
+                        Start_End[2] = (x1 + 60).ToString() + "," + (y1 + 20).ToString();
+                        Start_End[3] = (x1 + 60).ToString() + "," + (y2 - 20).ToString();
+                        Start_End[4] = x2.ToString() + "," + (y2 - 20).ToString();
                         Start_End[5] = x2.ToString() + "," + y2.ToString();
                     }
                     else
@@ -73,29 +73,29 @@ namespace MILANOR
                             if (Com_Info[Access_Routine, i].x < 65)
                             {
                                 Start_End[0] = x1.ToString() + "," + y1.ToString();
-                                Start_End[1] = x1.ToString() + "," + (y1 + Max_Font_Size).ToString();
-                                Start_End[2] = (x1 + 60).ToString() + "," + (y1 + Max_Font_Size).ToString();
-                                Start_End[3] = (x1 + 60).ToString() + "," + (y2 - Max_Font_Size).ToString();
-                                Start_End[4] = x2.ToString() + "," + (y2 - Max_Font_Size).ToString();
+                                Start_End[1] = x1.ToString() + "," + (y1 + 20).ToString();
+                                Start_End[2] = (x1 + 60).ToString() + "," + (y1 + 20).ToString();
+                                Start_End[3] = (x1 + 60).ToString() + "," + (y2 - 20).ToString();
+                                Start_End[4] = x2.ToString() + "," + (y2 - 20).ToString();
                                 Start_End[5] = x2.ToString() + "," + y2.ToString();
                             }
                             else
                             {
                                 Start_End[0] = x1.ToString() + "," + y1.ToString();
-                                Start_End[1] = x1.ToString() + "," + (y1 + Max_Font_Size).ToString();
-                                Start_End[2] = (x1 - 60).ToString() + "," + (y1 + Max_Font_Size).ToString();
-                                Start_End[3] = (x1 - 60).ToString() + "," + (y2 - Max_Font_Size).ToString();
-                                Start_End[4] = x2.ToString() + "," + (y2 - Max_Font_Size).ToString();
+                                Start_End[1] = x1.ToString() + "," + (y1 + 20).ToString();
+                                Start_End[2] = (x1 - 60).ToString() + "," + (y1 + 20).ToString();
+                                Start_End[3] = (x1 - 60).ToString() + "," + (y2 - 20).ToString();
+                                Start_End[4] = x2.ToString() + "," + (y2 - 20).ToString();
                                 Start_End[5] = x2.ToString() + "," + y2.ToString();
                             }
                         }
                         else
                         {
                             Start_End[0] = x1.ToString() + "," + y1.ToString();
-                            Start_End[1] = x1.ToString() + "," + (y1 + Max_Font_Size).ToString();
-                            Start_End[2] = (x1 + 60).ToString() + "," + (y1 + Max_Font_Size).ToString();
-                            Start_End[3] = (x1 + 60).ToString() + "," + (y2 - Max_Font_Size).ToString();
-                            Start_End[4] = x2.ToString() + "," + (y2 - Max_Font_Size).ToString();
+                            Start_End[1] = x1.ToString() + "," + (y1 + 20).ToString();
+                            Start_End[2] = (x1 + 60).ToString() + "," + (y1 + 20).ToString();
+                            Start_End[3] = (x1 + 60).ToString() + "," + (y2 - 20).ToString();
+                            Start_End[4] = x2.ToString() + "," + (y2 - 20).ToString();
                             Start_End[5] = x2.ToString() + "," + y2.ToString();
                         }
                     }
@@ -104,19 +104,19 @@ namespace MILANOR
                         if (x2 > x1)
                         {
                             Start_End[0] = x1.ToString() + "," + y1.ToString();
-                            Start_End[1] = x1.ToString() + "," + (y1 + Max_Font_Size).ToString();
-                            Start_End[2] = (x1 - 60).ToString() + "," + (y1 + Max_Font_Size).ToString();
-                            Start_End[3] = (x1 - 60).ToString() + "," + (y2 - Max_Font_Size).ToString();
-                            Start_End[4] = x2.ToString() + "," + (y2 - Max_Font_Size).ToString();
+                            Start_End[1] = x1.ToString() + "," + (y1 + 20).ToString();
+                            Start_End[2] = (x1 - 60).ToString() + "," + (y1 + 20).ToString();
+                            Start_End[3] = (x1 - 60).ToString() + "," + (y2 - 20).ToString();
+                            Start_End[4] = x2.ToString() + "," + (y2 - 20).ToString();
                             Start_End[5] = x2.ToString() + "," + y2.ToString();
                         }
                         else
                         {
                             Start_End[0] = x1.ToString() + "," + y1.ToString();
-                            Start_End[1] = x1.ToString() + "," + (y1 + Max_Font_Size).ToString();
-                            Start_End[2] = (x1 + 60).ToString() + "," + (y1 + Max_Font_Size).ToString();
-                            Start_End[3] = (x1 + 60).ToString() + "," + (y2 - Max_Font_Size).ToString();
-                            Start_End[4] = x2.ToString() + "," + (y2 - Max_Font_Size).ToString();
+                            Start_End[1] = x1.ToString() + "," + (y1 + 20).ToString();
+                            Start_End[2] = (x1 + 60).ToString() + "," + (y1 + 20).ToString();
+                            Start_End[3] = (x1 + 60).ToString() + "," + (y2 - 20).ToString();
+                            Start_End[4] = x2.ToString() + "," + (y2 - 20).ToString();
                             Start_End[5] = x2.ToString() + "," + y2.ToString();
                         }
                     }
@@ -129,8 +129,8 @@ namespace MILANOR
                 if (x1 + 25 < x2 || x1 - 25 > x2)
                 {
                     Start_End[0] = x1.ToString() + "," + y1.ToString();
-                    Start_End[1] = x1.ToString() + "," + (y2 - Max_Font_Size).ToString();
-                    Start_End[2] = x2.ToString() + "," + (y2 - Max_Font_Size).ToString();
+                    Start_End[1] = x1.ToString() + "," + (y2 - 20).ToString();
+                    Start_End[2] = x2.ToString() + "," + (y2 - 20).ToString();
                     Start_End[3] = x2.ToString() + "," + y2.ToString();
                     Start_End[4] = "";
                     Start_End[5] = "";
@@ -201,9 +201,9 @@ namespace MILANOR
                 if (x2 < x1 - 30)
                 {
                     Start_End[0] = x1.ToString() + "," + y1.ToString();
-                    Start_End[1] = (x1 + Max_Font_Size).ToString() + "," + y1.ToString();
-                    Start_End[2] = (x1 + Max_Font_Size).ToString() + "," + (y2 - Max_Font_Size).ToString();
-                    Start_End[3] = x2.ToString() + "," + (y2 - Max_Font_Size).ToString();
+                    Start_End[1] = (x1 + 20).ToString() + "," + y1.ToString();
+                    Start_End[2] = (x1 + 20).ToString() + "," + (y2 - 20).ToString();
+                    Start_End[3] = x2.ToString() + "," + (y2 - 20).ToString();
                     Start_End[4] = x2.ToString() + "," + y2.ToString();
                     Start_End[5] = "";
                     Start_End[6] = "";
@@ -215,8 +215,8 @@ namespace MILANOR
                     int midx = x1 + (int)Math.Floor((x2 - 50 - x1) / 2 + 0.5);
                     Start_End[0] = x1.ToString() + "," + y1.ToString();
                     Start_End[1] = midx.ToString() + "," + y1.ToString();
-                    Start_End[2] = midx.ToString() + "," + (y2 - Max_Font_Size).ToString();
-                    Start_End[3] = x2.ToString() + "," + (y2 - Max_Font_Size).ToString();
+                    Start_End[2] = midx.ToString() + "," + (y2 - 20).ToString();
+                    Start_End[3] = x2.ToString() + "," + (y2 - 20).ToString();
                     Start_End[4] = x2.ToString() + "," + y2.ToString();
                     Start_End[5] = "";
                     Start_End[6] = "";
@@ -228,11 +228,11 @@ namespace MILANOR
                     // approaches from 60 px left of the target.
                     int midy = y2 + graphic_height + (int)Math.Floor((y1 - 25 - (y2 + 50)) / 2 + 0.5);
                     Start_End[0] = x1.ToString() + "," + y1.ToString();
-                    Start_End[1] = (x1 + Max_Font_Size).ToString() + "," + y1.ToString();
-                    Start_End[2] = (x1 + Max_Font_Size).ToString() + "," + midy.ToString();
+                    Start_End[1] = (x1 + 20).ToString() + "," + y1.ToString();
+                    Start_End[2] = (x1 + 20).ToString() + "," + midy.ToString();
                     Start_End[3] = (x2 - 60).ToString() + "," + midy.ToString();
-                    Start_End[4] = (x2 - 60).ToString() + "," + (y2 - Max_Font_Size).ToString();
-                    Start_End[5] = x2.ToString() + "," + (y2 - Max_Font_Size).ToString();
+                    Start_End[4] = (x2 - 60).ToString() + "," + (y2 - 20).ToString();
+                    Start_End[5] = x2.ToString() + "," + (y2 - 20).ToString();
                     Start_End[6] = x2.ToString() + "," + y2.ToString();
                 }
             }
@@ -240,12 +240,12 @@ namespace MILANOR
             {
                 // A target not to the right of the side exit loops around the right edge, and
                 // otherwise a right-then-down elbow is used.
-                if (x2 <= x1 + Max_Font_Size)
+                if (x2 <= x1 + 20)
                 {
                     Start_End[0] = x1.ToString() + "," + y1.ToString();
-                    Start_End[1] = (x1 + Max_Font_Size).ToString() + "," + y1.ToString();
-                    Start_End[2] = (x1 + Max_Font_Size).ToString() + "," + (y2 - Max_Font_Size).ToString();
-                    Start_End[3] = x2.ToString() + "," + (y2 - Max_Font_Size).ToString();
+                    Start_End[1] = (x1 + 20).ToString() + "," + y1.ToString();
+                    Start_End[2] = (x1 + 20).ToString() + "," + (y2 - 20).ToString();
+                    Start_End[3] = x2.ToString() + "," + (y2 - 20).ToString();
                     Start_End[4] = x2.ToString() + "," + y2.ToString();
                     Start_End[5] = "";
                     Start_End[6] = "";
@@ -297,7 +297,7 @@ namespace MILANOR
             }
         }
         /// <summary>
-        /// This always draws four points. It goes out Max_Font_Size past the right-most of the two
+        /// This always draws four points. It goes out 20 px past the right-most of the two
         /// x values, so the vertical leg never crosses either block.
         /// </summary>
         void Coordinates_Paint2(int x1, int y1, int x2, int y2)
@@ -307,15 +307,15 @@ namespace MILANOR
             if (x2 < x1)
             {
                 Start_End[0] = x1.ToString() + "," + y1.ToString();
-                Start_End[1] = (x1 + Max_Font_Size).ToString() + "," + y1.ToString();
-                Start_End[2] = (x1 + Max_Font_Size).ToString() + "," + y2.ToString();
+                Start_End[1] = (x1 + 20).ToString() + "," + y1.ToString();
+                Start_End[2] = (x1 + 20).ToString() + "," + y2.ToString();
                 Start_End[3] = x2.ToString() + "," + y2.ToString();
             }
             else
             {
                 Start_End[0] = x1.ToString() + "," + y1.ToString();
-                Start_End[1] = (x2 + Max_Font_Size).ToString() + "," + y1.ToString();
-                Start_End[2] = (x2 + Max_Font_Size).ToString() + "," + y2.ToString();
+                Start_End[1] = (x2 + 20).ToString() + "," + y1.ToString();
+                Start_End[2] = (x2 + 20).ToString() + "," + y2.ToString();
                 Start_End[3] = x2.ToString() + "," + y2.ToString();
             }
             for (int i1 = 0; i1 < Start_End.Length - 1; i1 = i1 + 1)

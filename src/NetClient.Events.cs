@@ -357,14 +357,14 @@ namespace MILANOR
             }
         }
         /// <summary>
-        /// The dialog is placed below the cursor, offset by Max_Command_No pixels. Near the bottom
+        /// The dialog is placed below the cursor, offset by 40 pixels. Near the bottom
         /// it is pinned so its lower edge meets the panel's lower edge.
         /// </summary>
         private int Get_Fro_Para_y(int DPHeight, int y, int gh , int scrollvalue)
         {
-            if (y < DPHeight - gh - Max_Command_No)
+            if (y < DPHeight - gh - 40)
             {
-                return y + Max_Command_No;
+                return y + 40;
             }
             else
             {

@@ -512,14 +512,14 @@ namespace MILANOR
                         {
                             draw_Picture(data_tmptmp3[1], MessagepictureBox.Width - 200, m_zahyouY);
                         }
-                        draw_Time(data_tmp1[1], MessagepictureBox.Width - 250, m_zahyouY - Max_Font_Size);
+                        draw_Time(data_tmp1[1], MessagepictureBox.Width - 250, m_zahyouY - 20);
                     }
                     else if (data_tmp2[0] == "スタンプ")
                     {
                         NameSt = data_tmp1[7];
                         stamp_url = Application.StartupPath + "/Img/illust/" + data_tmp2[7];
                         draw_Stamp(stamp_url, MessagepictureBox.Width - 55, m_zahyouY);
-                        draw_Time(data_tmp1[1], MessagepictureBox.Width - 105, m_zahyouY + Max_Command_No);
+                        draw_Time(data_tmp1[1], MessagepictureBox.Width - 105, m_zahyouY + 40);
                         m_zahyouY += 55;
                     }
                     else if (data_tmp2[0] == "文字")
@@ -567,7 +567,7 @@ namespace MILANOR
                         {
                             draw_Picture_recieve(data_tmptmp3[1], 0, m_zahyouY);
                         }
-                        draw_Time(data_tmp1[1], 200, m_zahyouY - Max_Font_Size);
+                        draw_Time(data_tmp1[1], 200, m_zahyouY - 20);
                         if (data_tmp2[6] != "" && i == display_List.Count - 1)   // 音は最新のメッセージのみ
                         {
                             play_sound(data_tmp2[6]);
@@ -578,7 +578,7 @@ namespace MILANOR
                         NameSt = data_tmp1[7];
                         stamp_url = Application.StartupPath + "/Img/illust/" + data_tmp2[7];
                         draw_Stamp(stamp_url, 5, m_zahyouY);
-                        draw_Time(data_tmp1[1], 55, m_zahyouY + Max_Command_No);
+                        draw_Time(data_tmp1[1], 55, m_zahyouY + 40);
                         if (data_tmp2[6] != "" && i == display_List.Count - 1)   // 音は最新のメッセージのみ
                         {
                             play_sound(data_tmp2[6]);

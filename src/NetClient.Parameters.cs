@@ -75,10 +75,10 @@ namespace MILANOR
                     }
                     Command_Panel.Controls.Add(Para_Label[1]);
                     // AutoSize is turned off before Size is set, so the slider keeps the height
-                    // Max_Font_Size and does not grow to the default track height.
+                    // 20 px and does not grow to the default track height.
                     Para_TrackBar[0] = new TrackBar();
                     Para_TrackBar[0].AutoSize = false;
-                    Para_TrackBar[0].Size = new Size(148, Max_Font_Size);
+                    Para_TrackBar[0].Size = new Size(148, 20);
                     Para_TrackBar[0].Location = new Point(5, tu + 17);
                     Para_TrackBar[0].TickStyle = TickStyle.None;
                     Para_TrackBar[0].BackColor = Color.White;
@@ -107,7 +107,7 @@ namespace MILANOR
                     Para_Edit[0] = new TextBox();
                     Para_Edit[0].Name = "Para_Edit0";
                     Para_Edit[0].Visible = true;
-                    Para_Edit[0].Size = new Size(35, Max_Font_Size);
+                    Para_Edit[0].Size = new Size(35, 20);
                     // The box and the slider point at each other through Tag, so one shared
                     // handler pair can serve every slider. The slider's Tag can only be set once
                     // the box exists, which is why it comes last.
@@ -129,8 +129,8 @@ namespace MILANOR
                     Para_Label[0].Text = "　　時　　　　分";
                     Command_Panel.Controls.Add(Para_Label[0]);
                     Para_ClockCombo[0] = new ComboBox();
-                    Para_ClockCombo[0].Size = new Size(Max_Command_No, Max_Font_Size);
-                    Para_ClockCombo[0].Location = new Point(45, tu + Max_Font_Size);
+                    Para_ClockCombo[0].Size = new Size(40, 20);
+                    Para_ClockCombo[0].Location = new Point(45, tu + 20);
                     Para_ClockCombo[0].Name = "Para_ClockCombo0";
                     // Hours 00 to 23. The item index equals the hour, so a stored hour can be used
                     // directly as SelectedIndex.
@@ -145,8 +145,8 @@ namespace MILANOR
                     Para_ClockCombo[0].DropDownStyle = ComboBoxStyle.DropDownList;
                     Command_Panel.Controls.Add(Para_ClockCombo[0]);
                     Para_ClockCombo[1] = new ComboBox();
-                    Para_ClockCombo[1].Size = new Size(Max_Command_No, Max_Font_Size);
-                    Para_ClockCombo[1].Location = new Point(90, tu + Max_Font_Size);
+                    Para_ClockCombo[1].Size = new Size(40, 20);
+                    Para_ClockCombo[1].Location = new Point(90, tu + 20);
                     Para_ClockCombo[1].Name = "Para_ClockCombo1";
                     // Minutes 00 to 59, again with index equal to value.
                     for (int i = 0; i < 60; i++)
@@ -220,8 +220,8 @@ namespace MILANOR
                     Para_Label[0].Text = "　　時　　　　分";
                     Command_Panel.Controls.Add(Para_Label[0]);
                     Para_ClockCombo[0] = new ComboBox();
-                    Para_ClockCombo[0].Size = new Size(Max_Command_No, Max_Font_Size);
-                    Para_ClockCombo[0].Location = new Point(45, tu + Max_Font_Size);
+                    Para_ClockCombo[0].Size = new Size(40, 20);
+                    Para_ClockCombo[0].Location = new Point(45, tu + 20);
                     Para_ClockCombo[0].Name = "Para_ClockCombo0";
                     for (int i = 0; i < 24; i++)
                     {
@@ -231,8 +231,8 @@ namespace MILANOR
                     Para_ClockCombo[0].DropDownStyle = ComboBoxStyle.DropDownList;
                     Command_Panel.Controls.Add(Para_ClockCombo[0]);
                     Para_ClockCombo[1] = new ComboBox();
-                    Para_ClockCombo[1].Size = new Size(Max_Command_No, Max_Font_Size);
-                    Para_ClockCombo[1].Location = new Point(90, tu + Max_Font_Size);
+                    Para_ClockCombo[1].Size = new Size(40, 20);
+                    Para_ClockCombo[1].Location = new Point(90, tu + 20);
                     Para_ClockCombo[1].Name = "Para_ClockCombo1";
                     for (int i = 0; i < 60; i++)
                     {
@@ -275,7 +275,7 @@ namespace MILANOR
                     Command_Panel.Controls.Add(Para_Label[1]);
                     Para_TrackBar[0] = new TrackBar();
                     Para_TrackBar[0].AutoSize = false;
-                    Para_TrackBar[0].Size = new Size(148, Max_Font_Size);
+                    Para_TrackBar[0].Size = new Size(148, 20);
                     Para_TrackBar[0].Location = new Point(5, tu + 17);
                     Para_TrackBar[0].TickStyle = TickStyle.None;
                     Para_TrackBar[0].BackColor = Color.White;
@@ -299,7 +299,7 @@ namespace MILANOR
                     Para_Edit[0] = new TextBox();
                     Para_Edit[0].Name = "Para_Edit0";
                     Para_Edit[0].Visible = true;
-                    Para_Edit[0].Size = new Size(35, Max_Font_Size);
+                    Para_Edit[0].Size = new Size(35, 20);
                     Para_Edit[0].Tag = Para_TrackBar[0];
                     Para_Edit[0].Location = new Point(83, tu - 3);
                     Para_Edit[0].Leave += new EventHandler(ParaEdit_Leave_ETC);
@@ -365,7 +365,7 @@ namespace MILANOR
                 Para_Edit[0] = new TextBox();
                 Para_Edit[0].Name = "Para_Edit0";
                 Para_Edit[0].Visible = true;
-                Para_Edit[0].Size = new Size(140, Max_Font_Size);
+                Para_Edit[0].Size = new Size(140, 20);
                 Para_Edit[0].Location = new Point(3, tu + 50);
                 // NoControl leaves the IME state as the user set it, so Japanese file names can be
                 // typed.
@@ -406,7 +406,7 @@ namespace MILANOR
                         IP_Edit[i].Size = new Size(25, 19);
                         // Octet boxes sit at x = 10, 48, 86, 124, which is 38 px apart. The dot
                         // labels at 32 + 38i (32, 70, 108) fall in the gaps between them.
-                        IP_Edit[i].Location = new Point(10 + (i * 38), tu + Max_Font_Size);
+                        IP_Edit[i].Location = new Point(10 + (i * 38), tu + 20);
                         IP_Edit[i].Text = new_para[i];
                         // IP_Edit_keypress filters what can be typed into each octet box.
                         IP_Edit[i].KeyPress += new KeyPressEventHandler(IP_Edit_keypress);
@@ -420,7 +420,7 @@ namespace MILANOR
                         IP_Label[i].BackColor = Color.White;
                         // The dots use a 25 pt font in a 22x34 label so they read as separators
                         // between the boxes. This is also why the labels sit above the boxes (tu +
-                        // 7 against tu + Max_Font_Size).
+                        // 7 against tu + 20).
                         IP_Label[i].Font = new Font("MS UI Gothic", 25);
                         IP_Label[i].Size = new Size(22, 34);
                         IP_Label[i].Location = new Point(32 + (i * 38), tu + 7);
@@ -558,7 +558,7 @@ namespace MILANOR
                 Para_Edit[0] = new TextBox();
                 Para_Edit[0].Name = "Para_Edit0";
                 Para_Edit[0].Visible = true;
-                Para_Edit[0].Size = new Size(140, Max_Font_Size);
+                Para_Edit[0].Size = new Size(140, 20);
                 if (Command_Kind_Combo.SelectedIndex == (int)N_prog_IP_Kind.s_Uchi)
                 {
                     Para_Edit[0].Location = new Point(3, tu + 58);
@@ -620,7 +620,7 @@ namespace MILANOR
                 Command_Panel.Controls.Add(Para_Label[1]);
                 Para_TrackBar[0] = new TrackBar();
                 Para_TrackBar[0].AutoSize = false;
-                Para_TrackBar[0].Size = new Size(148, Max_Font_Size);
+                Para_TrackBar[0].Size = new Size(148, 20);
                 Para_TrackBar[0].Location = new Point(5, tu + 17);
                 Para_TrackBar[0].TickStyle = TickStyle.None;
                 Para_TrackBar[0].BackColor = Color.White;
@@ -637,7 +637,7 @@ namespace MILANOR
                 Para_Edit[0] = new TextBox();
                 Para_Edit[0].Name = "Para_Edit0";
                 Para_Edit[0].Visible = true;
-                Para_Edit[0].Size = new Size(35, Max_Font_Size);
+                Para_Edit[0].Size = new Size(35, 20);
                 Para_Edit[0].Tag = Para_TrackBar[0];
                 Para_Edit[0].Location = new Point(83, tu - 3);
                 Para_Edit[0].Leave += new EventHandler(ParaEdit_Leave_ETC);
@@ -769,7 +769,7 @@ namespace MILANOR
                     Para_Edit[0] = new TextBox();
                     Para_Edit[0].Name = "Para_Edit0";
                     Para_Edit[0].Visible = true;
-                    Para_Edit[0].Size = new Size(140, Max_Font_Size);
+                    Para_Edit[0].Size = new Size(140, 20);
                     Para_Edit[0].Location = new Point(3, tu + 143);
                     Para_Edit[0].ImeMode = ImeMode.NoControl;
                     // The group name is para[2].
@@ -783,7 +783,7 @@ namespace MILANOR
                     if (Command_Kind_Combo.SelectedIndex == (int)N_m_message_s_Kind.onkai_shup)
                     {
                         Para_ClockCombo[0] = new ComboBox();
-                        Para_ClockCombo[0].Size = new Size(90, Max_Font_Size);
+                        Para_ClockCombo[0].Size = new Size(90, 20);
                         Para_ClockCombo[0].Location = new Point(45, tu + 10);
                         Para_ClockCombo[0].Name = "Para_ClockCombo0";
                         for (int i = 0; i < 10; i++)
@@ -907,8 +907,8 @@ namespace MILANOR
                 Para_Edit[0] = new TextBox();
                 Para_Edit[0].Name = "Para_Edit0";
                 Para_Edit[0].Visible = true;
-                Para_Edit[0].Size = new Size(140, Max_Font_Size);
-                Para_Edit[0].Location = new Point(3, tu + Max_Font_Size);
+                Para_Edit[0].Size = new Size(140, 20);
+                Para_Edit[0].Location = new Point(3, tu + 20);
                 Para_Edit[0].ImeMode = ImeMode.NoControl;
                 Para_Edit[0].Text = para[1];
                 Command_Panel.Controls.Add(Para_Edit[0]);
@@ -951,7 +951,7 @@ namespace MILANOR
                     Command_Panel.Controls.Add(Para_Label[0]);
                     Para_TrackBar[0] = new TrackBar();
                     Para_TrackBar[0].AutoSize = false;
-                    Para_TrackBar[0].Size = new Size(148, Max_Font_Size);
+                    Para_TrackBar[0].Size = new Size(148, 20);
                     Para_TrackBar[0].Location = new Point(5, tu + 17);
                     Para_TrackBar[0].TickStyle = TickStyle.None;
                     Para_TrackBar[0].BackColor = Color.White;
@@ -968,7 +968,7 @@ namespace MILANOR
                     Para_Edit[0] = new TextBox();
                     Para_Edit[0].Name = "Para_Edit0";
                     Para_Edit[0].Visible = true;
-                    Para_Edit[0].Size = new Size(35, Max_Font_Size);
+                    Para_Edit[0].Size = new Size(35, 20);
                     Para_Edit[0].Tag = Para_TrackBar[0];
                     Para_Edit[0].Location = new Point(93, tu - 3);
                     Para_Edit[0].Leave += new EventHandler(ParaEdit_Leave_ETC);
@@ -1064,8 +1064,8 @@ namespace MILANOR
                     Para_Label[0].Text = "　　時　　　　分";
                     Command_Panel.Controls.Add(Para_Label[0]);
                     Para_ClockCombo[0] = new ComboBox();
-                    Para_ClockCombo[0].Size = new Size(Max_Command_No, Max_Font_Size);
-                    Para_ClockCombo[0].Location = new Point(45, tu + Max_Font_Size);
+                    Para_ClockCombo[0].Size = new Size(40, 20);
+                    Para_ClockCombo[0].Location = new Point(45, tu + 20);
                     Para_ClockCombo[0].Name = "Para_ClockCombo0";
                     for (int i = 0; i < 24; i++)
                     {
@@ -1075,8 +1075,8 @@ namespace MILANOR
                     Para_ClockCombo[0].DropDownStyle = ComboBoxStyle.DropDownList;
                     Command_Panel.Controls.Add(Para_ClockCombo[0]);
                     Para_ClockCombo[1] = new ComboBox();
-                    Para_ClockCombo[1].Size = new Size(Max_Command_No, Max_Font_Size);
-                    Para_ClockCombo[1].Location = new Point(90, tu + Max_Font_Size);
+                    Para_ClockCombo[1].Size = new Size(40, 20);
+                    Para_ClockCombo[1].Location = new Point(90, tu + 20);
                     Para_ClockCombo[1].Name = "Para_ClockCombo1";
                     for (int i = 0; i < 60; i++)
                     {
@@ -1123,7 +1123,7 @@ namespace MILANOR
                     Command_Panel.Controls.Add(Para_Label[1]);
                     Para_TrackBar[0] = new TrackBar();
                     Para_TrackBar[0].AutoSize = false;
-                    Para_TrackBar[0].Size = new Size(148, Max_Font_Size);
+                    Para_TrackBar[0].Size = new Size(148, 20);
                     Para_TrackBar[0].Location = new Point(5, tu + 17);
                     Para_TrackBar[0].TickStyle = TickStyle.None;
                     Para_TrackBar[0].BackColor = Color.White;
@@ -1148,7 +1148,7 @@ namespace MILANOR
                     Para_Edit[0] = new TextBox();
                     Para_Edit[0].Name = "Para_Edit0";
                     Para_Edit[0].Visible = true;
-                    Para_Edit[0].Size = new Size(35, Max_Font_Size);
+                    Para_Edit[0].Size = new Size(35, 20);
                     Para_Edit[0].Tag = Para_TrackBar[0];
                     Para_Edit[0].Location = new Point(83, tu - 3);
                     Para_Edit[0].Leave += new EventHandler(ParaEdit_Leave_ETC);
@@ -1206,8 +1206,8 @@ namespace MILANOR
                     Para_Label[0].Text = "　　時　　　　分";
                     Command_Panel.Controls.Add(Para_Label[0]);
                     Para_ClockCombo[0] = new ComboBox();
-                    Para_ClockCombo[0].Size = new Size(Max_Command_No, Max_Font_Size);
-                    Para_ClockCombo[0].Location = new Point(45, tu + Max_Font_Size);
+                    Para_ClockCombo[0].Size = new Size(40, 20);
+                    Para_ClockCombo[0].Location = new Point(45, tu + 20);
                     Para_ClockCombo[0].Name = "Para_ClockCombo0";
                     for (int i = 0; i < 24; i++)
                     {
@@ -1216,8 +1216,8 @@ namespace MILANOR
                     Para_ClockCombo[0].DropDownStyle = ComboBoxStyle.DropDownList;
                     Command_Panel.Controls.Add(Para_ClockCombo[0]);
                     Para_ClockCombo[1] = new ComboBox();
-                    Para_ClockCombo[1].Size = new Size(Max_Command_No, Max_Font_Size);
-                    Para_ClockCombo[1].Location = new Point(90, tu + Max_Font_Size);
+                    Para_ClockCombo[1].Size = new Size(40, 20);
+                    Para_ClockCombo[1].Location = new Point(90, tu + 20);
                     Para_ClockCombo[1].Name = "Para_ClockCombo1";
                     for (int i = 0; i < 60; i++)
                     {
@@ -1246,8 +1246,8 @@ namespace MILANOR
                     // run_min and run_hour share a single picker listing 01 to 59. Index 0 is 01,
                     // so the stored value is an index and not the number shown.
                     Para_ClockCombo[0] = new ComboBox();
-                    Para_ClockCombo[0].Size = new Size(Max_Command_No, Max_Font_Size);
-                    Para_ClockCombo[0].Location = new Point(45, tu + Max_Font_Size);
+                    Para_ClockCombo[0].Size = new Size(40, 20);
+                    Para_ClockCombo[0].Location = new Point(45, tu + 20);
                     Para_ClockCombo[0].Name = "Para_ClockCombo0";
                     for (int i = 1; i < 60; i++)
                     {
@@ -1256,7 +1256,7 @@ namespace MILANOR
                     Para_ClockCombo[0].DropDownStyle = ComboBoxStyle.DropDownList;
                     Command_Panel.Controls.Add(Para_ClockCombo[0]);
                     Para_Label[0] = new Label();
-                    Para_Label[0].Size = new Size(Max_Command_No, 12);
+                    Para_Label[0].Size = new Size(40, 12);
                     Para_Label[0].Location = new Point(93, tu + 25);
                     Para_Label[0].Name = "Para_Label0";
                     Para_Label[0].BackColor = Color.White;
@@ -1316,7 +1316,7 @@ namespace MILANOR
                     Command_Panel.Controls.Add(Para_Label[1]);
                     Para_TrackBar[0] = new TrackBar();
                     Para_TrackBar[0].AutoSize = false;
-                    Para_TrackBar[0].Size = new Size(148, Max_Font_Size);
+                    Para_TrackBar[0].Size = new Size(148, 20);
                     Para_TrackBar[0].Location = new Point(5, tu + 17);
                     Para_TrackBar[0].TickStyle = TickStyle.None;
                     Para_TrackBar[0].BackColor = Color.White;
@@ -1341,7 +1341,7 @@ namespace MILANOR
                     Para_Edit[0] = new TextBox();
                     Para_Edit[0].Name = "Para_Edit0";
                     Para_Edit[0].Visible = true;
-                    Para_Edit[0].Size = new Size(35, Max_Font_Size);
+                    Para_Edit[0].Size = new Size(35, 20);
                     Para_Edit[0].Tag = Para_TrackBar[0];
                     Para_Edit[0].Location = new Point(83, tu - 3);
                     Para_Edit[0].Leave += new EventHandler(ParaEdit_Leave_ETC);
@@ -1426,8 +1426,8 @@ namespace MILANOR
                     Para_Label[0].Text = "　　時　　　　分";
                     Command_Panel.Controls.Add(Para_Label[0]);
                     Para_ClockCombo[0] = new ComboBox();
-                    Para_ClockCombo[0].Size = new Size(Max_Command_No, Max_Font_Size);
-                    Para_ClockCombo[0].Location = new Point(45, tu + Max_Font_Size);
+                    Para_ClockCombo[0].Size = new Size(40, 20);
+                    Para_ClockCombo[0].Location = new Point(45, tu + 20);
                     Para_ClockCombo[0].Name = "Para_ClockCombo0";
                     for (int i = 0; i < 24; i++)
                     {
@@ -1436,8 +1436,8 @@ namespace MILANOR
                     Para_ClockCombo[0].DropDownStyle = ComboBoxStyle.DropDownList;
                     Command_Panel.Controls.Add(Para_ClockCombo[0]);
                     Para_ClockCombo[1] = new ComboBox();
-                    Para_ClockCombo[1].Size = new Size(Max_Command_No, Max_Font_Size);
-                    Para_ClockCombo[1].Location = new Point(90, tu + Max_Font_Size);
+                    Para_ClockCombo[1].Size = new Size(40, 20);
+                    Para_ClockCombo[1].Location = new Point(90, tu + 20);
                     Para_ClockCombo[1].Name = "Para_ClockCombo1";
                     for (int i = 0; i < 60; i++)
                     {
@@ -1462,8 +1462,8 @@ namespace MILANOR
                     || Command_Kind_Combo.SelectedIndex == (int)N_m_if_Kind.run_hour)
                 {
                     Para_ClockCombo[0] = new ComboBox();
-                    Para_ClockCombo[0].Size = new Size(Max_Command_No, Max_Font_Size);
-                    Para_ClockCombo[0].Location = new Point(45, tu + Max_Font_Size);
+                    Para_ClockCombo[0].Size = new Size(40, 20);
+                    Para_ClockCombo[0].Location = new Point(45, tu + 20);
                     Para_ClockCombo[0].Name = "Para_ClockCombo0";
                     for (int i = 1; i < 60; i++)
                     {
@@ -1472,7 +1472,7 @@ namespace MILANOR
                     Para_ClockCombo[0].DropDownStyle = ComboBoxStyle.DropDownList;
                     Command_Panel.Controls.Add(Para_ClockCombo[0]);
                     Para_Label[0] = new Label();
-                    Para_Label[0].Size = new Size(Max_Command_No, 12);
+                    Para_Label[0].Size = new Size(40, 12);
                     Para_Label[0].Location = new Point(93, tu + 25);
                     Para_Label[0].Name = "Para_Label0";
                     Para_Label[0].BackColor = Color.White;
