@@ -620,7 +620,7 @@ namespace MILANOR
         /// </summary>
         void Delete_Program()
         {
-            for (int i = 0; i < 5; i = i + 1)
+            for (int i = 0; i < Max_Routine; i = i + 1)
             {
                 for (int j = 0; j < Max_Command_No; j = j + 1)
                 {
@@ -729,7 +729,7 @@ namespace MILANOR
             Save_List.Add("IP");
             Save_List.Add(IPAddTextbox1.Text + "." + IPAddTextbox2.Text + "." + IPAddTextbox3.Text + "." + IPAddTextbox4.Text);
             Save_List.Add("COMMAND");
-            for (int j = 0; j < 5; j = j + 1)
+            for (int j = 0; j < Max_Routine; j = j + 1)
             {
                 for (int i = 0; i < Max_Command_No; i = i + 1)
                 {
@@ -935,7 +935,7 @@ namespace MILANOR
                         // editor unchanged.
                         Command_Info[,] File_Info = new Command_Info[Max_Routine, Max_Command_No];
                         int Command_No = Get_FileData_No(strArr, "COMMAND");
-                        for (int a = 0; a < 5; a = a + 1)
+                        for (int a = 0; a < Max_Routine; a = a + 1)
                         {
                             for (int j = 0; j < Max_Command_No; j = j + 1)
                             {

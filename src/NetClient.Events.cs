@@ -822,7 +822,7 @@ namespace MILANOR
             // Routine0 to Routine4 .jpg exists.
             Save_Picture();
             bool bool1 = false;
-            for (int i = 0; i < 5; i++)
+            for (int i = 0; i < Max_Routine; i++)
             {
                 string n = MyFunction.Base_Folder_Name() + "Report/Routine" + i + ".jpg";
                 if (File.Exists(n))

@@ -143,7 +143,7 @@ void draw_filesize1(int Size, int x, int y1)
         {
             int count_no = 0;
 
-            for (int Num = 0; Num < 5; Num++)
+            for (int Num = 0; Num < Max_Routine; Num++)
             {
                 for (int No = 0; No < (Max_Command_No); No++)
                 {
@@ -728,7 +728,7 @@ void draw_filesize1(int Size, int x, int y1)
             // being saved.
             try
             {
-                for (int NoPic = 0; NoPic < 5; NoPic++)
+                for (int NoPic = 0; NoPic < Max_Routine; NoPic++)
                 {
                     if (File.Exists(MyFunction.Base_Folder_Name() + "Report/Routine" + NoPic + ".jpg"))
                     {

@@ -961,7 +961,7 @@ namespace MILANOR
                     // The font size range is 8 to Max_Font_Size, so the stored size must fall
                     // inside it when assigned.
                     Para_TrackBar[0].Maximum = Max_Font_Size;
-                    Para_TrackBar[0].Minimum = 8;
+                    Para_TrackBar[0].Minimum = Min_Font_Size;
                     Para_TrackBar[0].TickFrequency = 1;
                     Para_TrackBar[0].Scroll += new EventHandler(trackBar_Scroll_ETC);
                     Command_Panel.Controls.Add(Para_TrackBar[0]);
