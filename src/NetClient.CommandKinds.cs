@@ -323,22 +323,9 @@ namespace MILANOR
 			System.Windows.Forms.Control[] array = base.Controls.Find("IP_List", true);
 			if (array.Length != 0)
 			{
-				System.Collections.IEnumerator enumerator = ((System.Windows.Forms.ListView)array[0]).SelectedItems.GetEnumerator();
-				try
+				foreach (System.Windows.Forms.ListViewItem value in ((System.Windows.Forms.ListView)array[0]).SelectedItems)
 				{
-					while (enumerator.MoveNext())
-					{
-						System.Windows.Forms.ListViewItem value = (ListViewItem)enumerator.Current;
-						((System.Windows.Forms.ListView)array[0]).Items.Remove(value);
-					}
-				}
-				finally
-				{
-					System.IDisposable disposable = enumerator as System.IDisposable;
-					if (disposable != null)
-					{
-						disposable.Dispose();
-					}
+					((System.Windows.Forms.ListView)array[0]).Items.Remove(value);
 				}
 			}
 		}
@@ -1152,25 +1139,12 @@ namespace MILANOR
 			else
 			{
 				bool flag = false;
-				System.Collections.IEnumerator enumerator = this.Click_No.GetEnumerator();
-				try
+				foreach (string text2 in this.Click_No)
 				{
-					while (enumerator.MoveNext())
+					if (text2 == this.Access_Image_No.ToString())
 					{
-						string text2 = (string)enumerator.Current;
-						if (text2 == this.Access_Image_No.ToString())
-						{
-							flag = true;
-							break;
-						}
-					}
-				}
-				finally
-				{
-					System.IDisposable disposable = enumerator as System.IDisposable;
-					if (disposable != null)
-					{
-						disposable.Dispose();
+						flag = true;
+						break;
 					}
 				}
 				if (!flag)
@@ -1242,35 +1216,22 @@ namespace MILANOR
 		{
 			if (this.isDraggable)
 			{
-				System.Collections.IEnumerator enumerator = this.Click_No.GetEnumerator();
-				try
+				foreach (string text in this.Click_No)
 				{
-					while (enumerator.MoveNext())
+					// Every selected block moves by the same offset from the grab point. e.X
+					// and e.Y are relative to the moving PictureBox, so each move event shifts
+					// by the delta and the grab point stays under the cursor.
+					this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Left += e.X - this.Dragpoint.X;
+					// Left and Top are clamped at zero so a block cannot be dragged past the
+					// panel's top or left edge. The right and bottom edges are not clamped.
+					if (this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Left < 0)
 					{
-						string text = (string)enumerator.Current;
-						// Every selected block moves by the same offset from the grab point. e.X
-						// and e.Y are relative to the moving PictureBox, so each move event shifts
-						// by the delta and the grab point stays under the cursor.
-						this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Left += e.X - this.Dragpoint.X;
-						// Left and Top are clamped at zero so a block cannot be dragged past the
-						// panel's top or left edge. The right and bottom edges are not clamped.
-						if (this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Left < 0)
-						{
-							this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Left = 0;
-						}
-						this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Top += e.Y - this.Dragpoint.Y;
-						if (this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Top < 0)
-						{
-							this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Top = 0;
-						}
+						this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Left = 0;
 					}
-				}
-				finally
-				{
-					System.IDisposable disposable = enumerator as System.IDisposable;
-					if (disposable != null)
+					this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Top += e.Y - this.Dragpoint.Y;
+					if (this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Top < 0)
 					{
-						disposable.Dispose();
+						this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Top = 0;
 					}
 				}
 			}
