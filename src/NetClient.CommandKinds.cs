@@ -267,14 +267,14 @@ namespace MILANOR
 		{
 			try
 			{
-				int num = int.Parse((sender as System.Windows.Forms.TextBox).Text);
-				if (num > ((System.Windows.Forms.TrackBar)((System.Windows.Forms.TextBox)sender).Tag).Maximum || ((System.Windows.Forms.TrackBar)((System.Windows.Forms.TextBox)sender).Tag).Minimum > num)
+				int typed = int.Parse((sender as System.Windows.Forms.TextBox).Text);
+				if (typed > ((System.Windows.Forms.TrackBar)((System.Windows.Forms.TextBox)sender).Tag).Maximum || ((System.Windows.Forms.TrackBar)((System.Windows.Forms.TextBox)sender).Tag).Minimum > typed)
 				{
 					(sender as System.Windows.Forms.TextBox).Text = ((System.Windows.Forms.TrackBar)((System.Windows.Forms.TextBox)sender).Tag).Value.ToString();
 				}
 				else
 				{
-					((System.Windows.Forms.TrackBar)((System.Windows.Forms.TextBox)sender).Tag).Value = num;
+					((System.Windows.Forms.TrackBar)((System.Windows.Forms.TextBox)sender).Tag).Value = typed;
 				}
 			}
 			catch
@@ -289,7 +289,7 @@ namespace MILANOR
 		private void IP_List_AddButton_Click(object sender, System.EventArgs e)
 		{
 			int i = 0;
-			string text = "";
+			string address = "";
 			while (i < 4)
 			{
 				if (this.IP_Edit[i].Text == "")
@@ -297,20 +297,20 @@ namespace MILANOR
 					System.Windows.Forms.MessageBox.Show("IPアドレスが設定されておりません。", "エラー", System.Windows.Forms.MessageBoxButtons.OK);
 					return;
 				}
-				text += this.IP_Edit[i].Text;
+				address += this.IP_Edit[i].Text;
 				if (i < 3)
 				{
-					text += ".";
+					address += ".";
 				}
 				i++;
 			}
-			System.Windows.Forms.ListViewItem value = new System.Windows.Forms.ListViewItem();
-			value.Text = text;
+			System.Windows.Forms.ListViewItem item = new System.Windows.Forms.ListViewItem();
+			item.Text = address;
 			
-			System.Windows.Forms.Control[] array = base.Controls.Find("IP_List", true);
-			if (array.Length != 0)
+			System.Windows.Forms.Control[] found = base.Controls.Find("IP_List", true);
+			if (found.Length != 0)
 			{
-                ((ListView)array[0]).Items.Add(value);
+                ((ListView)found[0]).Items.Add(item);
 			}
 			// Only the last octet is cleared, so several addresses on the same subnet can be
 			// entered quickly.
@@ -320,12 +320,12 @@ namespace MILANOR
 		{
 			// Removing items from the list while enumerating SelectedItems changes that collection
 			// as it is walked.
-			System.Windows.Forms.Control[] array = base.Controls.Find("IP_List", true);
-			if (array.Length != 0)
+			System.Windows.Forms.Control[] found = base.Controls.Find("IP_List", true);
+			if (found.Length != 0)
 			{
-				foreach (System.Windows.Forms.ListViewItem value in ((System.Windows.Forms.ListView)array[0]).SelectedItems)
+				foreach (System.Windows.Forms.ListViewItem item in ((System.Windows.Forms.ListView)found[0]).SelectedItems)
 				{
-					((System.Windows.Forms.ListView)array[0]).Items.Remove(value);
+					((System.Windows.Forms.ListView)found[0]).Items.Remove(item);
 				}
 			}
 		}
@@ -344,9 +344,9 @@ namespace MILANOR
 			Graphics graphics = Graphics.FromImage(this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + cNo].Image);
 			// The icon is loaded from disk each time and disposed right after drawing, so the file
 			// is not left locked.
-			System.Drawing.Image image2 = System.Drawing.Image.FromFile(this.Change_Image(this.Access_Routine, cNo));
-			graphics.DrawImage(image2, 0, 0, image2.Width, image2.Height);
-			image2.Dispose();
+			System.Drawing.Image icon = System.Drawing.Image.FromFile(this.Change_Image(this.Access_Routine, cNo));
+			graphics.DrawImage(icon, 0, 0, icon.Width, icon.Height);
+			icon.Dispose();
 			if ((this.Com_Info[this.Access_Routine, cNo].Command_Name != "start" & this.Com_Info[this.Access_Routine, cNo].Command_Name != "end") & this.Com_Info[this.Access_Routine, cNo].Command_Name != "m_start_s" & this.Com_Info[this.Access_Routine, cNo].Command_Name != "m_end_s" & this.Com_Info[this.Access_Routine, cNo].Command_Name != "m_start_r" & this.Com_Info[this.Access_Routine, cNo].Command_Name != "m_end_r")
 			{
 				System.Drawing.StringFormat stringFormat = new System.Drawing.StringFormat();
@@ -355,30 +355,30 @@ namespace MILANOR
 				this.objFont.Dispose();	// 前のフォントを解放する（下で作り直す）
 				if (this.アクティビティ図ToolStripMenuItem.Checked)
 				{
-					string text = this.Com_Detail(this.Com_Info[this.Access_Routine, cNo].Command_Name, this.Com_Info[this.Access_Routine, cNo].Para);
+					string caption = this.Com_Detail(this.Com_Info[this.Access_Routine, cNo].Command_Name, this.Com_Info[this.Access_Routine, cNo].Para);
 					System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, this.graphic_width, this.graphic_height);
 					// In activity-diagram mode, condition captions are drawn bold and blue so they
 					// stand out from other blocks.
 					if (((this.Com_Info[this.Access_Routine, cNo].Command_Name == "if" || this.Com_Info[this.Access_Routine, cNo].Command_Name == "m_if_s") || this.Com_Info[this.Access_Routine, cNo].Command_Name == "m_if_r"))
 					{
 						this.objFont = new System.Drawing.Font("ＭＳ Ｐゴシック", 10f, System.Drawing.FontStyle.Bold);
-						graphics.DrawString(text, this.objFont, System.Drawing.Brushes.Blue, rect, stringFormat);
+						graphics.DrawString(caption, this.objFont, System.Drawing.Brushes.Blue, rect, stringFormat);
 					}
 					else
 					{
 						this.objFont = new System.Drawing.Font("ＭＳ Ｐゴシック", 10f);
-						graphics.DrawString(text, this.objFont, System.Drawing.Brushes.Black, rect, stringFormat);
+						graphics.DrawString(caption, this.objFont, System.Drawing.Brushes.Black, rect, stringFormat);
 					}
 				}
 				else
 				{
 					this.objFont = new System.Drawing.Font("ＭＳ Ｐゴシック", 10f);
-					string text = this.Com_Detail(this.Com_Info[this.Access_Routine, cNo].Command_Name, this.Com_Info[this.Access_Routine, cNo].Para);
+					string caption = this.Com_Detail(this.Com_Info[this.Access_Routine, cNo].Command_Name, this.Com_Info[this.Access_Routine, cNo].Para);
 					System.Drawing.Rectangle rect = new System.Drawing.Rectangle(0, 0, this.graphic_width, this.graphic_height);
 					// In the colour view, the double spaces in captions become line breaks. For
 					// example, "明るくなるまで  停止 50" wraps after "明るくなるまで".
-					text = text.Replace("  ", "\r\n");
-					graphics.DrawString(text, this.objFont, System.Drawing.Brushes.Black, rect, stringFormat);
+					caption = caption.Replace("  ", "\r\n");
+					graphics.DrawString(caption, this.objFont, System.Drawing.Brushes.Black, rect, stringFormat);
 				}
 				stringFormat.Dispose();
 			}
@@ -392,44 +392,44 @@ namespace MILANOR
 		/// </summary>
 		private string Com_Detail(string comname, string para)
 		{
-			string[] array = para.Split(new char[]
+			string[] fields = para.Split(new char[]
 			{
 				','
 			});
 			string result;
 			if (comname == "server")
 			{
-				if (array[0] == "0")
+				if (fields[0] == "0")
 				{
 					result = "「１」を送る";
 				}
 				else
 				{
-					if (array[0] == "1")
+					if (fields[0] == "1")
 					{
 						result = "「２」を送る";
 					}
 					else
 					{
-						if (array[0] == "2")
+						if (fields[0] == "2")
 						{
 							result = "「３」を送る";
 						}
 						else
 						{
-							if (array[0] == "3")
+							if (fields[0] == "3")
 							{
 								result = "「４」を送る";
 							}
 							else
 							{
-								if (array[0] == "4")
+								if (fields[0] == "4")
 								{
 									result = "「５」を送る";
 								}
 								else
 								{
-									if (array[0] == "5")
+									if (fields[0] == "5")
 									{
 										result = "「６」を送る";
 									}
@@ -447,61 +447,61 @@ namespace MILANOR
 			{
 				if (comname == "wait")
 				{
-					if (array[0] == "0")
+					if (fields[0] == "0")
 					{
-						result = "明るくなるまで  停止 " + int.Parse(array[1]).ToString();
+						result = "明るくなるまで  停止 " + int.Parse(fields[1]).ToString();
 					}
 					else
 					{
-						if (array[0] == "1")
+						if (fields[0] == "1")
 						{
-							result = "暗くなるまで  停止 " + int.Parse(array[1]).ToString();
+							result = "暗くなるまで  停止 " + int.Parse(fields[1]).ToString();
 						}
 						else
 						{
-							if (array[0] == "2")
+							if (fields[0] == "2")
 							{
-								result = int.Parse(array[1]).ToString() + "度以上になるまで停止";
+								result = int.Parse(fields[1]).ToString() + "度以上になるまで停止";
 							}
 							else
 							{
-								if (array[0] == "3")
+								if (fields[0] == "3")
 								{
-									result = int.Parse(array[1]).ToString() + "度以下になるまで停止";
+									result = int.Parse(fields[1]).ToString() + "度以下になるまで停止";
 								}
 								else
 								{
-									if (array[0] == "4")
+									if (fields[0] == "4")
 									{
-										result = "設定時刻待ち  " + int.Parse(array[1]).ToString() + "時" + int.Parse(array[2]).ToString() + "分";
+										result = "設定時刻待ち  " + int.Parse(fields[1]).ToString() + "時" + int.Parse(fields[2]).ToString() + "分";
 									}
 									else
 									{
-										if (array[0] == "5")
+										if (fields[0] == "5")
 										{
 											result = "信号入力があるまで停止";
 										}
 										else
 										{
-                                            if (array[0] == "6")
+                                            if (fields[0] == "6")
                                             {
                                                 result = "外部SW入力待ち";
                                             }
                                             else
                                             {
-                                                if (array[0] == "7")
+                                                if (fields[0] == "7")
                                                 {
                                                     result = "圧力センサ入力待ち";
                                                 }
                                                 else
                                                 {
-                                                    if (array[0] == "8")
+                                                    if (fields[0] == "8")
                                                     {
                                                         result = "傾きセンサ入力待ち";
                                                     }
                                                     else
                                                     {
-                                                        if (array[0] == "9")
+                                                        if (fields[0] == "9")
                                                         {
                                                             result = "赤外線入力待ち";
                                                         }
@@ -523,109 +523,109 @@ namespace MILANOR
 				{
 					if (comname == "if")
 					{
-						if (array[0] == "0")
+						if (fields[0] == "0")
 						{
-							result = "明るさ > " + int.Parse(array[1]).ToString();
+							result = "明るさ > " + int.Parse(fields[1]).ToString();
 						}
 						else
 						{
-							if (array[0] == "1")
+							if (fields[0] == "1")
 							{
-								result = "明るさ < " + int.Parse(array[1]).ToString();
+								result = "明るさ < " + int.Parse(fields[1]).ToString();
 							}
 							else
 							{
-								if (array[0] == "2")
+								if (fields[0] == "2")
 								{
-									result = int.Parse(array[1]).ToString() + "度より高い？";
+									result = int.Parse(fields[1]).ToString() + "度より高い？";
 								}
 								else
 								{
-									if (array[0] == "3")
+									if (fields[0] == "3")
 									{
-										result = int.Parse(array[1]).ToString() + "度より低い？";
+										result = int.Parse(fields[1]).ToString() + "度より低い？";
 									}
 									else
 									{
-										if (array[0] == "4")
+										if (fields[0] == "4")
 										{
-											result = int.Parse(array[1]).ToString() + "度と同じ？";
+											result = int.Parse(fields[1]).ToString() + "度と同じ？";
 										}
 										else
 										{
-											if (array[0] == "5")
+											if (fields[0] == "5")
 											{
-												result = int.Parse(array[1]).ToString() + "時" + int.Parse(array[2]).ToString() + "分より前？";
+												result = int.Parse(fields[1]).ToString() + "時" + int.Parse(fields[2]).ToString() + "分より前？";
 											}
 											else
 											{
-												if (array[0] == "6")
+												if (fields[0] == "6")
 												{
-													result = int.Parse(array[1]).ToString() + "時" + int.Parse(array[2]).ToString() + "分より後？";
+													result = int.Parse(fields[1]).ToString() + "時" + int.Parse(fields[2]).ToString() + "分より後？";
 												}
 												else
 												{
-													if (array[0] == "7")
+													if (fields[0] == "7")
 													{
 														result = "外部信号がON？";
 													}
 													else
 													{
-														if (array[0] == "8")
+														if (fields[0] == "8")
 														{
 															result = "外部信号がOFF？";
 														}
 														else
 														{
-                                                            if (array[0] == "9")
+                                                            if (fields[0] == "9")
                                                             {
                                                                 result = "外部SWがON？";
                                                             }
                                                             else
                                                             {
-                                                                if (array[0] == "10")
+                                                                if (fields[0] == "10")
                                                                 {
                                                                     result = "外部SWがOFF？";
                                                                 }
                                                                 else
                                                                 {
-                                                                    if (array[0] == "11")
+                                                                    if (fields[0] == "11")
                                                                     {
                                                                         result = "圧力センサがON？";
                                                                     }
                                                                     else
                                                                     {
-                                                                        if (array[0] == "12")
+                                                                        if (fields[0] == "12")
                                                                         {
                                                                             result = "圧力センサがOFF？";
                                                                         }
                                                                         else
                                                                         {
-                                                                            if (array[0] == "13")
+                                                                            if (fields[0] == "13")
                                                                             {
                                                                                 result = "傾きセンサがON？";
                                                                             }
                                                                             else
                                                                             {
-                                                                                if (array[0] == "14")
+                                                                                if (fields[0] == "14")
                                                                                 {
                                                                                     result = "傾きセンサがOFF？";
                                                                                 }
                                                                                 else
                                                                                 {
-                                                                                    if (array[0] == "15")
+                                                                                    if (fields[0] == "15")
                                                                                     {
                                                                                         result = "赤外線センサがON？";
                                                                                     }
                                                                                     else
                                                                                     {
-                                                                                        if (array[0] == "16")
+                                                                                        if (fields[0] == "16")
                                                                                         {
                                                                                             result = "赤外線センサがOFF？";
                                                                                         }
                                                                                         else
                                                                                         {
-                                                                                            if (array[0] == "17")
+                                                                                            if (fields[0] == "17")
                                                                                             {
                                                                                                 result = "磁気センサがON？";
                                                                                             }
@@ -655,7 +655,7 @@ namespace MILANOR
 					{
 						if (comname == "m_message_s")
 						{
-							if (array[0] == "0")
+							if (fields[0] == "0")
 							{
 								result = "メッセージ送信";
 							}
@@ -663,7 +663,7 @@ namespace MILANOR
 							{
 								// The sound argument is stored zero-based and shown one-based. A
 								// stored 0 displays as 音1.
-								result = "メッセージ送信(音" + (int.Parse(array[1]) + 1).ToString() + ")";
+								result = "メッセージ送信(音" + (int.Parse(fields[1]) + 1).ToString() + ")";
 							}
 						}
 						else
@@ -676,30 +676,30 @@ namespace MILANOR
 							{
 								if (comname == "m_message_ip_s")
 								{
-									if (array[0] == "0")
+									if (fields[0] == "0")
 									{
 										// The second field is a dotted address. Only its fourth
 										// octet is shown, and an address with fewer than four
 										// parts throws.
-										string[] array2 = array[1].ToString().Split(new char[]
+										string[] octets = fields[1].ToString().Split(new char[]
 										{
 											'.'
 										});
-										result = "メッセージ送信(" + array2[3] + ")";
+										result = "メッセージ送信(" + octets[3] + ")";
 									}
 									else
 									{
-										if (array[0] == "1")
+										if (fields[0] == "1")
 										{
-											string[] array3 = array[1].ToString().Split(new char[]
+											string[] octets = fields[1].ToString().Split(new char[]
 											{
 												'.'
 											});
-											result = "メッセージ送信( " + array3[3] + " , 音" + (int.Parse(array[2]) + 1).ToString() + " )";
+											result = "メッセージ送信( " + octets[3] + " , 音" + (int.Parse(fields[2]) + 1).ToString() + " )";
 										}
 										else
 										{
-											result = "グループ" + array[2] + "に送信";
+											result = "グループ" + fields[2] + "に送信";
 										}
 									}
 								}
@@ -707,13 +707,13 @@ namespace MILANOR
 								{
 									if (comname == "m_pass_s" || comname == "m_pass_r")
 									{
-										if (array[0] == "0")
+										if (fields[0] == "0")
 										{
-											result = "Pass " + array[1];
+											result = "Pass " + fields[1];
 										}
 										else
 										{
-											if (array[0] == "1")
+											if (fields[0] == "1")
 											{
 												result = "重要!!";
 											}
@@ -727,9 +727,9 @@ namespace MILANOR
 									{
 										if (comname == "m_loop_s")
 										{
-											if (array[0] == "0")
+											if (fields[0] == "0")
 											{
-												result = "繰り返し " + int.Parse(array[1]).ToString() + "回";
+												result = "繰り返し " + int.Parse(fields[1]).ToString() + "回";
 											}
 											else
 											{
@@ -740,25 +740,25 @@ namespace MILANOR
 										{
 											if (comname == "m_sound_r")
 											{
-												result = "音" + (int.Parse(array[0]) + 1).ToString() + "を鳴らす ";
+												result = "音" + (int.Parse(fields[0]) + 1).ToString() + "を鳴らす ";
 											}
 											else
 											{
 												if (comname == "m_font_r" || comname == "m_font_s")
 												{
-													if (array[0] == "0")
+													if (fields[0] == "0")
 													{
-														result = "フォント大きさ " + array[1];
+														result = "フォント大きさ " + fields[1];
 													}
 													else
 													{
-														if (array[0] == "1")
+														if (fields[0] == "1")
 														{
 															result = "フォントの色";
 														}
 														else
 														{
-															if (array[0] == "2")
+															if (fields[0] == "2")
 															{
 																result = "画面背景色";
 															}
@@ -773,33 +773,33 @@ namespace MILANOR
 												{
 													if (comname == "m_wait_s" || comname == "m_wait_r")
 													{
-														if (array[0] == "0")
+														if (fields[0] == "0")
 														{
-															result = array[1] + "時" + array[2] + "分になるまで待ち";
+															result = fields[1] + "時" + fields[2] + "分になるまで待ち";
 														}
 														else
 														{
-															if (array[0] == "1")
+															if (fields[0] == "1")
 															{
-																result = "明るくなるまで停止 " + int.Parse(array[1]).ToString();
+																result = "明るくなるまで停止 " + int.Parse(fields[1]).ToString();
 															}
 															else
 															{
-																if (array[0] == "2")
+																if (fields[0] == "2")
 																{
-																	result = "暗くなるまで停止 " + int.Parse(array[1]).ToString();
+																	result = "暗くなるまで停止 " + int.Parse(fields[1]).ToString();
 																}
 																else
 																{
-																	if (array[0] == "3")
+																	if (fields[0] == "3")
 																	{
-																		result = int.Parse(array[1]).ToString() + "度以上になるまで停止";
+																		result = int.Parse(fields[1]).ToString() + "度以上になるまで停止";
 																	}
 																	else
 																	{
-																		if (array[0] == "4")
+																		if (fields[0] == "4")
 																		{
-																			result = int.Parse(array[1]).ToString() + "度以下になるまで停止";
+																			result = int.Parse(fields[1]).ToString() + "度以下になるまで停止";
 																		}
 																		else
 																		{
@@ -814,75 +814,75 @@ namespace MILANOR
 													{
 														if (comname == "m_if_s")
 														{
-															if (array[0] == "0")
+															if (fields[0] == "0")
 															{
-																result = int.Parse(array[1]).ToString() + "時" + int.Parse(array[2]).ToString() + "分より前？";
+																result = int.Parse(fields[1]).ToString() + "時" + int.Parse(fields[2]).ToString() + "分より前？";
 															}
 															else
 															{
-																if (array[0] == "1")
+																if (fields[0] == "1")
 																{
-																	result = int.Parse(array[1]).ToString() + "時" + int.Parse(array[2]).ToString() + "分より後？";
+																	result = int.Parse(fields[1]).ToString() + "時" + int.Parse(fields[2]).ToString() + "分より後？";
 																}
 																else
 																{
-																	if (array[0] == "2")
+																	if (fields[0] == "2")
 																	{
 																		result = "重要？";
 																	}
 																	else
 																	{
-																		if (array[0] == "3")
+																		if (fields[0] == "3")
 																		{
 																			result = "重要でない？";
 																		}
 																		else
 																		{
-																			if (array[0] == "4")
+																			if (fields[0] == "4")
 																			{
 																				// The elapsed-minutes argument is stored zero-based,
 																				// so a stored 4 displays as 5分.
-																				result = (int.Parse(array[1]) + 1).ToString() + "分経過した？";
+																				result = (int.Parse(fields[1]) + 1).ToString() + "分経過した？";
 																			}
 																			else
 																			{
-																				if (array[0] == "5")
+																				if (fields[0] == "5")
 																				{
-																					result = (int.Parse(array[1]) + 1).ToString() + "分経過してない？";
+																					result = (int.Parse(fields[1]) + 1).ToString() + "分経過してない？";
 																				}
 																				else
 																				{
-																					if (array[0] == "6")
+																					if (fields[0] == "6")
 																					{
-																						result = "明るさ > " + int.Parse(array[1]).ToString();
+																						result = "明るさ > " + int.Parse(fields[1]).ToString();
 																					}
 																					else
 																					{
-																						if (array[0] == "7")
+																						if (fields[0] == "7")
 																						{
-																							result = "明るさ < " + int.Parse(array[1]).ToString();
+																							result = "明るさ < " + int.Parse(fields[1]).ToString();
 																						}
 																						else
 																						{
-																							if (array[0] == "8")
+																							if (fields[0] == "8")
 																							{
-																								result = int.Parse(array[1]).ToString() + "度より高い？";
+																								result = int.Parse(fields[1]).ToString() + "度より高い？";
 																							}
 																							else
 																							{
-																								if (array[0] == "9")
+																								if (fields[0] == "9")
 																								{
-																									result = int.Parse(array[1]).ToString() + "度より低い？";
+																									result = int.Parse(fields[1]).ToString() + "度より低い？";
 																								}
 																								else
 																								{
-																									if (array[0] == "10")
+																									if (fields[0] == "10")
 																									{
-																										result = int.Parse(array[1]).ToString() + "度と同じ？";
+																										result = int.Parse(fields[1]).ToString() + "度と同じ？";
 																									}
 																									else
 																									{
-																										if (array[0] == "11")
+																										if (fields[0] == "11")
 																										{
 																											result = "外部信号がON？";
 																										}
@@ -906,55 +906,55 @@ namespace MILANOR
 														{
 															if (comname == "m_if_r")
 															{
-																if (array[0] == "0")
+																if (fields[0] == "0")
 																{
-																	result = int.Parse(array[1]).ToString() + "時" + int.Parse(array[2]).ToString() + "分より前？";
+																	result = int.Parse(fields[1]).ToString() + "時" + int.Parse(fields[2]).ToString() + "分より前？";
 																}
 																else
 																{
-																	if (array[0] == "1")
+																	if (fields[0] == "1")
 																	{
-																		result = int.Parse(array[1]).ToString() + "時" + int.Parse(array[2]).ToString() + "分より後？";
+																		result = int.Parse(fields[1]).ToString() + "時" + int.Parse(fields[2]).ToString() + "分より後？";
 																	}
 																	else
 																	{
-																		if (array[0] == "2")
+																		if (fields[0] == "2")
 																		{
 																			result = "重要？";
 																		}
 																		else
 																		{
-																			if (array[0] == "3")
+																			if (fields[0] == "3")
 																			{
 																				result = "重要でない？";
 																			}
 																			else
 																			{
-																				if (array[0] == "4")
+																				if (fields[0] == "4")
 																				{
-																					result = (int.Parse(array[1]) + 1).ToString() + "分経過した？";
+																					result = (int.Parse(fields[1]) + 1).ToString() + "分経過した？";
 																				}
 																				else
 																				{
-																					if (array[0] == "5")
+																					if (fields[0] == "5")
 																					{
-																						result = (int.Parse(array[1]) + 1).ToString() + "分経過してない？";
+																						result = (int.Parse(fields[1]) + 1).ToString() + "分経過してない？";
 																					}
 																					else
 																					{
-																						if (array[0] == "6")
+																						if (fields[0] == "6")
 																						{
-																							result = array[1] + "？";
+																							result = fields[1] + "？";
 																						}
 																						else
 																						{
-																							if (array[0] == "7")
+																							if (fields[0] == "7")
 																							{
-																								result = array[1] + "でない？";
+																								result = fields[1] + "でない？";
 																							}
 																							else
 																							{
-																								if (array[0] == "8")
+																								if (fields[0] == "8")
 																								{
 																									result = "エラーメッセージ？";
 																								}
@@ -975,30 +975,30 @@ namespace MILANOR
 															{
 																if (comname == "prog")
 																{
-																	result = System.IO.Path.GetFileName(array[1]) + "を送る";
+																	result = System.IO.Path.GetFileName(fields[1]) + "を送る";
 																}
 																else
 																{
 																	if (comname == "prog_ip")
 																	{
-																		if (array[0] == "0")
+																		if (fields[0] == "0")
 																		{
-																			string[] array2 = array[1].ToString().Split(new char[]
+																			string[] octets = fields[1].ToString().Split(new char[]
 																			{
 																				'.'
 																			});
 																			// For prog_ip, field 2 is the program path and only
 																			// the file name is shown. Field 1 is the target
 																			// address.
-																			result = System.IO.Path.GetFileName(array[2]) + "を送る(" + array2[3] + ")";
+																			result = System.IO.Path.GetFileName(fields[2]) + "を送る(" + octets[3] + ")";
 																		}
 																		else
 																		{
-																			string[] array3 = array[1].ToString().Split(new char[]
+																			string[] octets = fields[1].ToString().Split(new char[]
 																			{
 																				'.'
 																			});
-																			result = System.IO.Path.GetFileName(array[2]) + "を送る(グループ)";
+																			result = System.IO.Path.GetFileName(fields[2]) + "を送る(グループ)";
 																		}
 																	}
 																	else
@@ -1031,25 +1031,25 @@ namespace MILANOR
 		private string Change_Image(int R_NO, int AC_NO)
 		{
 			string commandName = this.Com_Info[R_NO, AC_NO].Command_Name;
-			string text;
+			string folder;
 			if (this.アクティビティ図ToolStripMenuItem.Checked)
 			{
-				text = System.Windows.Forms.Application.StartupPath + "/Img/Icon/Fro/ZU/Activity/";
+				folder = System.Windows.Forms.Application.StartupPath + "/Img/Icon/Fro/ZU/Activity/";
 			}
 			else
 			{
-				text = System.Windows.Forms.Application.StartupPath + "/Img/Icon/Fro/ZU/Color/";
+				folder = System.Windows.Forms.Application.StartupPath + "/Img/Icon/Fro/ZU/Color/";
 			}
 			string result;
 			if (commandName == "start" | commandName == "m_start_s" | commandName == "m_start_r")
 			{
-				result = text + "start.gif";
+				result = folder + "start.gif";
 			}
 			else
 			{
 				if (commandName == "end" | commandName == "m_end_s" | commandName == "m_end_r")
 				{
-					result = text + "end.gif";
+					result = folder + "end.gif";
 				}
 				else
 				{
@@ -1057,11 +1057,11 @@ namespace MILANOR
 					{
 						if (MyFunction.CutData(this.Com_Info[R_NO, AC_NO].Para, 1, ',') == "0")
 						{
-							result = text + "loop.gif";
+							result = folder + "loop.gif";
 						}
 						else
 						{
-							result = text + "endloop.gif";
+							result = folder + "endloop.gif";
 						}
 					}
 					else
@@ -1070,46 +1070,46 @@ namespace MILANOR
 						{
 							if (MyFunction.CutData(this.Com_Info[R_NO, AC_NO].Para, 1, ',') == "0")
 							{
-								result = text + "m_font.gif";
+								result = folder + "m_font.gif";
 							}
 							else
 							{
-								result = text + "m_fontcolor.gif";
+								result = folder + "m_fontcolor.gif";
 							}
 						}
 						else
 						{
 							if (commandName == "wait" | commandName == "m_wait_s" | commandName == "m_wait_r")
 							{
-								result = text + "wait.gif";
+								result = folder + "wait.gif";
 							}
 							else
 							{
 								if (commandName == "if" | commandName == "m_if_s" | commandName == "m_if_r")
 								{
-									result = text + "if.gif";
+									result = folder + "if.gif";
 								}
 								else
 								{
 									if (commandName == "m_pass_s" || commandName == "m_pass_r")
 									{
-										result = text + "m_pass.gif";
+										result = folder + "m_pass.gif";
 									}
 									else
 									{
 										if (commandName == "m_sound_r")
 										{
-											result = text + "sound.gif";
+											result = folder + "sound.gif";
 										}
 										else
 										{
 											if (commandName == "m_message_s" | commandName == "m_message_ip_s" | commandName == "m_message_r" | commandName == "prog" | commandName == "prog_ip")
 											{
-												result = text + "m_message.gif";
+												result = folder + "m_message.gif";
 											}
 											else
 											{
-												result = text + commandName + ".gif";
+												result = folder + commandName + ".gif";
 											}
 										}
 									}
@@ -1127,8 +1127,8 @@ namespace MILANOR
 			// Removing those 10 characters and subtracting Access_Routine * Max_Command_No gives
 			// the block index within the current routine. For example, index 105 with
 			// Max_Command_No 100 in routine 1 gives block 5.
-			string text = (sender as PictureBox).Name.Remove(0, 10);
-			this.Access_Image_No = int.Parse(text) - this.Access_Routine * NetClient.Max_Command_No;
+			string imageNo = (sender as PictureBox).Name.Remove(0, 10);
+			this.Access_Image_No = int.Parse(imageNo) - this.Access_Routine * NetClient.Max_Command_No;
 			// Click_No holds the selected block indices as strings. Pressing a block that is
 			// already selected keeps the whole selection so it can be dragged as a group. Pressing
 			// any other block replaces the selection with that block alone.
@@ -1138,16 +1138,16 @@ namespace MILANOR
 			}
 			else
 			{
-				bool flag = false;
-				foreach (string text2 in this.Click_No)
+				bool selected = false;
+				foreach (string no in this.Click_No)
 				{
-					if (text2 == this.Access_Image_No.ToString())
+					if (no == this.Access_Image_No.ToString())
 					{
-						flag = true;
+						selected = true;
 						break;
 					}
 				}
-				if (!flag)
+				if (!selected)
 				{
 					this.Click_No.Clear();
 					this.Click_No.Add(this.Access_Image_No.ToString());
@@ -1216,22 +1216,22 @@ namespace MILANOR
 		{
 			if (this.isDraggable)
 			{
-				foreach (string text in this.Click_No)
+				foreach (string no in this.Click_No)
 				{
 					// Every selected block moves by the same offset from the grab point. e.X
 					// and e.Y are relative to the moving PictureBox, so each move event shifts
 					// by the delta and the grab point stays under the cursor.
-					this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Left += e.X - this.Dragpoint.X;
+					this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(no)].Left += e.X - this.Dragpoint.X;
 					// Left and Top are clamped at zero so a block cannot be dragged past the
 					// panel's top or left edge. The right and bottom edges are not clamped.
-					if (this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Left < 0)
+					if (this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(no)].Left < 0)
 					{
-						this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Left = 0;
+						this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(no)].Left = 0;
 					}
-					this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Top += e.Y - this.Dragpoint.Y;
-					if (this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Top < 0)
+					this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(no)].Top += e.Y - this.Dragpoint.Y;
+					if (this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(no)].Top < 0)
 					{
-						this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(text)].Top = 0;
+						this.Drop_Image[this.Access_Routine * NetClient.Max_Command_No + int.Parse(no)].Top = 0;
 					}
 				}
 			}
