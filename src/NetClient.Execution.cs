@@ -1199,7 +1199,7 @@ namespace MILANOR
 
             // The raw datagram is split into at most three space-separated parts, and the third
             // keeps any further spaces. A datagram with fewer than two spaces throws here.
-            string[] aaa = data.Split(new char[] { ' ' }, 3);
+            string[] parts = data.Split(new char[] { ' ' }, 3);
 
             Encoding enc = System.Text.Encoding.UTF8;
 
@@ -1207,7 +1207,7 @@ namespace MILANOR
             // first two parts would shift its fields.
             lock (Log_process)
             {
-            Log_process.Add(aaa[0] + "|" + aaa[1] + "|" + aaa[2]);
+            Log_process.Add(parts[0] + "|" + parts[1] + "|" + parts[2]);
             list3cnt = Log_process.Count;
 
             // Only one worker drains the queue at a time. The worker clears the flag under the
@@ -1250,9 +1250,9 @@ namespace MILANOR
                     {
                     if (list3cnt == 0)
                     {
-                        foreach (string receced in Log_Pool)
+                        foreach (string pooled in Log_Pool)
                         {
-                            Log_process.Add(receced);
+                            Log_process.Add(pooled);
                         }
 
                         Log_Pool.Clear();
@@ -1273,11 +1273,11 @@ namespace MILANOR
         /// <summary>
         /// 時刻待ち（970）の受信を、その行と表示設定を添えて Log_Pool に戻す（時刻まで後で処理し直す）
         /// </summary>
-        private void Recieve_Hold(int n1, string[] aaa)
+        private void Recieve_Hold(int n1, string[] entry)
         {
             lock (Log_process)
             {
-                Log_Pool.Add(n1 + "/" + recieve_fontsize + "/" + recieve_fontcolor + "/" + recieve_dispcolor + "/" + recieve_backcolor + "|" + aaa[1] + "|" + string.Join("|", aaa, 2, aaa.Length - 2));
+                Log_Pool.Add(n1 + "/" + recieve_fontsize + "/" + recieve_fontcolor + "/" + recieve_dispcolor + "/" + recieve_backcolor + "|" + entry[1] + "|" + string.Join("|", entry, 2, entry.Length - 2));
             }
         }
 
@@ -1296,14 +1296,14 @@ namespace MILANOR
 
             try
             {
-                string[] aaa;
+                string[] entry;
 
 
-                aaa = Log_process[0].Split(new char[] { '|' });
+                entry = Log_process[0].Split(new char[] { '|' });
 
-                string IMEI_ID = aaa[0];
-                string sendername = aaa[1];
-                string[] comma = aaa[2].Split(new char[] { ',' });
+                string IMEI_ID = entry[0];
+                string sendername = entry[1];
+                string[] comma = entry[2].Split(new char[] { ',' });
 
                 // Fewer than nine comma fields means the entry cannot supply fields 4 to 8, so it
                 // is discarded unprocessed.
@@ -1317,7 +1317,7 @@ namespace MILANOR
                     return;
                 }
 
-                savelogSt = aaa[2];
+                savelogSt = entry[2];
 
                 ClientA_IP = comma[4];
                 Server_IP = comma[5];
@@ -1395,7 +1395,7 @@ namespace MILANOR
                             {
                                 // A 920 row processes the message, and the script may pass through
                                 // 920 more than once, which processes it again.
-                                Message_Process(sendername, aaa[2]);
+                                Message_Process(sendername, entry[2]);
 
                                 n1 = int.Parse(Command_RecieveList[n1 + 1]);
 
@@ -1634,14 +1634,14 @@ namespace MILANOR
                                     }
                                     else
                                     {
-                                        Recieve_Hold(n1, aaa);
+                                        Recieve_Hold(n1, entry);
                                         return;
                                     }
 
                                 }
                                 else
                                 {
-                                    Recieve_Hold(n1, aaa);
+                                    Recieve_Hold(n1, entry);
                                     return;
                                 }
                             }
@@ -1650,7 +1650,7 @@ namespace MILANOR
 
                     // Reached when the script was skipped, for SIGNAL and HOST messages or with no
                     // receive script.
-                    Message_Process(sendername, aaa[2]);
+                    Message_Process(sendername, entry[2]);
 
                 }
             }
