@@ -942,15 +942,15 @@ namespace MILANOR
                                 // Block lines follow COMMAND routine by routine. For example, with
                                 // Max_Command_No = 100, routine 1 slot 3 is line Command_No + 104.
                                 int line = Command_No + ((a * Max_Command_No) + j) + 1;
-                                string[] strArr2 = strArr[line].Split('-');
-                                File_Info[a, j].No = int.Parse(strArr2[0]);
-                                File_Info[a, j].Command_Name = strArr2[1];
-                                File_Info[a, j].x = int.Parse(strArr2[2]);
-                                File_Info[a, j].y = int.Parse(strArr2[3]);
-                                File_Info[a, j].Before_No = strArr2[4];
-                                File_Info[a, j].Next_No = strArr2[5];
-                                File_Info[a, j].Next_No2 = strArr2[6];
-                                File_Info[a, j].Para = strArr2[7];
+                                string[] fields = strArr[line].Split('-');
+                                File_Info[a, j].No = int.Parse(fields[0]);
+                                File_Info[a, j].Command_Name = fields[1];
+                                File_Info[a, j].x = int.Parse(fields[2]);
+                                File_Info[a, j].y = int.Parse(fields[3]);
+                                File_Info[a, j].Before_No = fields[4];
+                                File_Info[a, j].Next_No = fields[5];
+                                File_Info[a, j].Next_No2 = fields[6];
+                                File_Info[a, j].Para = fields[7];
                             }
                         }
                         Delete_Program();

@@ -821,17 +821,17 @@ namespace MILANOR
             // The routine images are saved first. The report opens only if at least one of
             // Routine0 to Routine4 .jpg exists.
             Save_Picture();
-            bool bool1 = false;
+            bool exists = false;
             for (int i = 0; i < Max_Routine; i++)
             {
                 string n = MyFunction.Base_Folder_Name() + "Report/Routine" + i + ".jpg";
                 if (File.Exists(n))
                 {
-                    bool1 = true;
+                    exists = true;
                     break;
                 }
             }
-            if (bool1)
+            if (exists)
             {
                 Report r = new Report();
                 r.Print_Mode = 5;

@@ -32,17 +32,17 @@ namespace MILANOR
             // The image is loaded from disk on each call and freed below; a missing file makes the
             // Bitmap constructor throw.
             string text_fname = MyFunction.Base_Folder_Name() + "message.jpg"; ;
-            Bitmap pictureBox1 = new Bitmap(text_fname);
-            m_grfx.DrawImage(pictureBox1, x, y);
+            Bitmap bmp = new Bitmap(text_fname);
+            m_grfx.DrawImage(bmp, x, y);
 
             // The shared Y cursor moves by 15 for the label plus the image height plus a 5-pixel
             // gap, so the next entry starts below this one.
-            m_zahyouY = m_zahyouY + pictureBox1.Height + 5;
+            m_zahyouY = m_zahyouY + bmp.Height + 5;
 
             // Stores "x1,y1,x2,y2" for each drawn message so its area can be looked up later.
-            coordinate_List.Add(x + "," + y + "," + (x + pictureBox1.Width) + "," + (y + pictureBox1.Height));
+            coordinate_List.Add(x + "," + y + "," + (x + bmp.Width) + "," + (y + bmp.Height));
 
-            pictureBox1.Dispose();
+            bmp.Dispose();
         }
 
         private void draw_Picture_recieve(int x, int y)
@@ -60,14 +60,14 @@ namespace MILANOR
             y = m_zahyouY;
 
             string text_fname = MyFunction.Base_Folder_Name() + "message_recieve.jpg"; ;
-            Bitmap pictureBox1 = new Bitmap(text_fname);
-            m_grfx.DrawImage(pictureBox1, x, y);
+            Bitmap bmp = new Bitmap(text_fname);
+            m_grfx.DrawImage(bmp, x, y);
 
-            m_zahyouY = m_zahyouY + pictureBox1.Height + 5;
+            m_zahyouY = m_zahyouY + bmp.Height + 5;
 
-            coordinate_List.Add(x + "," + y + "," + (x + pictureBox1.Width) + "," + (y + pictureBox1.Height));
+            coordinate_List.Add(x + "," + y + "," + (x + bmp.Width) + "," + (y + bmp.Height));
 
-            pictureBox1.Dispose();
+            bmp.Dispose();
         }
 
         private void draw_Picture_recieve(string path, int x, int y)
@@ -84,14 +84,14 @@ namespace MILANOR
             m_zahyouY = m_zahyouY + 15;
             y = m_zahyouY;
 
-            Bitmap pictureBox1 = new Bitmap(path);
-            m_grfx.DrawImage(pictureBox1, x, y);
+            Bitmap bmp = new Bitmap(path);
+            m_grfx.DrawImage(bmp, x, y);
 
-            m_zahyouY = m_zahyouY + pictureBox1.Height + 5;
+            m_zahyouY = m_zahyouY + bmp.Height + 5;
 
-            coordinate_List.Add(x + "," + y + "," + (x + pictureBox1.Width) + "," + (y + pictureBox1.Height));
+            coordinate_List.Add(x + "," + y + "," + (x + bmp.Width) + "," + (y + bmp.Height));
 
-            pictureBox1.Dispose();
+            bmp.Dispose();
         }
 
         void play_sound(string soundNo)

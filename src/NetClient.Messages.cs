@@ -646,10 +646,10 @@ namespace MILANOR
 
         private void PrivateAddLog(string str, System.Drawing.Color col)
         {
-            string str2 = System.DateTime.Now.ToLongTimeString() + " : " + str + "\n";
-            if (logTextBox.TextLength + str2.Length > logTextBox.MaxLength)
+            string line = System.DateTime.Now.ToLongTimeString() + " : " + str + "\n";
+            if (logTextBox.TextLength + line.Length > logTextBox.MaxLength)
             {
-                int index = logTextBox.TextLength + str2.Length - logTextBox.MaxLength;
+                int index = logTextBox.TextLength + line.Length - logTextBox.MaxLength;
                 index = logTextBox.Text.IndexOf('\n', index) + 1;
                 logTextBox.Select(0, index);
                 logTextBox.SelectedText = "";
@@ -1041,22 +1041,22 @@ namespace MILANOR
         {
             byte[] bytes = System.Convert.FromBase64String(St);
             MemoryStream ms = new MemoryStream(bytes, 0, bytes.Length);
-            Image img2 = Image.FromStream(ms, true);
+            Image image = Image.FromStream(ms, true);
 
-            img2.Save(MyFunction.Base_Folder_Name() + "message_recieve.jpg");
+            image.Save(MyFunction.Base_Folder_Name() + "message_recieve.jpg");
             ms.Dispose();
-            img2.Dispose();
+            image.Dispose();
         }
 
         private void draw_Picture_Binary(string St, string fileName)
         {
             byte[] bytes = System.Convert.FromBase64String(St);
             MemoryStream ms = new MemoryStream(bytes, 0, bytes.Length);
-            Image img2 = Image.FromStream(ms, true);
+            Image image = Image.FromStream(ms, true);
 
-            img2.Save(MyFunction.Base_Folder_Name() + fileName);
+            image.Save(MyFunction.Base_Folder_Name() + fileName);
             ms.Dispose();
-            img2.Dispose();
+            image.Dispose();
         }
 
     }
