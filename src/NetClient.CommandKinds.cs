@@ -681,7 +681,7 @@ namespace MILANOR
 										// The second field is a dotted address. Only its fourth
 										// octet is shown, and an address with fewer than four
 										// parts throws.
-										string[] octets = fields[1].ToString().Split(new char[]
+										string[] octets = fields[1].Split(new char[]
 										{
 											'.'
 										});
@@ -691,7 +691,7 @@ namespace MILANOR
 									{
 										if (fields[0] == "1")
 										{
-											string[] octets = fields[1].ToString().Split(new char[]
+											string[] octets = fields[1].Split(new char[]
 											{
 												'.'
 											});
@@ -983,7 +983,7 @@ namespace MILANOR
 																	{
 																		if (fields[0] == "0")
 																		{
-																			string[] octets = fields[1].ToString().Split(new char[]
+																			string[] octets = fields[1].Split(new char[]
 																			{
 																				'.'
 																			});
@@ -994,7 +994,7 @@ namespace MILANOR
 																		}
 																		else
 																		{
-																			string[] octets = fields[1].ToString().Split(new char[]
+																			string[] octets = fields[1].Split(new char[]
 																			{
 																				'.'
 																			});

@@ -1377,7 +1377,7 @@ namespace MILANOR
 
                         while (true)
                         {
-                            row = (string)Command_RecieveList[n1];
+                            row = Command_RecieveList[n1];
 
                             if (row == "900") //JUMP
                             {

@@ -684,7 +684,7 @@ void draw_filesize1(int Size, int x, int y1)
 
         private bool CheckIPAddress(string ip)
         {
-            int dotcount = ip.Length - ip.Replace(".".ToString(), "").Length;
+            int dotcount = ip.Length - ip.Replace(".", "").Length;
             if (dotcount != 3)
             {
                 return false;
