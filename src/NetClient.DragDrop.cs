@@ -151,7 +151,7 @@ namespace MILANOR
                 PictureBox p = (PictureBox)sender;
                 Bitmap bmp = (Bitmap)((PictureBox)sender).Image;
                 DataObject data = new DataObject(DataFormats.Bitmap, bmp);
-                DragDropEffects DE = p.DoDragDrop(data, DragDropEffects.All);
+                p.DoDragDrop(data, DragDropEffects.All);
             }
         }
         

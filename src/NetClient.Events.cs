@@ -987,15 +987,15 @@ namespace MILANOR
             // The help PDF is chosen by participant count and opened with its default viewer.
             if (peopleCount=="2")
             {
-                Process helpFile = MyFunction.Open_File(Application.StartupPath + @"/Help/Help2人.pdf");
+                MyFunction.Open_File(Application.StartupPath + @"/Help/Help2人.pdf");
             }
             else if (peopleCount=="3")
             {
-                Process helpFile = MyFunction.Open_File(Application.StartupPath + @"/Help/Help3人クライアント.pdf");
+                MyFunction.Open_File(Application.StartupPath + @"/Help/Help3人クライアント.pdf");
             }
             else
             {
-                Process helpFile = MyFunction.Open_File(Application.StartupPath + @"/Help/Helpプログラム.pdf");
+                MyFunction.Open_File(Application.StartupPath + @"/Help/Helpプログラム.pdf");
             }
         }
     }

@@ -1201,8 +1201,6 @@ namespace MILANOR
             // keeps any further spaces. A datagram with fewer than two spaces throws here.
             string[] parts = data.Split(new char[] { ' ' }, 3);
 
-            Encoding enc = System.Text.Encoding.UTF8;
-
             // Entries are stored with '|' between parts for DoActionCommand. A '|' inside the
             // first two parts would shift its fields.
             lock (Log_process)

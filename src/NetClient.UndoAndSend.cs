@@ -248,7 +248,7 @@ namespace MILANOR
         private void sendButton_Click(object sender, EventArgs e)
         {
             // Program_Check reports through BackFlowBool. Its string result is not used here.
-            string checkresultSt = Program_Check(0);
+            Program_Check(0);
             if (BackFlowBool)
             {
                 MessageBox.Show(this, "プログラムが終了しない可能性があります。全ての処理が終了命令になるようにプログラムして下さい。", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
@@ -392,7 +392,7 @@ namespace MILANOR
                             // The saved shrunken jpeg is read back, so the Base64 payload is the
                             // re-encoded small image.
                             Byte[] wBytes = new Byte[cFile1.Length];
-                            int iBytesRead = cFile1.Read(wBytes, 0, (int)cFile1.Length);
+                            cFile1.Read(wBytes, 0, (int)cFile1.Length);
                             cFile1.Close();
                             //バイナリ値をテキストに
                             string jsonTextWork = Convert.ToBase64String(wBytes);
@@ -458,7 +458,7 @@ namespace MILANOR
 
         private void recieve_btn_Click(object sender, EventArgs e)
         {
-            string checkresultSt = Program_Check(1);
+            Program_Check(1);
             if (BackFlowBool)
             {
                 MessageBox.Show(this, "プログラムが終了しない可能性があります。全ての処理が終了命令になるようにプログラムして下さい。", "エラー", MessageBoxButtons.OK, MessageBoxIcon.Error);
