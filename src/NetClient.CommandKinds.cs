@@ -1125,8 +1125,8 @@ namespace MILANOR
 		{
 			// The control name carries a 10-character prefix before the global image index.
 			// Removing those 10 characters and subtracting Access_Routine * Max_Command_No gives
-			// the block index within the current routine. For example, index 105 with
-			// Max_Command_No 100 in routine 1 gives block 5.
+			// the block index within the current routine. For example, index 45 with
+			// Max_Command_No 40 in routine 1 gives block 5.
 			string imageNo = (sender as PictureBox).Name.Remove(0, 10);
 			this.Access_Image_No = int.Parse(imageNo) - this.Access_Routine * NetClient.Max_Command_No;
 			// Click_No holds the selected block indices as strings. Pressing a block that is

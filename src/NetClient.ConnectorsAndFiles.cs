@@ -940,7 +940,7 @@ namespace MILANOR
                             for (int j = 0; j < Max_Command_No; j = j + 1)
                             {
                                 // Block lines follow COMMAND routine by routine. For example, with
-                                // Max_Command_No = 100, routine 1 slot 3 is line Command_No + 104.
+                                // Max_Command_No = 40, routine 1 slot 3 is line Command_No + 44.
                                 int line = Command_No + ((a * Max_Command_No) + j) + 1;
                                 string[] fields = strArr[line].Split('-');
                                 File_Info[a, j].No = int.Parse(fields[0]);

@@ -51,7 +51,7 @@ namespace MILANOR
                 foreach (string i in Click_No)
                 {
                     // The control index is flattened as routine * Max_Command_No + block number.
-                    // With Max_Command_No 100, block 7 of routine 1 is control 107.
+                    // With Max_Command_No 40, block 7 of routine 1 is control 47.
                     Com_Info[Access_Routine, int.Parse(i)].x = Drop_Image[Access_Routine * Max_Command_No + int.Parse(i)].Left;
                     Com_Info[Access_Routine, int.Parse(i)].y = Drop_Image[Access_Routine * Max_Command_No + int.Parse(i)].Top;
                     // A block dragged past the left or top edge is clamped to 0, so its stored
