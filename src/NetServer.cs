@@ -431,7 +431,7 @@ namespace MILANOR
             if (peopleCount == "3")
             {
                 //画面表示　メッセージ
-                showMwssaage();
+                showMessage();
                 // client_mode must be set before display.ini is read further down, because that
                 // read chooses between the message keys and the program keys based on client_mode.
                 this.client_mode = 1;
@@ -589,7 +589,7 @@ namespace MILANOR
             set { this._peopleCount = value; }
         }
 
-        private void showMwssaage()
+        private void showMessage()
         {
             DragImage70.Visible = false;
             DragImage71.Visible = false;
