@@ -31,8 +31,8 @@ namespace MILANOR
         /// </summary>
         private int Get_Fro_Para_y(int DPHeight, int y, int gh, int scrollvalue)
         {
-            if (y < (DPHeight - gh - Max_Command_No))
-                return y + Max_Command_No;
+            if (y < (DPHeight - gh - 40))
+                return y + 40;
             else
                 return DPHeight - gh;
         }
@@ -133,7 +133,7 @@ namespace MILANOR
             // entries must be set to "" rather than left null.
             string[] work = new string[6];
             //ロジック
-            if (y2 < y1 + Max_Command_No)
+            if (y2 < y1 + 40)
             {
                 if (y2 > y1)
                 {

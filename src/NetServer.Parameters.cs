@@ -580,7 +580,7 @@ namespace MILANOR
                     Command_Panel.Controls.Add(Para_Label[0]);
 
                     Para_ClockCombo[0] = new System.Windows.Forms.ComboBox();
-                    Para_ClockCombo[0].Size = new Size(Max_Command_No, 20);
+                    Para_ClockCombo[0].Size = new Size(40, 20);
                     Para_ClockCombo[0].Location = new Point(45, 458);
                     Para_ClockCombo[0].Name = "Para_ClockCombo0";
 
@@ -598,7 +598,7 @@ namespace MILANOR
                     Command_Panel.Controls.Add(Para_ClockCombo[0]);
 
                     Para_ClockCombo[1] = new System.Windows.Forms.ComboBox();
-                    Para_ClockCombo[1].Size = new Size(Max_Command_No, 20);
+                    Para_ClockCombo[1].Size = new Size(40, 20);
                     Para_ClockCombo[1].Location = new Point(90, 458);
                     Para_ClockCombo[1].Name = "Para_ClockCombo1";
 
@@ -803,7 +803,7 @@ namespace MILANOR
                     Para_Label[1].Name = "Para_Label1";
                     Para_Label[1].BackColor = Color.White;
                     Para_Label[1].Visible = true;
-                    Para_Label[1].Size = new Size(Max_Command_No, 12);
+                    Para_Label[1].Size = new Size(40, 12);
                     Para_Label[1].Text = "文字";
                     Para_Label[1].Location = new Point(115, 462);
                     Command_Panel.Controls.Add(Para_Label[1]);
