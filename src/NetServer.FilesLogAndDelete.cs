@@ -126,10 +126,10 @@ namespace MILANOR
 
                     //命令情報の読込み（今のプログラムを消す前に全行を読むので、途中で切れたり
                     //壊れた行のあるファイルでは、プログラムも各リストもそのまま残る）
-                    Command_Info[,] File_Info = new Command_Info[5, Max_Command_No];
+                    Command_Info[,] File_Info = new Command_Info[Max_Routine, Max_Command_No];
                     pt_s = Get_FileData_No(arr, "COMMAND");
 
-                    for (i = 0; i < 5; i++)
+                    for (i = 0; i < Max_Routine; i++)
                     {
                         for (j = 0; j < Max_Command_No; j++)
                         {
@@ -267,7 +267,7 @@ namespace MILANOR
             n = 0;
 
             //スタートからエンドのレンジをpt_s pt_eに入れる。
-            for (i = 0; i < 40; i++)
+            for (i = 0; i < Max_Command_No; i++)
             {
                 if (Data[i] == "START")
                 {

@@ -383,7 +383,7 @@ namespace MILANOR
         /// </summary>
         void Delete_Program()
         {
-            for (int i = 0; i < 5; i = i + 1)
+            for (int i = 0; i < Max_Routine; i = i + 1)
             {
                 for (int j = 0; j < Max_Command_No; j = j + 1)
                 {
@@ -463,7 +463,7 @@ namespace MILANOR
                 Add_List_Lines("NAME", listView1);
             }
             Save_List.Add("COMMAND");
-            for (int j = 0; j < 5; j = j + 1)
+            for (int j = 0; j < Max_Routine; j = j + 1)
             {
                 for (int i = 0; i < Max_Command_No; i = i + 1)
                 {
@@ -572,7 +572,7 @@ namespace MILANOR
         private int Get_Com_Count()
         {
             int count_no = 0;
-            for (int Num = 0; Num < 5; Num++)
+            for (int Num = 0; Num < Max_Routine; Num++)
             {
                 for (int No = 0; No < Max_Command_No; No++)
                 {

@@ -77,7 +77,7 @@ namespace MILANOR
 
         private string[] P_data;
         private int P_dataCount = 0;
-        private System.Windows.Forms.PictureBox[] Drop_Image = new System.Windows.Forms.PictureBox[40];
+        private System.Windows.Forms.PictureBox[] Drop_Image = new System.Windows.Forms.PictureBox[Max_Command_No];
         private System.Windows.Forms.PictureBox DragImage71;
         private System.Windows.Forms.PictureBox DragImage74;
         private System.Windows.Forms.PictureBox DragImage72;
@@ -91,7 +91,7 @@ namespace MILANOR
         private System.Windows.Forms.ToolStripMenuItem ヘルプToolStripMenuItem;
         private System.Windows.Forms.Panel panel11;
         private System.Windows.Forms.PictureBox DropPanel;
-        private System.Windows.Forms.PictureBox[] DropFont_Image = new System.Windows.Forms.PictureBox[40];
+        private System.Windows.Forms.PictureBox[] DropFont_Image = new System.Windows.Forms.PictureBox[Max_Command_No];
         private System.Windows.Forms.Label label8;
         private System.Windows.Forms.TextBox textBox3;
         private System.Windows.Forms.Label label9;
@@ -104,7 +104,7 @@ namespace MILANOR
         private System.Windows.Forms.TextBox textBox4;
         private System.Windows.Forms.SaveFileDialog saveFileDialog1;
         private System.Windows.Forms.OpenFileDialog openFileDialog1;
-        private NetServer.Command_Info[,] Com_Info = new Command_Info[5, 40];
+        private NetServer.Command_Info[,] Com_Info = new Command_Info[Max_Routine, Max_Command_No];
         private System.Windows.Forms.ContextMenuStrip contextMenuStrip1;
         private System.Windows.Forms.ToolStripMenuItem 命令の削除ToolStripMenuItem;
         private System.Windows.Forms.ToolStripSeparator toolStripMenuItem1;
