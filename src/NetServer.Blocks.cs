@@ -307,7 +307,7 @@ namespace MILANOR
             }
             else if (comname == "client_ip")
             {
-                string[] ip = div[1].ToString().Split('.');
+                string[] ip = div[1].Split('.');
                 if (div[0] == "0")
                 {
                     // For client_ip, the file to send is in field 2, after the address. For plain
@@ -329,7 +329,7 @@ namespace MILANOR
             }
             else if (comname == "client_g")
             {
-                string[] ip = div[1].ToString().Split('.');
+                string[] ip = div[1].Split('.');
                 if (div[0] == "0")
                 {
                     return Path.GetFileName(div[2]) + "を送る(グループ)";

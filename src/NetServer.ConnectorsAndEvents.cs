@@ -866,18 +866,18 @@ namespace MILANOR
                         Control[] IPControls = this.Controls.Find("IP_Edit" + i.ToString(), true);
                         if (IPControls.Length != 0)
                         {
-                            if (((TextBox)IPControls[0]).Text.ToString() == "")
+                            if (((TextBox)IPControls[0]).Text == "")
                             {
                                 MessageBox.Show("IPアドレスが設定されておりません。", "エラー", MessageBoxButtons.OK);
                                 return;
                             }
                             if (i == 0)
                             {
-                                IP_Str += ((TextBox)IPControls[0]).Text.ToString();
+                                IP_Str += ((TextBox)IPControls[0]).Text;
                             }
                             else
                             {
-                                IP_Str = IP_Str + "." + ((TextBox)IPControls[0]).Text.ToString();
+                                IP_Str = IP_Str + "." + ((TextBox)IPControls[0]).Text;
                             }
                         }
                     }

@@ -676,7 +676,7 @@ namespace MILANOR
 
         private bool CheckIPAddress(string ip)
         {
-            int dotcount = ip.Length - ip.Replace(".".ToString(), "").Length;
+            int dotcount = ip.Length - ip.Replace(".", "").Length;
             if (dotcount != 3)
             {
                 return false;

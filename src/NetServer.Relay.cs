@@ -138,7 +138,7 @@ namespace MILANOR
                             if (P_data == null || P_dataCount >= P_data.Length)
                             {
                                 int curLen = (P_data == null) ? 0 : P_data.Length;
-                                int newLen = (int)Math.Min((long)PictureMax, Math.Max((long)P_dataCount + 1, (long)curLen * 2));
+                                int newLen = (int)Math.Min(PictureMax, Math.Max((long)P_dataCount + 1, (long)curLen * 2));
                                 Array.Resize(ref P_data, newLen);
                             }
 
