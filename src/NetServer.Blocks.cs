@@ -1095,8 +1095,6 @@ namespace MILANOR
 
             // ドロップ後の設定
             Com_Info[Access_Routine, Access_Image_No].Command_Name = ComName;
-            Point p = new Point(Com_Info[Access_Routine, Access_Image_No].x,
-                Com_Info[Access_Routine, Access_Image_No].y);
 
             // PC間ioエリアは省略
             if (Drag_No != "70" && Drag_No != "71" && Drag_No != "50" && Drag_No != "51")

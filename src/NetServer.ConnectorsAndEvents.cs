@@ -918,10 +918,9 @@ namespace MILANOR
         /// </summary>
         private void セットtoolStripMenuItem8_Click(object sender, EventArgs e)
         {
-            string reString;
             // Program_Check sets BackFlowBool. A flow that may never reach an end command is
             // refused, and the loaded Command_List is kept.
-            reString = Program_Check(0);
+            Program_Check(0);
             if (BackFlowBool)
             {
                 MessageBox.Show(this, "プログラムが終了しない可能性があります。全ての処理が終了命令になるようにプログラムして下さい。", "エラー",

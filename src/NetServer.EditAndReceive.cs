@@ -609,7 +609,6 @@ namespace MILANOR
                 return;
             }
 
-            Encoding enc = Encoding.UTF8;
             // 待ち行列と処理中の印は、処理スレッド（LongTask）と同じロックの中で扱う
             lock (Log_process)
             {

@@ -388,13 +388,11 @@ namespace MILANOR
             // help.
             if (peopleCount == "3")
             {
-                System.Diagnostics.Process myps;
-                myps = MyFunction.Open_File(Application.StartupPath + @"/Help/Help3人サーバー.pdf");
+                MyFunction.Open_File(Application.StartupPath + @"/Help/Help3人サーバー.pdf");
             }
             else
             {
-                System.Diagnostics.Process myps;
-                myps = MyFunction.Open_File(Application.StartupPath + @"/Help/Helpプログラム.pdf");
+                MyFunction.Open_File(Application.StartupPath + @"/Help/Helpプログラム.pdf");
             }
         }
         private void レポート作成ToolStripMenuItem_Click(object sender, EventArgs e)
@@ -476,7 +474,6 @@ namespace MILANOR
                 if (folderBrowserDialog1.ShowDialog() == DialogResult.OK)
                 {
                     DateTime n_hiduke = DateTime.Now;
-                    string Datechg = n_hiduke.ToString("yyyyMMddHHmmss");
                     logpathtextBox.Text = folderBrowserDialog1.SelectedPath;
                     log_path_St = folderBrowserDialog1.SelectedPath;
                     string folder_path = MyFunction.Base_Folder_Name() + "setup.ini";

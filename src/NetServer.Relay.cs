@@ -620,7 +620,6 @@ namespace MILANOR
                                 //-----------------------
                                 // 中継用記述を初期化
                                 //-----------------------
-                                string Server_IP_Zan = Server_IP;
                                 Server_IP = Server_IP + "/" + ip_master;
                                 savelogSt = MyFunction.change_Array_Data(savelogSt, ',', 5, Server_IP);
 
@@ -1674,7 +1673,6 @@ namespace MILANOR
                                     //-----------------------
                                     // 中継用記述を初期化
                                     //-----------------------
-                                    string Server_IP_Zan = Server_IP;
                                     Server_IP = Server_IP + "/" + ip_master;
 
                                     if (mesco[0] == "文字" || mesco[0] == "スタンプ" || mesco[0] == "削除")

@@ -808,7 +808,7 @@ namespace MILANOR
                 //初期設定
                 System.Windows.Forms.DataObject data = new System.Windows.Forms.DataObject(System.Windows.Forms.DataFormats.Bitmap, bmp);
                 //PictureBoxをドラッグドロップを開始
-                System.Windows.Forms.DragDropEffects dde = picbox.DoDragDrop(data, System.Windows.Forms.DragDropEffects.All);
+                picbox.DoDragDrop(data, System.Windows.Forms.DragDropEffects.All);
             }
         }
 
