@@ -658,10 +658,10 @@ namespace MILANOR
         private void Drop_ImageMouseDown(object sender, MouseEventArgs e)
         {
             // パーツ単体にマウスカーソルが合った時
-            PictureBox obj = sender as PictureBox;
+            PictureBox part = sender as PictureBox;
             // Part controls are named with a 10-character prefix followed by the part index. For
             // "Drop_Image12" the index is 12. Any other name format makes int.Parse throw.
-            string Pi_Name = obj.Name.Remove(0, 10);
+            string Pi_Name = part.Name.Remove(0, 10);
           
             Access_Image_No = int.Parse(Pi_Name);
 
@@ -673,16 +673,16 @@ namespace MILANOR
             }
             else
             {
-                bool flag = false;
+                bool already_Selected = false;
                 foreach (string Click_No_string in Click_No)
                 {
                     if (Click_No_string == Access_Image_No.ToString())
                     {
-                        flag = true;
+                        already_Selected = true;
                         break;
                     }
                 }
-                if (flag == false)
+                if (already_Selected == false)
                 {   
                     Click_No.Clear();
                     Click_No.Add(Access_Image_No.ToString());
@@ -1066,8 +1066,8 @@ namespace MILANOR
         private void Drop_ImageDragDrop(object sender, DragEventArgs e)
         {
             // パーツリスト以外からパーツ配置場でドロップした時
-            PictureBox obj = sender as PictureBox;
-            Access_Image_No = int.Parse(obj.Name.Remove(0, 10));
+            PictureBox part = sender as PictureBox;
+            Access_Image_No = int.Parse(part.Name.Remove(0, 10));
 
             // ドロップ前の操作を記憶（ctrl + zで戻る機能）
             Undo_List.Add("8=" +

@@ -400,7 +400,7 @@ namespace MILANOR
         {
             // The selection frame is 2 px outside each block and 3 px wider and taller than the
             // block.
-            Pen YellowPen = new Pen(Color.Aqua, 3F);
+            Pen selectPen = new Pen(Color.Aqua, 3F);
 
             // The Count of a list is never -1, so this check always passes; Re_Paint already skips
             // the call when nothing is selected.
@@ -414,11 +414,11 @@ namespace MILANOR
                     graphic_width = Get_graphic_Width(Com_Info[Access_Routine, int.Parse(number)].Command_Name, Com_Info[Access_Routine, int.Parse(number)].Para);
                     graphic_height = Get_graphic_Height(Com_Info[Access_Routine, int.Parse(number)].Command_Name, Com_Info[Access_Routine, int.Parse(number)].Para);
 
-                    grfx.DrawRectangle(YellowPen, Com_Info[Access_Routine, int.Parse(number)].x - 2, Com_Info[Access_Routine, int.Parse(number)].y - 2, (this.graphic_width + 3), (this.graphic_height + 3));
+                    grfx.DrawRectangle(selectPen, Com_Info[Access_Routine, int.Parse(number)].x - 2, Com_Info[Access_Routine, int.Parse(number)].y - 2, (this.graphic_width + 3), (this.graphic_height + 3));
 
                 }
             }
-            YellowPen.Dispose();
+            selectPen.Dispose();
         }
 
         #endregion  " 実体化の少ないメソッド "

@@ -368,8 +368,8 @@ namespace MILANOR
                 {
                     if (If_List[i].IndexOf("if,") != -1)
                     {
-                        string[] array = If_List[i].Split(',');
-                        position_nomb = int.Parse(array[1]);
+                        string[] if_Parts = If_List[i].Split(',');
+                        position_nomb = int.Parse(if_Parts[1]);
                     }
                     else
                     {
@@ -435,8 +435,8 @@ namespace MILANOR
                 else
                 {
                     //要素がなくなるまで
-                    int num = 0;
-                    int num2 = 1;
+                    int else_Depth = 0;
+                    int endif_Count = 1;
                     string n_1 = "";
                     string n_2;
 
@@ -448,11 +448,11 @@ namespace MILANOR
                         if (If_List[n].IndexOf("if,") != -1)
                         {
                             //fカウントが０なら
-                            if (num == 0)
+                            if (else_Depth == 0)
                             {
                                 K_List.Add(If_List[n]);
-                                string[] array = If_List[n].Split(',');
-                                stack.Add(array[1]);
+                                string[] if_Parts = If_List[n].Split(',');
+                                stack.Add(if_Parts[1]);
                             }
                             else
                             {
@@ -461,7 +461,7 @@ namespace MILANOR
                         }
                         else if (If_List[n] == "else")
                         {
-                            if (num == 0)
+                            if (else_Depth == 0)
                             {
                                 string next_No = "";
                                 //fに対するelseのBefore
@@ -474,8 +474,8 @@ namespace MILANOR
                                 if (If_List[n + 1].IndexOf("if,") != -1)
                                 {
 
-                                    string[] array = If_List[n + 1].Split(',');
-                                    next_No = array[1];
+                                    string[] if_Parts = If_List[n + 1].Split(',');
+                                    next_No = if_Parts[1];
                                 }
                                 else
                                 {
@@ -540,11 +540,11 @@ namespace MILANOR
                             {
                                 Key_List.Add(If_List[n]);
                             }
-                            num++;
+                            else_Depth++;
                         }
                         else if (If_List[n] == "endif")
                         {
-                            if (num == 0)
+                            if (else_Depth == 0)
                             {
                                 //前命令情報を記憶させる
                                 //Kリストが空だった場合前命令情報を記憶させない
@@ -553,8 +553,8 @@ namespace MILANOR
                                 {
                                     if (K_List[K_List.Count - 1].IndexOf("if,") != -1)
                                     {
-                                        string[] array = K_List[K_List.Count - 1].Split(',');
-                                        before = array[1];
+                                        string[] if_Parts = K_List[K_List.Count - 1].Split(',');
+                                        before = if_Parts[1];
                                     }
                                     else
                                     {
@@ -578,14 +578,14 @@ namespace MILANOR
                             else
                             {
                                 Key_List.Add(If_List[n]);
-                                num--;
-                                if (num == 0)
+                                else_Depth--;
+                                if (else_Depth == 0)
                                 {
                                     //f終わりの次命令情報を記憶させる
                                     if (If_List[n + 1].IndexOf("if,") != -1)
                                     {
-                                        string[] array = If_List[n + 1].Split(',');
-                                        endif_List.Add(array[1]);
+                                        string[] if_Parts = If_List[n + 1].Split(',');
+                                        endif_List.Add(if_Parts[1]);
                                     }
                                     else
                                     {
@@ -596,12 +596,12 @@ namespace MILANOR
                                         else if (If_List[n + 1] == "else")
                                         {
                                             //if文2個目以降の前命令指定用
-                                            num2++;
+                                            endif_Count++;
                                         }
                                         else
                                         {
                                             //if文終わりと複数elseの設定
-                                            for (j = 0; j < num2; j++)
+                                            for (j = 0; j < endif_Count; j++)
                                             {
                                                 endif_List.Add(If_List[n + 1]);
                                             }
@@ -612,7 +612,7 @@ namespace MILANOR
                         }
                         else
                         {
-                            if (num == 0)
+                            if (else_Depth == 0)
                             {
                                 K_List.Add(If_List[n]);
                             }
@@ -631,8 +631,8 @@ namespace MILANOR
 
                         if (K_List[n].IndexOf("if,") != -1)
                         {
-                            string[] array = K_List[n].Split(',');
-                            n_1 = array[1];
+                            string[] if_Parts = K_List[n].Split(',');
+                            n_1 = if_Parts[1];
                         }
                         else
                         {
@@ -648,8 +648,8 @@ namespace MILANOR
 
                         if (K_List[n + 1].IndexOf("if,") != -1)
                         {
-                            string[] array = K_List[n + 1].Split(',');
-                            n_2 = array[1];
+                            string[] if_Parts = K_List[n + 1].Split(',');
+                            n_2 = if_Parts[1];
                         }
                         else
                         {
@@ -927,16 +927,16 @@ namespace MILANOR
 
                         /* ファイルの読み込み */
                         string[] Data = File.ReadAllLines(openFileDialog1.FileName, System.Text.Encoding.Default);
-                        bool flag;
+                        bool encrypted;
                         string Log;
 
                         if (Data[0].IndexOf("日付") != -1)
                         {
-                            flag = false;   // 暗号化していないファイル
+                            encrypted = false;   // 暗号化していないファイル
                         }
                         else
                         {
-                            flag = true;    // 暗号化されたファイル
+                            encrypted = true;    // 暗号化されたファイル
                         }
 
                         for (int i = 0; i < Data.Length; i++)
@@ -945,7 +945,7 @@ namespace MILANOR
                             {
                                 //先頭行は見出しのため読み飛ばす
                             }
-                            else if (flag == false)
+                            else if (encrypted == false)
                             {
                                 /* 暗号化されていない場合の処理（内容の「,」では分けない） */
                                 string[] ary = Data[i].Split(new char[] { ',' }, 6);
