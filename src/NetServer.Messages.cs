@@ -557,14 +557,14 @@ namespace MILANOR
             try {
                 Console.WriteLine(logSt);
                 // Field 2 of the record is replaced with s_mode before the line is written.
-                string logtext1 = MyFunction.change_Array_Data(logSt, ',', 2, s_mode);
-                string logtext2;
-                logtext2 = ipadd.Replace(".", "") + ".sflog";
-                string logfilePath = log_path_St + "/" + logtext2;
+                string logLine = MyFunction.change_Array_Data(logSt, ',', 2, s_mode);
+                string logfileName;
+                logfileName = ipadd.Replace(".", "") + ".sflog";
+                string logfilePath = log_path_St + "/" + logfileName;
                 // The file is opened for append in Shift_JIS. Any error, including an empty or
                 // missing log folder, is dropped without notice.
                 System.IO.StreamWriter wFile = new System.IO.StreamWriter(logfilePath, true, System.Text.Encoding.GetEncoding("shift_jis"));
-                wFile.WriteLine(logtext1);
+                wFile.WriteLine(logLine);
                 wFile.Close();
             } catch {
             }
@@ -573,9 +573,9 @@ namespace MILANOR
         {
             try {
                 //最後に時刻情報を入れているので、最終行を一つ消す
-                string logtext2;
-                logtext2 = ipadd.Replace(".", "") + ".sflog";
-                string serchlogfilePath = log_path_St + "/" + logtext2;
+                string logfileName;
+                logfileName = ipadd.Replace(".", "") + ".sflog";
+                string serchlogfilePath = log_path_St + "/" + logfileName;
 
                 string[] arrayline1;
                 // The file is read in full and written back without its last line. An empty file
@@ -601,14 +601,14 @@ namespace MILANOR
 
             try
             {
-                string logtext1 = MyFunction.change_Array_Data(logSt, ',', 2, s_mode);
-                string logtext2;
+                string logLine = MyFunction.change_Array_Data(logSt, ',', 2, s_mode);
+                string logfileName;
                 // This uses the same naming rule as put_Logfile with the .logt extension, so each
                 // computer has one teacher log file.
-                logtext2 = ipadd.Replace(".", "") + ".logt";
-                string logfilePath = TeacherLog_folderpath + "/" + logtext2;
+                logfileName = ipadd.Replace(".", "") + ".logt";
+                string logfilePath = TeacherLog_folderpath + "/" + logfileName;
                 System.IO.StreamWriter wFile = new System.IO.StreamWriter(logfilePath, true, System.Text.Encoding.GetEncoding("shift_jis"));
-                wFile.WriteLine(logtext1);
+                wFile.WriteLine(logLine);
                 wFile.Close();
             }
             catch
