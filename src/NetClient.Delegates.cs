@@ -13,8 +13,8 @@ namespace MILANOR
     public partial class NetClient : System.Windows.Forms.Form
     {
         /// <summary>
-        /// Signature for marshalling progress updates from worker threads onto the UI thread.
+        /// Signature for handing DoActionCommand from the receive worker thread to the UI thread.
         /// </summary>
-        private delegate void UpdateProgressBarDelegate();
+        private delegate void DoActionCommandDelegate();
     }
 }

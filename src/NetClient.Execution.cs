@@ -1206,7 +1206,7 @@ namespace MILANOR
             lock (Log_process)
             {
             Log_process.Add(parts[0] + "|" + parts[1] + "|" + parts[2]);
-            list3cnt = Log_process.Count;
+            Log_process_Count = Log_process.Count;
 
             // Only one worker drains the queue at a time. The worker clears the flag under the
             // same lock when it finds the queue empty, so a new entry always finds a worker.
@@ -1229,13 +1229,13 @@ namespace MILANOR
             {
 
                 // The worker only schedules processing on the UI thread, one entry per 100 ms.
-                // list3cnt is updated by DoActionCommand on the UI thread, and this loop reads it
+                // Log_process_Count is updated by DoActionCommand on the UI thread, and this loop reads it
                 // under the lock that both threads take on Log_process.
                 while (more)
                 {
 
 
-                    this.BeginInvoke(new UpdateProgressBarDelegate(DoActionCommand));
+                    this.BeginInvoke(new DoActionCommandDelegate(DoActionCommand));
 
                     System.Threading.Thread.Sleep(100);
 
@@ -1246,7 +1246,7 @@ namespace MILANOR
                     // again, so the worker keeps cycling until they drain.
                     lock (Log_process)
                     {
-                    if (list3cnt == 0)
+                    if (Log_process_Count == 0)
                     {
                         foreach (string pooled in Log_Pool)
                         {
@@ -1254,10 +1254,10 @@ namespace MILANOR
                         }
 
                         Log_Pool.Clear();
-                        list3cnt = Log_process.Count;
+                        Log_process_Count = Log_process.Count;
 
                     }
-                    more = thread_bool = list3cnt > 0;
+                    more = thread_bool = Log_process_Count > 0;
                     }
                 }
             }
@@ -1287,7 +1287,7 @@ namespace MILANOR
 
             // A BeginInvoke can be queued after the list has emptied, so an empty queue is a
             // no-op.
-            if (list3cnt == 0)
+            if (Log_process_Count == 0)
             {
                 return;
             }
@@ -1310,7 +1310,7 @@ namespace MILANOR
                     lock (Log_process)
                     {
                     Log_process.RemoveAt(0);
-                    list3cnt = Log_process.Count;
+                    Log_process_Count = Log_process.Count;
                     }
                     return;
                 }
@@ -1335,7 +1335,7 @@ namespace MILANOR
 
 
                     Log_process.RemoveAt(0);
-                    list3cnt = Log_process.Count;
+                    Log_process_Count = Log_process.Count;
                     }
 
 
@@ -1348,7 +1348,7 @@ namespace MILANOR
                     lock (Log_process)
                     {
                     Log_process.RemoveAt(0);
-                    list3cnt = Log_process.Count;
+                    Log_process_Count = Log_process.Count;
                     }
 
                     // SIGNAL and HOST messages, and any message when no receive script exists,

@@ -114,7 +114,7 @@ namespace MILANOR
         private List<string> Log_Pool = new List<string>();  //内容 + " , " + 日時 + " , " + 時間 + " , " + 送信 or 受信
         private List<string> display_List = new List<string>();  //画面表示内容
         private List<string> coordinate_List = new List<string>();  //画面座標内容
-        private int list3cnt = 0; //送信完了の待ち判定
+        private int Log_process_Count = 0; //Log_processに残っている件数（受信処理の待ち判定）
 
         private string send_Time = "";  //送信時間
         private string savePictureName = "";    //保存イメージの名前

@@ -613,8 +613,8 @@ namespace MILANOR
             lock (Log_process)
             {
                 Log_process.Add(Str_Word[0] + "|" + Str_Word[1] + "|" + Str_Word[2]);
-                // list3cnt is the worker's signal that there is queued work to hand off.
-                list3cnt = Log_process.Count;
+                // Log_process_Count is the worker's signal that there is queued work to hand off.
+                Log_process_Count = Log_process.Count;
                 // Only one worker runs at a time. LongTask clears thread_bool under this lock when
                 // it finds nothing left, so the next message starts a new worker.
                 if(thread_bool == false)
@@ -651,13 +651,13 @@ namespace MILANOR
 
             try
             {
-                // Loops while queued entries remain. It exits as soon as list3cnt is 0 and
+                // Loops while queued entries remain. It exits as soon as Log_process_Count is 0 and
                 // Log_Pool had nothing to add; that is decided under the receive lock.
                 while (true)
                 {
                     // BeginInvoke posts DoActionCommand to the UI thread without waiting. A new
                     // call is posted about every 100 ms while work remains.
-                    this.BeginInvoke(new UpdateProgressBarDelegate(DoActionCommand));
+                    this.BeginInvoke(new DoActionCommandDelegate(DoActionCommand));
                     for (int i = 0; i < 1; ++i)
                     {
                         System.Threading.Thread.Sleep(100);
@@ -665,7 +665,7 @@ namespace MILANOR
                         // When the count reaches 0, entries held in Log_Pool are moved into
                         // Log_process and the count is refreshed. If the pool was empty, the
                         // worker ends.
-                        if (list3cnt == 0)
+                        if (Log_process_Count == 0)
                         {
                             // 受信（UIスレッド）と同じロックの中で移し、何も無ければ印を下ろして終わる
                             lock (Log_process)
@@ -675,8 +675,8 @@ namespace MILANOR
                                     Log_process.Add(str);
                                 }
                                 Log_Pool.Clear();
-                                list3cnt = Log_process.Count;
-                                if (list3cnt == 0)
+                                Log_process_Count = Log_process.Count;
+                                if (Log_process_Count == 0)
                                 {
                                     thread_bool = false;
                                     return;

@@ -22,7 +22,7 @@ namespace MILANOR
             public string Para;
         }
 
-        private delegate void UpdateProgressBarDelegate();
+        private delegate void DoActionCommandDelegate();
 
         /// <summary>保存ファイルの控え（終了時の比較用）</summary>
         private const string Save_Copy_Name = "savefile_server.sfnet";

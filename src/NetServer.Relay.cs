@@ -20,7 +20,7 @@ namespace MILANOR
         {
             try
             {
-                if (list3cnt == 0) return;
+                if (Log_process_Count == 0) return;
 
                 string[] sp1 = Log_process[0].Split('|');
                 string timeSt = sp1[0];
@@ -31,7 +31,7 @@ namespace MILANOR
                 if (sp.Length < 9) //受信する一行の条件数が満たされていない場合は処理しない。
                 {
                     lock (Log_process) Log_process.RemoveAt(0);
-                    list3cnt = Log_process.Count;
+                    Log_process_Count = Log_process.Count;
                     return;
                 }
 
@@ -54,7 +54,7 @@ namespace MILANOR
                             Log_Pool.Add(Log_process[0]);
                             Log_process.RemoveAt(0);
                         }
-                        list3cnt = Log_process.Count;
+                        Log_process_Count = Log_process.Count;
                         return;
                     }
                 }
@@ -62,7 +62,7 @@ namespace MILANOR
                 //--------------------------------------------------
 
                 lock (Log_process) Log_process.RemoveAt(0);
-                list3cnt = Log_process.Count;
+                Log_process_Count = Log_process.Count;
 
                 if (ClientA_IP != "")
                 {

@@ -305,7 +305,7 @@ namespace MILANOR
         private string MessagePassSt = "";
         private System.Windows.Forms.Panel panel10;
         private int PictureDataSize = 0;
-        private int list3cnt = 0;
+        private int Log_process_Count = 0;
         private System.ComponentModel.IContainer components = null;
         bool canceled = false;
 
