@@ -116,6 +116,8 @@ namespace MILANOR
             // kept, and a locked file throws out of this handler. The menu is then shown again.
             if(server != null)
                 server.Close();
+            // 保留中の受信（時刻待ちなど）も画面と共に消す。受信処理スレッド（LongTask）はこれを見て止まる
+            lock (Log_process) { Log_process.Clear(); Log_Pool.Clear(); Log_process_Count = 0; }
 
             // フォルダ内の全ファイルを削除する
             DirectoryInfo dir = new DirectoryInfo(MyFunction.Base_Folder_Name());

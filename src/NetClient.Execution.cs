@@ -1230,12 +1230,13 @@ namespace MILANOR
 
                 // The worker only schedules processing on the UI thread, one entry per 100 ms.
                 // Log_process_Count is updated by DoActionCommand on the UI thread, and this loop reads it
-                // under the lock that both threads take on Log_process.
+                // under the lock that both threads take on Log_process. Once the form has closed
+                // (NetClient_FormClosed empties the queue under that lock) nothing is posted and the loop ends.
                 while (more)
                 {
 
 
-                    this.BeginInvoke(new DoActionCommandDelegate(DoActionCommand));
+                    lock (Log_process) if (Log_process_Count > 0) this.BeginInvoke(new DoActionCommandDelegate(DoActionCommand));
 
                     System.Threading.Thread.Sleep(100);
 

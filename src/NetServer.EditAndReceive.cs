@@ -656,8 +656,9 @@ namespace MILANOR
                 while (true)
                 {
                     // BeginInvoke posts DoActionCommand to the UI thread without waiting. A new
-                    // call is posted about every 100 ms while work remains.
-                    this.BeginInvoke(new DoActionCommandDelegate(DoActionCommand));
+                    // call is posted about every 100 ms while work remains; once the form has closed
+                    // (NetServer_FormClosed empties the queue under this lock) nothing is posted and the loop ends.
+                    lock (Log_process) if (Log_process_Count > 0) this.BeginInvoke(new DoActionCommandDelegate(DoActionCommand));
                     for (int i = 0; i < 1; ++i)
                     {
                         System.Threading.Thread.Sleep(100);

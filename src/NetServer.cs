@@ -761,6 +761,8 @@ namespace MILANOR
             // The socket is closed before the menu reopens so that the port is released for the
             // next window.
             if (server != null) server.Close();
+            // 待ち行列と保留中の受信も画面と共に消す。処理スレッド（LongTask）はこれを見て止まる
+            lock (Log_process) { Log_process.Clear(); Log_Pool.Clear(); Log_process_Count = 0; }
 
             //メインメニューを再表示
             Menu dlg = new Menu();

@@ -691,6 +691,13 @@ namespace MILANOR.Tests
                 Assert.Contains("また", Shown(2)[1]);
             }
             Assert.Equal(20, held);
+            // 時刻待ちが受信を保留したまま画面を閉じても、処理スレッドは止まり（プログラムは終わらず）メニューが戻る
+            code[w + 1] = "24";
+            Arrive("CLIENT_A", "文字/False//1/0///保留///");
+            Assert.True(TestUtil.WaitFor(() => Get<List<string>>("Log_Pool").Count == 1));
+            f.Close();
+            System.Threading.Thread.Sleep(300);
+            Assert.True(Application.OpenForms.OfType<Menu>().Single().Visible);
         }
 
         [Fact]
